@@ -1,0 +1,12 @@
+using System;
+namespace Android.Runtime
+{
+    public sealed class PreserveAttribute : Attribute
+    {
+        public bool AllMembers;
+        public PreserveAttribute()
+        {
+            AllMembers = true;
+        }
+    }
+}

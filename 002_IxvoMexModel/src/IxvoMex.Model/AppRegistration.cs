@@ -1,0 +1,8 @@
+namespace IxvoMex.Model
+{
+    public class AppRegistration
+    {
+        public string AppId { get; set; }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxvoMex.Model
+{
+    public class Feedback
+    {
+        public string Title { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxvoMex.Model
+{
+    public class FeedbackSettings
+    {
+        public int Status { get; set; }
+    }
+}

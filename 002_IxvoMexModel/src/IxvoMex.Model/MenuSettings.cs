@@ -1,0 +1,7 @@
+namespace IxvoMex.Model
+{
+    public class MenuSettings
+    {
+        public int Status { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IxvoMex.Model
+{
+    public class PromocodeValidity
+    {
+        public string Message { get; set; }
+        public bool IsApplied { get; set; }
+    }
+}

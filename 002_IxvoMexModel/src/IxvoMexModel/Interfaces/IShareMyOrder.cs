@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace IxvoMex.Model.Interfaces
+{
+    public interface IShareMyOrder
+    {
+        Task<bool> Share();
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxvoMex.Model
+{
+    public class RegisterAppResult
+    {
+        public bool Ok { get; set; }
+    }
+}
