@@ -5,7 +5,7 @@ namespace IxvoMex.Model.Interfaces
 {
     public interface IHttpClient
     {
-        Task<String> MakePostRequestAsync(String relativeURL, String payload, String requestUnquieIdentifier = null);
+        Task<String> MakePostRequestAsync(String relativeURL, String payload = null, String requestUnquieIdentifier = null);
         Task<String> MakeGetRequestAsync(String relativeURL);
     }
 
