@@ -1,0 +1,124 @@
+// Stands in for the platform's activity manager (not an Android API): the back stack of activities, the launching
+// of Intents, and the lines the device prints (toasts, intents for other apps, crashes). The device calls Start.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.OS;
+
+namespace Android.App
+{
+    public static class AppHost
+    {
+        private static readonly List<Activity> _stack = new List<Activity>();
+        private static readonly List<string> _output = new List<string>();
+
+        public static string DataDir { get; private set; }
+
+        public static IReadOnlyList<Activity> Activities => _stack;
+
+        public static Activity TopActivity => _stack.LastOrDefault();
+
+        // Intents for other apps (ActionView of a URL, ActionDial, a share), in the order the app sent them.
+        public static List<Intent> ExternalIntents { get; } = new List<Intent>();
+
+        // Makes the calling thread the UI thread, forgets any earlier run, and launches the app's main activity.
+        public static void Start(string dataDir, Assembly app, Type mainActivity)
+        {
+            DataDir = System.IO.Path.GetFullPath(dataDir);
+            _stack.Clear();
+            _output.Clear();
+            ExternalIntents.Clear();
+            Looper.Prepare();
+            Looper.UncaughtException = ex => Print("crash: " + ex);
+            Content.Res.ResourceTable.Load(app);
+            StartActivity(new Intent(null, mainActivity));
+        }
+
+        public static void Print(string line)
+        {
+            _output.Add(line);
+        }
+
+        // The lines printed since the last call.
+        public static List<string> TakeOutput()
+        {
+            var lines = _output.ToList();
+            _output.Clear();
+            return lines;
+        }
+
+        // The back key: the top dialog is cancelled if it may be, else the top activity hears OnBackPressed.
+        public static void Back()
+        {
+            var top = TopActivity;
+            var dialog = top?.TopDialog;
+            if (dialog != null)
+            {
+                dialog.Cancel();
+            }
+            else
+            {
+                top?.OnBackPressed();
+            }
+        }
+
+        internal static void StartActivity(Intent intent)
+        {
+            if (intent.Component == null)
+            {
+                ExternalIntents.Add(intent);
+                Print("intent: " + intent);
+                return;
+            }
+            Looper.MainLooper.Post(() => Launch(intent));
+        }
+
+        internal static void Finish(Activity activity)
+        {
+            Looper.MainLooper.Post(() => Remove(activity));
+        }
+
+        private static void Launch(Intent intent)
+        {
+            var below = TopActivity;
+            if (intent.Flags.HasFlag(ActivityFlags.ClearTop))
+            {
+                var existing = _stack.FindIndex(a => a.GetType() == intent.Component);
+                for (var i = _stack.Count - 1; existing >= 0 && i >= existing; i--)
+                {
+                    Remove(_stack[i]);
+                }
+            }
+            var activity = (Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            _stack.Add(activity);
+            activity.PerformCreate();
+            if (below != null && _stack.Contains(below))
+            {
+                below.PerformStop();
+                if (below.NoHistory)
+                {
+                    Remove(below);
+                }
+            }
+        }
+
+        private static void Remove(Activity activity)
+        {
+            var index = _stack.IndexOf(activity);
+            if (index < 0)
+            {
+                return;
+            }
+            var wasTop = activity == TopActivity;
+            _stack.RemoveAt(index);
+            if (wasTop)
+            {
+                TopActivity?.PerformRestart();
+            }
+            activity.PerformDestroy();
+        }
+    }
+}

@@ -1,0 +1,85 @@
+// Stands in for Android.Views.View: keeps what the app sets (id, visibility, enabled, tags, ...) and raises Click when
+// the device taps it.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Util;
+
+namespace Android.Views
+{
+    public class View : Java.Lang.Object
+    {
+        private Dictionary<int, Java.Lang.Object> _keyedTags;
+
+        public View(Context context)
+        {
+            Context = context;
+        }
+
+        public View(Context context, IAttributeSet attrs) : this(context)
+        {
+        }
+
+        public Context Context { get; }
+
+        public int Id { get; set; }
+
+        public ViewStates Visibility { get; set; }
+
+        public bool Enabled { get; set; } = true;
+
+        public bool Clickable { get; set; } = true;
+
+        public float Alpha { get; set; } = 1;
+
+        public Java.Lang.Object Tag { get; set; }
+
+        public IViewParent Parent { get; internal set; }
+
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public event EventHandler Click;
+
+        public void SetTag(int key, Java.Lang.Object tag)
+        {
+            (_keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
+        }
+
+        public Java.Lang.Object GetTag(int key)
+        {
+            return _keyedTags != null && _keyedTags.TryGetValue(key, out var tag) ? tag : null;
+        }
+
+        public T FindViewById<T>(int id) where T : View
+        {
+            return (T)Find(id);
+        }
+
+        // The device's tap: what Android does when a finger lifts off an enabled view.
+        public virtual bool PerformClick()
+        {
+            if (!Enabled || !Clickable || Click == null)
+            {
+                return false;
+            }
+            Click(this, EventArgs.Empty);
+            return true;
+        }
+
+        internal virtual View Find(int id)
+        {
+            return Id == id ? this : null;
+        }
+    }
+
+    public enum ViewStates
+    {
+        Visible = 0,
+        Invisible = 4,
+        Gone = 8,
+    }
+
+    public interface IViewParent
+    {
+    }
+}

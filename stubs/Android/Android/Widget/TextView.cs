@@ -1,0 +1,118 @@
+// Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error and input type, and raises
+// TextChanged whenever the text changes (the app's or the device's typing).
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Text;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public class TextView : View
+    {
+        private Java.Lang.ICharSequence _text;
+
+        public TextView(Context context) : base(context)
+        {
+        }
+
+        public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public string Text
+        {
+            get => _text?.ToString() ?? "";
+            set => TextFormatted = new Java.Lang.String(value ?? "");
+        }
+
+        public Java.Lang.ICharSequence TextFormatted
+        {
+            get => _text;
+            set
+            {
+                _text = value;
+                TextChanged?.Invoke(this, new TextChangedEventArgs(Text));
+            }
+        }
+
+        public string Hint { get; set; }
+
+        public string Error { get; set; }
+
+        public InputTypes InputType { get; set; }
+
+        public GravityFlags Gravity { get; set; }
+
+        public PaintFlags PaintFlags { get; set; }
+
+        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
+
+        public Color TextColor { get; private set; }
+
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+
+        // A tap on a link, when links are enabled, runs the link's span.
+        public override bool PerformClick()
+        {
+            if (MovementMethod is Android.Text.Method.LinkMovementMethod && _text is SpannableString spannable && Enabled)
+            {
+                foreach (var span in spannable.Spans)
+                {
+                    (span as Android.Text.Style.ClickableSpan)?.OnClick(this);
+                }
+            }
+            return base.PerformClick();
+        }
+
+        public void Append(string text)
+        {
+            Text += text;
+        }
+
+        public void SetTextColor(Color color)
+        {
+            TextColor = color;
+        }
+
+        public void SetTextColor(Android.Content.Res.ColorStateList colors)
+        {
+            TextColor = colors.DefaultColor;
+        }
+
+        public void SetTextSize(ComplexUnitType unit, float size)
+        {
+        }
+
+        public void SetTypeface(Typeface tf, TypefaceStyle style)
+        {
+        }
+
+        public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom)
+        {
+        }
+    }
+
+    public class EditText : TextView
+    {
+        public EditText(Context context) : base(context)
+        {
+        }
+
+        public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public void SetSelection(int index)
+        {
+        }
+    }
+
+    public class Button : TextView
+    {
+        public Button(Context context) : base(context)
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stands in for Java.IO.File (a path on the device, as Context.FilesDir gives it) and Java.IO.IOException.
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path)
+        {
+            AbsolutePath = path;
+        }
+
+        public string AbsolutePath { get; }
+
+        public string Path => AbsolutePath;
+    }
+
+    public class IOException : System.IO.IOException
+    {
+    }
+}
