@@ -15,7 +15,7 @@ namespace WelteRel.DialogFragment
         private readonly string _notemessage;
         private readonly Intent _redirectIntent;
         private readonly bool _showOkSign;
-        public CustomMessageDialogSheet(string title, string message, string notemessage, Intent redirectIntent, bool showOkSign)
+        public CustomMessageDialogSheet(string title, string message, string notemessage, Intent redirectIntent, bool showOkSign = false)
         {
             _title = title;
             _message = message;

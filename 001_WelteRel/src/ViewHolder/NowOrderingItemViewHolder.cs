@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using WelteRel.Utility.Adapters;
 
 namespace WelteRel.ViewHolder
 {

@@ -76,7 +76,7 @@ namespace WelteRel.ViewHolder
             return show;
         }
 
-        public void BuildRatingView(bool show, string message, int orderId, string status, string restaurantName, string layoutTitle = null, bool showAskMeLaterOption = false, bool selfHideAfterClick = false)
+        public void BuildRatingView(bool show, string message = null, int orderId = 0, string status = null, string restaurantName = null, string layoutTitle = null, bool showAskMeLaterOption = false, bool selfHideAfterClick = false)
         {
             if (show)
             {

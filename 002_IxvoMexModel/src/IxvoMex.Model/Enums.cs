@@ -15,7 +15,12 @@ namespace IxvoMex.Model
             Boolean, 
             FreeText,
             MultiChoice,
-            SingleChoice
+            SingleChoice,
+            OVERALL_RATING = Rated,
+            BOOLEAN = Boolean,
+            FREETEXT = FreeText,
+            MULTI_CHOICE = MultiChoice,
+            SINGLE_CHOICE = SingleChoice
         }
 
         public enum WalletTransactionType

@@ -15,6 +15,7 @@ namespace WelteRel.Adapters
 
         public List<Fragment> Fragments
         {
+            get { return _fragments; }
             set { _fragments = value; }
         }
 

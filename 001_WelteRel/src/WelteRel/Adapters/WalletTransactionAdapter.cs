@@ -3,7 +3,7 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using WelteRel.ViewHolder;
 using IxvoMex.Model;
-using IxvoMex.Model.Enums;
+using static IxvoMex.Model.Enums;
 using IxvoMex.Utility;
 
 namespace WelteRel.Adapters

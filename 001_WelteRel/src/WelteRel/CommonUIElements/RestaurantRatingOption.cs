@@ -13,7 +13,6 @@ using WelteRel.Activities;
 using WelteRel.Utility;
 using IxvoMex.Model.Interfaces;
 using static Android.App.ActionBar;
-using IxvoMex.Model.Enums;
 using WelteRel.DialogFragment;
 using AndroidX.Fragment.App;
 using Tuple = System.Tuple;
@@ -39,7 +38,7 @@ namespace WelteRel.CommonUIElements
             _userName = userName;
         }
 
-        public async Task FetchDataAndShow(Restaurant restaurantDetail, int orderId, bool goToInHouseScreen)
+        public async Task FetchDataAndShow(Restaurant restaurantDetail, int orderId, bool goToInHouseScreen = false)
         {
             _appAnalytics.TrackClickEvent("RateRestaurant", _screenName);
 

@@ -12,7 +12,7 @@ namespace WelteRel.Utility
     public class GenerateAlert
     {
         public static void ShowGenericAlert(Activity context, Exception ex, string screenName, string methodName,
-            IAppAnalytics appAnalytics, bool finishAcitivty = false, bool retry = false)
+            IAppAnalytics appAnalytics, bool finishAcitivty = false, bool retry = false, bool showAlert = true, bool showStandardAlert = false)
         {
             string eventMessage = string.Empty;
             if (!string.IsNullOrEmpty(ex.Message))
@@ -26,6 +26,13 @@ namespace WelteRel.Utility
             }
 
             appAnalytics.TrackException(ex, screenName, methodName, null);
+            if (!showAlert)
+                return;
+            if (showStandardAlert)
+            {
+                ShowMessage(context, ex.Message, "Alert!", finishAcitivty);
+                return;
+            }
 
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle("Oops!");
@@ -84,7 +91,7 @@ namespace WelteRel.Utility
                 dialog.Show();
         }
 
-        public static void ShowMessage(Activity context, string message, string title, bool finishActivity)
+        public static void ShowMessage(Activity context, string message, string title, bool shouldFinish = false)
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle(title);
@@ -92,7 +99,7 @@ namespace WelteRel.Utility
             builder.SetCancelable(false);
             builder.SetPositiveButton("Ok", delegate
             {
-                if (finishActivity)
+                if (shouldFinish)
                     context.Finish();
             });
 

@@ -6,7 +6,7 @@ namespace IxvoMex.Model.Interfaces
     public interface IAppAnalytics
     {
         void Refresh(int userId, string userMobileNumber, int restaurantId, int currentOrderId);
-        void TrackEvent(string eventName, Dictionary<String, String> customAttribute = null, Dictionary<String, double> customMeasuremenet = null);
+        void TrackEvent(string eventName, Dictionary<String, String> eventProperties = null, Dictionary<String, double> eventMeasurements = null);
         void TrackException(Exception ex, String screenName, String methodName, Dictionary<String, String> customAttribute = null);
         void TrackApiCall(string apiName, string method, string networkType, string appVerion, long apiExecutionTime);
         void TrackAppScreen(string screenName, long totalTimeSpent);

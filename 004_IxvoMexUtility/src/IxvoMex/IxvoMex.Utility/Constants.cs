@@ -9,6 +9,7 @@ namespace IxvoMex.Utility
         public const string placeOrder = "Your order has been placed and will be served soon.";
         public const string saveOrder = ". Use this order id to place the order.";
         public const string updateOrder = "Your order has been updated successfully.";
+        public const string MEET_VERB = "meet";
         
         public const string selectedRestaurantIdIntentKey = "selectedRestaurantId";
         public const string selectedRestaurantNameIntentKey = "selectedRestaurantName";

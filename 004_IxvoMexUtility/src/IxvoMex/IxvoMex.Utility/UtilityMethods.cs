@@ -38,12 +38,12 @@ namespace IxvoMex.Utility
             return hex;
         }
 
-        public static string GetStandOutTextHtml(string text)
+        public static string GetStandOutTextHtml(this string text)
         {
             return string.Format("<font color='{0}'>{1}</font>", Constants.StandoutTextColor, text);
         }
 
-        public static string GetFormattedAmount(double amount)
+        public static string GetFormattedAmount(this double amount)
         {
             var cultureInfo = CultureInfo.CreateSpecificCulture("hi-IN");
             return amount.ToString("C", cultureInfo);

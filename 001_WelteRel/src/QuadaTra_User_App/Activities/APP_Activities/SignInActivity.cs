@@ -10,7 +10,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.DrawerLayout.Widget;
 using WelteRel.Utility;
 using Google.Android.Material.TextField;
-using QuadaTra.Adapters;
 using IxvoMex.Service;
 using IxvoMex.Utility;
 using System;

@@ -7,8 +7,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using WelteRel.Utility;
 using Square.Picasso;
-using QuadaTra.Settings;
-using QuadaTra.Settings.ViewModels;
 using IxvoMex.Service;
 using IxvoMex.Utility;
 using System;
@@ -76,7 +74,7 @@ namespace WelteRel.Activities
             _appAnalytics.TrackClickEvent("SignIn", this.Title);
             Intent intent = new Intent(this, typeof(SignInActivity));
             Finish();
-            intent.PutExtra("fromLogin", _userAction);
+            intent.PutExtra("fromUserAction", _userAction);
             StartActivity(intent);
         }
 

@@ -13,7 +13,6 @@ using Android.Widget;
 
 using AndroidX.AppCompat.Widget;
 using WelteRel.DialogFragment;
-using WelteRel.fragment;
 using WelteRel.Utility;
 using AlertDialog = Android.App.AlertDialog;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

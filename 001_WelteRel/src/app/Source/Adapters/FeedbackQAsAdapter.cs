@@ -1,7 +1,7 @@
 using AndroidX.RecyclerView.Widget;
 using WelteRel.ViewHolder;
 using IxvoMex.Model;
-using IxvoMex.Model.Enums;
+using static IxvoMex.Model.Enums;
 using IxvoMex.Model.Interfaces;
 using IxvoMex.Utility;
 using System;

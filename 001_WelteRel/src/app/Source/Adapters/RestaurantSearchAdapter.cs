@@ -10,7 +10,6 @@ using AndroidX.AppCompat.App;
 using Android.Content;
 using Android.Gms.Maps.Model;
 using Android.Util;
-using System.Web.Services.Description;
 using IxvoMex.Model.Interfaces;
 using WelteRel.DialogFragment;
 using Square.Picasso;

@@ -107,7 +107,7 @@ namespace WelteRel.Activities
             Finish();
         }
 
-        protected void CheckRequiredData(bool restaurantId, bool orderId, bool userId)
+        protected void CheckRequiredData(bool restaurantId = true, bool orderId = false, bool userId = false)
         {
             if (restaurantId)
             {

@@ -40,7 +40,7 @@ namespace WelteRel.Adapters
         private readonly string _userName;
         private readonly IHttpClient _httpClient;
 
-        public MenuAdapter(IAppAnalytics appAnalytics, IHttpClient httpClient, int userId, string userName, InHouseOrderingSettings inHouseOrderingSettings, bool showCategoryName, bool showRelatedItem, bool showDetailICon, int source, View parentView, View suggestionViewLayout = null)
+        public MenuAdapter(IAppAnalytics appAnalytics, IHttpClient httpClient, int userId, string userName, InHouseOrderingSettings inHouseOrderingSettings, bool showCategoryName, bool showRelatedItem, bool showDetailICon = false, int source = 0, View parentView = null, View suggestionViewLayout = null)
         {
             _inHouseOrderingSettings = inHouseOrderingSettings;
             _showCategoryName = showCategoryName;

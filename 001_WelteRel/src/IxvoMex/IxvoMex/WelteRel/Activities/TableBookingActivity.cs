@@ -411,8 +411,8 @@ namespace WelteRel.Activities
                 else if (isMobileAutoVerified)
                 {
                     _appAnalytics.TrackClickEvent("BookTable_With_Mobile_AutoApproved", null, null);
-                    builder.SetTitle(IxvoMex.Resource.String.verifyphone_heading);
-                    builder.SetMessage(IxvoMex.Resource.String.verifyphone_description);
+                    builder.SetTitle(Resource.String.verifyphone_heading);
+                    builder.SetMessage(Resource.String.verifyphone_description);
                     builder.SetCancelable(false);
                     builder.SetPositiveButton("Continue", (sender, e) =>
                     {

@@ -1,0 +1,7 @@
+namespace IxvoMex.Model.Interfaces
+{
+    public interface IOnMenuListFragmentDataChangeListner
+    {
+        void UpdateSortText(string display);
+    }
+}
