@@ -403,7 +403,7 @@ namespace WelteRel.Activities
             try
             {
                 _progressBar.Visibility = ViewStates.Visible;
-                var categoryListTask = menuService.GetCategories((int)DataHolder.GetInstance.MenuSortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
+                var categoryListTask = menuService.GetCategories((int)DataHolder.GetInstance.MenuCategorySortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
                 var autoCompleteListTask = menuService.GetMenuAutoComplete(Connectivity.IsConnectedFast(this));
                 var inHouseOrderingSettingsTask = restaurantService.GetInHouseOrderingSetting();
                 await Task.WhenAll(categoryListTask, inHouseOrderingSettingsTask, autoCompleteListTask).ConfigureAwait(true);
