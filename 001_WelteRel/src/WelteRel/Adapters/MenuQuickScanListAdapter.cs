@@ -13,11 +13,8 @@ using IxvoMex.Model;
 using WelteRel.ViewHolder;
 using System;
 using IxvoMex.Utility;
-using IxvoMex.Utility.OrderSheet;
-using IxvoMex.Service.CartService;
 using AndroidX.Fragment.App;
 using WelteRel.DialogFragment;
-using IxvoMex.Model.API.Request;
 using System.Threading;
 using System.Threading.Tasks;
 using static Android.Widget.AdapterView;
@@ -117,7 +114,7 @@ namespace WelteRel.Adapters
                 vh.Quantity.Visibility = ViewStates.Gone;
             }
 
-            var menuItem = AndroidBasedMethods.SearchMenuItem(DataHolder.GetInstance.GetSelectedRestauratId(Context), DataHolder.GetInstance.GetCurrentRunningOrderId(Context), item.Id);
+            var menuItem = AndroidBasedMethods.GetAllMenuItemsFromFile(DataHolder.GetInstance.GetSelectedRestauratId(Context), DataHolder.GetInstance.GetCurrentRunningOrderId(Context)).Where(x => x.Id == item.Id);
             if (menuItem != null)
             {
                 item.Quantity = menuItem.Sum(x => x.Quantity);
