@@ -1,6 +1,8 @@
 // The stand-in device: launches the app's [Activity(MainLauncher = true)] on the stand-in of Android, acts on the top
 // window as the commands of the README say, runs the UI thread until the app is idle, and prints the screen.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -8,9 +10,15 @@ using Android.App;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
+using Android.Webkit;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using AndroidX.DrawerLayout.Widget;
+using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager.Widget;
+using Google.Android.Material.Navigation;
+using Google.Android.Material.Tabs;
+using Google.Android.Material.TextField;
 
 namespace QuadaTra.Device
 {
@@ -29,15 +37,14 @@ namespace QuadaTra.Device
         // Runs one command and returns what it printed and the screen after it.
         public string Execute(string command)
         {
-            var words = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            string note = null;
+            string note;
             try
             {
-                note = Act(words);
+                note = Act(command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
             }
             catch (Exception ex)
             {
-                note = "crash: " + ex;
+                note = ex is ArgumentException ? ex.Message : "crash: " + ex;
             }
             if (!Looper.MainLooper.RunUntilIdle(IdleLimit))
             {
@@ -52,8 +59,7 @@ namespace QuadaTra.Device
             var text = new StringBuilder();
             var activity = AppHost.TopActivity;
             text.AppendLine("[" + (activity?.Title ?? "no activity") + "]");
-            var dialog = activity?.TopDialog;
-            if (dialog != null)
+            if (activity?.TopDialog is Dialog dialog)
             {
                 text.AppendLine("dialog \"" + dialog.Title + "\"");
                 Print(dialog.ContentView, text, "  ");
@@ -65,91 +71,194 @@ namespace QuadaTra.Device
                 {
                     text.AppendLine("menu home \"Up\"");
                 }
-                foreach (var item in activity.OptionsMenuItems)
-                {
-                    text.AppendLine("menu " + ResourceTable.Name(item.ItemId) + " \"" + item.Title + "\"");
-                }
+                PrintMenu(activity.OptionsMenu, text);
             }
-            foreach (var line in AppHost.TakeOutput())
-            {
-                text.AppendLine(line);
-            }
+            AppHost.TakeOutput().ForEach(line => text.AppendLine(line));
             return text.ToString().TrimEnd();
         }
 
         private static string Act(string[] w)
         {
             var activity = AppHost.TopActivity;
-            switch (w.Length == 0 ? "" : w[0])
+            var arg = w.Length > 2 ? w[2] : null;
+            switch ((w.Length == 0 ? "" : w[0]) + "/" + w.Length)
             {
-                case "screen":
+                case "screen/1":
                     return null;
-                case "back":
+                case "back/1":
                     AppHost.Back();
                     return null;
-                case "menu" when w.Length == 2:
-                    return activity.SelectMenuItem(ResourceTable.Id("Id", w[1])) ? null : "menu " + w[1] + " did nothing";
-                case "tap" when w.Length == 2:
+                case "menu/2":
+                    var id = ResourceTable.Id("Id", w[1]);
+                    var done = activity.OptionsMenu?.FindItem(id) != null || id == Android.Resource.Id.Home
+                        ? activity.SelectMenuItem(id)
+                        : Visible(Root()).OfType<NavigationView>().Any(n => n.SelectItem(id));
+                    return done ? null : "menu " + w[1] + " did nothing";
+                case "tap/2":
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
-                case "type" when w.Length == 3:
-                    ((TextView)Find(w[1])).Text = w[2];
+                case "tap/3":
+                    return TapItem(Find(w[1]), int.Parse(w[2].Split(' ')[0]), w[2].Split(' ').ElementAtOrDefault(1));
+                case "type/3":
+                    var field = Find(w[1]);
+                    field.RequestFocus();
+                    if (field is DatePicker date)
+                    {
+                        date.Date = DateTime.ParseExact(arg, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    }
+                    else if (field is TimePicker time)
+                    {
+                        time.Time = TimeSpan.ParseExact(arg, @"hh\:mm", CultureInfo.InvariantCulture);
+                    }
+                    else
+                    {
+                        ((TextView)field).Text = arg;
+                    }
                     return null;
-                case "check" when w.Length == 2:
+                case "check/2":
                     ((CompoundButton)Find(w[1])).PerformClick();
                     return null;
-                case "rate" when w.Length == 3:
-                    ((RatingBar)Find(w[1])).Rate(float.Parse(w[2]));
+                case "rate/3":
+                    ((RatingBar)Find(w[1])).Rate(float.Parse(arg, CultureInfo.InvariantCulture));
                     return null;
-                case "page" when w.Length == 3:
-                    return ((ViewPager)Find(w[1])).Swipe(int.Parse(w[2])) ? null : "page " + w[2] + " refused";
-                case "select":
-                case "location":
-                case "web":
-                    return w[0] + ": not supported yet";
+                case "select/3":
+                    ((Spinner)Find(w[1])).SetSelection(int.Parse(arg));
+                    return null;
+                case "page/3":
+                    var pager = Find(w[1]);
+                    return (pager is TabLayout tabs ? tabs.SelectTab(int.Parse(arg)) : ((ViewPager)pager).Swipe(int.Parse(arg))) ? null : "page " + arg + " refused";
+                case "location/3":
+                    AppHost.Grant(Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessCoarseLocation);
+                    Android.Locations.LocationManager.SetFix(double.Parse(w[1], CultureInfo.InvariantCulture), double.Parse(arg, CultureInfo.InvariantCulture));
+                    return null;
+                case "web/2":
+                    (Visible(Root()).OfType<WebView>().FirstOrDefault() ?? throw new ArgumentException("no web page on the screen")).Navigate(w[1]);
+                    return null;
                 default:
                     return "unknown command: " + string.Join(" ", w);
             }
         }
 
-        // The visible view of the top window with that id name (or number).
-        private static View Find(string id)
+        private static string TapItem(View list, int n, string id)
+        {
+            if (list is AutoCompleteTextView field && id == null)
+            {
+                field.PerformCompletion(n);
+                return null;
+            }
+            var group = (ViewGroup)list;
+            if (n < 0 || n >= group.ChildCount)
+            {
+                return "no item " + n;
+            }
+            if (id != null)
+            {
+                return Find(id, group.GetChildAt(n)).PerformClick() ? null : "tap did nothing";
+            }
+            return (list is AdapterView adapterView ? adapterView.PerformItemClick(n) : group.GetChildAt(n).PerformClick()) ? null : "tap did nothing";
+        }
+
+        private static View Root()
         {
             var activity = AppHost.TopActivity;
-            var root = activity?.TopDialog?.ContentView ?? activity?.ContentView;
-            return Visible(root).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
+            return activity?.TopDialog?.ContentView ?? activity?.ContentView;
+        }
+
+        // The visible view with that id name (or number) in the top window, or under root.
+        private static View Find(string id, View root = null)
+        {
+            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
                 ?? throw new ArgumentException("no view " + id + " on the screen");
         }
 
-        private static System.Collections.Generic.IEnumerable<View> Visible(View view)
+        private static IEnumerable<View> Visible(View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible)
             {
-                yield break;
+                return Enumerable.Empty<View>();
             }
-            yield return view;
-            var children = view is ViewPager pager ? new[] { pager.CurrentPage } : view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt) : Enumerable.Empty<View>();
-            foreach (var child in children.SelectMany(Visible))
+            return new[] { view }.Concat(Children(view).SelectMany(Visible));
+        }
+
+        // The children the screen shows: a pager's current page; a closed drawer's content but not its menu.
+        private static IEnumerable<View> Children(View view)
+        {
+            if (view is ViewPager pager)
             {
-                yield return child;
+                return new[] { pager.CurrentPage };
             }
+            var group = view as ViewGroup;
+            var children = Enumerable.Range(0, group?.ChildCount ?? 0).Select(i => group.GetChildAt(i));
+            return view is DrawerLayout drawer && !drawer.IsOpen ? children.Where(c => !(c is NavigationView)) : children;
         }
 
         private static void Print(View view, StringBuilder text, string indent)
         {
-            foreach (var v in Visible(view).Where(v => v.Id != 0))
+            if (view == null || view.Visibility != ViewStates.Visible)
             {
-                text.Append(indent + (ResourceTable.Name(v.Id) ?? v.Id.ToString()) + " " + v.GetType().Name);
-                if (v is TextView t)
+                return;
+            }
+            if (view.Id != 0)
+            {
+                text.AppendLine(indent + (ResourceTable.Name(view.Id) ?? view.Id.ToString()) + " " + view.GetType().Name + Describe(view));
+            }
+            if (view is AutoCompleteTextView field)
+            {
+                Items(field.DropDownItems, text, indent);
+            }
+            else if (view is RecyclerView || view is AdapterView)
+            {
+                Items(Children(view).ToList(), text, indent);
+            }
+            else
+            {
+                foreach (var child in Children(view))
                 {
-                    text.Append(" \"" + t.Text + "\"");
-                    text.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
-                    text.Append(t.Error != null ? " error=\"" + t.Error + "\"" : "");
+                    Print(child, text, indent);
                 }
-                text.Append(v is CompoundButton c ? (c.Checked ? " checked" : " unchecked") : "");
-                text.Append(v is RatingBar r ? " rating=" + r.Rating : "");
-                text.Append(v is ImageView i && i.Image != null ? " " + i.Image : "");
-                text.Append(v is ViewPager p && p.Adapter != null ? " page " + p.CurrentItem + " of " + p.Adapter.Count : "");
-                text.AppendLine(v.Enabled ? "" : " disabled");
+            }
+            if (view is NavigationView navigation)
+            {
+                PrintMenu(navigation.Menu, text);
+            }
+        }
+
+        private static void Items(List<View> items, StringBuilder text, string indent)
+        {
+            for (var i = 0; i < items.Count; i++)
+            {
+                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == 0 ? " \"" + t.Text + "\"" : ""));
+                Print(items[i], text, indent + "    ");
+            }
+        }
+
+        private static string Describe(View v)
+        {
+            var d = new StringBuilder();
+            if (v is TextView t)
+            {
+                d.Append(" \"" + t.Text + "\"");
+                d.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
+            }
+            var error = (v as TextView)?.Error ?? (v as TextInputLayout)?.Error;
+            d.Append(error != null ? " error=\"" + error + "\"" : "");
+            d.Append(v is CompoundButton c ? (c.Checked ? " checked" : " unchecked") : "");
+            d.Append(v is RatingBar r ? " rating=" + r.Rating.ToString(CultureInfo.InvariantCulture) : "");
+            d.Append(v is ImageView i && i.Image != null ? " " + i.Image : "");
+            d.Append(v is Spinner s ? " \"" + s.SelectedItem + "\"" : "");
+            d.Append(v is ViewPager p && p.Adapter != null ? " page " + p.CurrentItem + " of " + p.Adapter.Count : "");
+            d.Append(v is TabLayout tabs ? " tabs \"" + string.Join("\", \"", tabs.Titles) + "\"" : "");
+            d.Append(v is WebView web ? " " + web.Url : "");
+            d.Append(v is DatePicker date ? " " + date.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : "");
+            d.Append(v is TimePicker time ? " " + time.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture) : "");
+            d.Append(v.Enabled ? "" : " disabled");
+            return d.ToString();
+        }
+
+        private static void PrintMenu(IMenu menu, StringBuilder text)
+        {
+            foreach (var item in (menu as Menu)?.VisibleItems ?? Enumerable.Empty<IMenuItem>())
+            {
+                text.AppendLine("menu " + ResourceTable.Name(item.ItemId) + " \"" + item.Title + "\"");
             }
         }
     }

@@ -11,6 +11,10 @@ namespace Android
             public const int Button2 = 0x0102001a;
             public const int Button3 = 0x0102001b;
             public const int Message = 0x0102000b;
+
+            // The stand-in's pickers in date and time dialogs, which the device types into.
+            internal const int DatePicker = 0x0102ff01;
+            internal const int TimePicker = 0x0102ff02;
         }
 
         public sealed class Layout

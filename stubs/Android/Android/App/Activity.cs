@@ -33,9 +33,6 @@ namespace Android.App
         // The options menu as OnCreateOptionsMenu built it.
         public IMenu OptionsMenu { get; private set; }
 
-        // The visible items of the options menu, for the device's screen.
-        public IEnumerable<IMenuItem> OptionsMenuItems => ((Menu)OptionsMenu)?.Items.Where(i => i.IsVisible) ?? Enumerable.Empty<IMenuItem>();
-
         // The dialog on top of this activity, or null.
         public Dialog TopDialog => Dialogs.LastOrDefault();
 
@@ -44,6 +41,8 @@ namespace Android.App
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
 
         public Window Window { get; } = new Window();
+
+        public FragmentManager FragmentManager { get; } = new FragmentManager();
 
         internal bool NoHistory => Attribute?.NoHistory == true;
 
@@ -74,6 +73,10 @@ namespace Android.App
             Finish();
         }
 
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+        }
+
         public virtual bool OnCreateOptionsMenu(IMenu menu)
         {
             return true;
@@ -94,6 +97,11 @@ namespace Android.App
             return ContentView?.FindViewById<T>(id) ?? Dialogs.Select(d => d.FindViewById<T>(id)).LastOrDefault(v => v != null);
         }
 
+        public View FindViewById(int id)
+        {
+            return FindViewById<View>(id);
+        }
+
         public void RunOnUiThread(Action action)
         {
             if (Looper.MainLooper.IsCurrentThread)
@@ -112,6 +120,11 @@ namespace Android.App
             AppHost.Finish(this);
         }
 
+        public void FinishAfterTransition()
+        {
+            Finish();
+        }
+
         public void InvalidateOptionsMenu()
         {
             OptionsMenu = new Menu();
@@ -121,7 +134,7 @@ namespace Android.App
         // The device's "menu ID": the options-menu item of that id hears OnOptionsItemSelected.
         public bool SelectMenuItem(int id)
         {
-            var item = OptionsMenu?.FindItem(id);
+            var item = id == Android.Resource.Id.Home ? new Menu.Item { ItemId = id, IsVisible = true } : OptionsMenu?.FindItem(id);
             return item != null && item.IsVisible && OnOptionsItemSelected(item);
         }
 

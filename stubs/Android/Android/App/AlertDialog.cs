@@ -19,6 +19,10 @@ namespace Android.App
             public Builder(Context context) : base(context, new AlertDialog(context))
             {
             }
+
+            internal Builder(Context context, AlertDialog dialog) : base(context, dialog)
+            {
+            }
         }
     }
 

@@ -13,6 +13,8 @@ namespace Android.App
     {
         private static readonly List<Activity> _stack = new List<Activity>();
         private static readonly List<string> _output = new List<string>();
+        private static readonly HashSet<string> _granted = new HashSet<string>();
+        private static Action _pendingPermissionRequest;
 
         public static string DataDir { get; private set; }
 
@@ -30,6 +32,9 @@ namespace Android.App
             _stack.Clear();
             _output.Clear();
             ExternalIntents.Clear();
+            _granted.Clear();
+            _pendingPermissionRequest = null;
+            Android.Locations.LocationManager.Reset();
             Looper.Prepare();
             Looper.UncaughtException = ex => Print("crash: " + ex);
             Content.Res.ResourceTable.Load(app);
@@ -61,6 +66,34 @@ namespace Android.App
             else
             {
                 top?.OnBackPressed();
+            }
+        }
+
+        public static bool IsGranted(string permission)
+        {
+            return _granted.Contains(permission);
+        }
+
+        // The device's user allows these permissions; a request waiting for them is answered.
+        public static void Grant(params string[] permissions)
+        {
+            _granted.UnionWith(permissions);
+            var pending = _pendingPermissionRequest;
+            _pendingPermissionRequest = null;
+            pending?.Invoke();
+        }
+
+        internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
+        {
+            _pendingPermissionRequest = () => Looper.MainLooper.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions,
+                permissions.Select(p => IsGranted(p) ? Content.PM.Permission.Granted : Content.PM.Permission.Denied).ToArray()));
+            if (permissions.All(IsGranted))
+            {
+                Grant();
+            }
+            else
+            {
+                Print("permission asked: " + string.Join(", ", permissions));
             }
         }
 

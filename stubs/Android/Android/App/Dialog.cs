@@ -86,6 +86,11 @@ namespace Android.App
         }
     }
 
+    public enum DialogFragmentStyle
+    {
+        NoTitle = 1,
+    }
+
     public interface IDialogInterface
     {
         void Dismiss();

@@ -44,18 +44,39 @@ namespace Android.Content
             Android.App.AppHost.StartActivity(intent);
         }
 
+        public void StartActivity(Intent intent, Android.OS.Bundle options)
+        {
+            StartActivity(intent);
+        }
+
         public void StartActivity(Type type)
         {
             StartActivity(new Intent(this, type));
         }
 
-        public virtual Java.Lang.Object GetSystemService(string name)
+        public Java.Lang.Object GetSystemService(string name)
         {
-            return null;
+            switch (name)
+            {
+                case ConnectivityService:
+                    return new Android.Net.ConnectivityManager();
+                case InputMethodService:
+                    return new Android.Views.InputMethods.InputMethodManager();
+                case LocationService:
+                    return new Android.Locations.LocationManager();
+                case NotificationService:
+                    return new Android.App.NotificationManager();
+                default:
+                    return null;
+            }
         }
     }
 
     public class ContextWrapper : Context
+    {
+    }
+
+    public class ActivityNotFoundException : System.Exception
     {
     }
 

@@ -26,13 +26,15 @@ namespace Android.Views
         IMenuItem SetTitle(string title);
 
         IMenuItem SetVisible(bool visible);
+
+        IMenuItem SetChecked(bool isChecked);
     }
 
     public class MenuInflater : Java.Lang.Object
     {
         private readonly Context _context;
 
-        internal MenuInflater(Context context)
+        public MenuInflater(Context context)
         {
             _context = context;
         }
@@ -56,9 +58,12 @@ namespace Android.Views
         }
     }
 
-    internal sealed class Menu : Java.Lang.Object, IMenu
+    // The stand-in's menu: the items in the order they were inflated.
+    public sealed class Menu : Java.Lang.Object, IMenu
     {
-        public readonly List<Item> Items = new List<Item>();
+        internal readonly List<Item> Items = new List<Item>();
+
+        public IEnumerable<IMenuItem> VisibleItems => Items.Where(i => i.IsVisible);
 
         public IMenuItem FindItem(int id)
         {
@@ -84,6 +89,11 @@ namespace Android.Views
             public IMenuItem SetVisible(bool visible)
             {
                 IsVisible = visible;
+                return this;
+            }
+
+            public IMenuItem SetChecked(bool isChecked)
+            {
                 return this;
             }
         }

@@ -38,7 +38,26 @@ namespace Android.Views
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
+        public bool Focusable { get; set; } = true;
+
+        public bool FocusableInTouchMode { get; set; } = true;
+
         public event EventHandler Click;
+
+        public bool RequestFocus()
+        {
+            OnFocusChanged(true, FocusSearchDirection.Down, null);
+            return true;
+        }
+
+        public void ClearFocus()
+        {
+            OnFocusChanged(false, FocusSearchDirection.Down, null);
+        }
+
+        protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect)
+        {
+        }
 
         public void SetTag(int key, Java.Lang.Object tag)
         {
@@ -48,6 +67,19 @@ namespace Android.Views
         public Java.Lang.Object GetTag(int key)
         {
             return _keyedTags != null && _keyedTags.TryGetValue(key, out var tag) ? tag : null;
+        }
+
+        // What the view's background is: a colour or "@drawable/name".
+        public string Background { get; private set; }
+
+        public void SetBackgroundColor(Android.Graphics.Color color)
+        {
+            Background = "#" + color.Argb.ToString("x8");
+        }
+
+        public void SetBackgroundResource(int resid)
+        {
+            Background = "@drawable/" + Android.Content.Res.ResourceTable.Name(resid);
         }
 
         public T FindViewById<T>(int id) where T : View
@@ -77,6 +109,11 @@ namespace Android.Views
         Visible = 0,
         Invisible = 4,
         Gone = 8,
+    }
+
+    public enum FocusSearchDirection
+    {
+        Down = 130,
     }
 
     public interface IViewParent

@@ -85,8 +85,20 @@ namespace Android.Views
             {
             }
 
+            public int LeftMargin { get; set; }
+
+            public int TopMargin { get; set; }
+
+            public int RightMargin { get; set; }
+
+            public int BottomMargin { get; set; }
+
             public void SetMargins(int left, int top, int right, int bottom)
             {
+                LeftMargin = left;
+                TopMargin = top;
+                RightMargin = right;
+                BottomMargin = bottom;
             }
         }
     }

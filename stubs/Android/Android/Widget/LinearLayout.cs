@@ -24,9 +24,7 @@ namespace Android.Widget
             {
             }
 
-            public LayoutParams(int width, int height, float weight) : base(width, height)
-            {
-            }
+            public float Weight { get; set; }
         }
     }
 

@@ -34,6 +34,7 @@ namespace Android.Widget
             {
                 _text = value;
                 TextChanged?.Invoke(this, new TextChangedEventArgs(Text));
+                OnTextSet();
             }
         }
 
@@ -53,6 +54,8 @@ namespace Android.Widget
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
+        public event EventHandler<EditorActionEventArgs> EditorAction;
+
         // A tap on a link, when links are enabled, runs the link's span.
         public override bool PerformClick()
         {
@@ -64,6 +67,15 @@ namespace Android.Widget
                 }
             }
             return base.PerformClick();
+        }
+
+        public int Length()
+        {
+            return Text.Length;
+        }
+
+        internal virtual void OnTextSet()
+        {
         }
 
         public void Append(string text)
@@ -90,6 +102,10 @@ namespace Android.Widget
         }
 
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom)
+        {
+        }
+
+        public class EditorActionEventArgs : EventArgs
         {
         }
     }

@@ -18,6 +18,11 @@ namespace Android.Widget
             return new Toast(text);
         }
 
+        public static Toast MakeText(Context context, int resId, ToastLength duration)
+        {
+            return new Toast(context.GetString(resId));
+        }
+
         public void SetGravity(GravityFlags gravity, int xOffset, int yOffset)
         {
         }

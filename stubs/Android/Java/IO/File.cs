@@ -15,5 +15,8 @@ namespace Java.IO
 
     public class IOException : System.IO.IOException
     {
+        public IOException(string message) : base(message)
+        {
+        }
     }
 }

@@ -9,6 +9,22 @@ namespace Java.Lang
         {
         }
 
+        // A .NET value as a platform object (what Xamarin's JavaObject wrapping does).
+        internal static Object Box(object value)
+        {
+            return value as Object ?? (value is string s ? new String(s) : value == null ? null : new Boxed(value));
+        }
+
+        public static implicit operator Object(Object[] value)
+        {
+            return new Boxed(value);
+        }
+
+        public static explicit operator Object[](Object value)
+        {
+            return (Object[])((Boxed)value).Value;
+        }
+
         public static implicit operator Object(string value)
         {
             return value == null ? null : new String(value);

@@ -3,6 +3,7 @@ namespace Java.Lang
 {
     public interface ICharSequence
     {
+        int Length();
     }
 
     public class String : Object, ICharSequence
@@ -12,6 +13,11 @@ namespace Java.Lang
         public String(string value)
         {
             _value = value;
+        }
+
+        public int Length()
+        {
+            return _value.Length;
         }
 
         public override string ToString()

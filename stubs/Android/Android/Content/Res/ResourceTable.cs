@@ -36,7 +36,7 @@ namespace Android.Content.Res
             {
                 foreach (var kind in type.GetNestedTypes())
                 {
-                    foreach (var field in kind.GetFields().Where(f => f.IsLiteral))
+                    foreach (var field in kind.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.IsLiteral))
                     {
                         var name = type == resource ? field.Name : char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
                         _ids[(int)field.GetRawConstantValue()] = (kind.Name, name);

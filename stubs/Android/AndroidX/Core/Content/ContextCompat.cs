@@ -12,6 +12,11 @@ namespace AndroidX.Core.Content
             return new Drawable("@drawable/" + ResourceTable.Name(id));
         }
 
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
+        {
+            return Android.App.AppHost.IsGranted(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
+        }
+
         public static ColorStateList GetColorStateList(Context context, int id)
         {
             return new ColorStateList(Android.Graphics.Color.ParseColor(ResourceTable.Value("color", id).Value));

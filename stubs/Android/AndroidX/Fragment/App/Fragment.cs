@@ -11,11 +11,18 @@ namespace AndroidX.Fragment.App
 
         public FragmentActivity Activity { get; private set; }
 
+        public Android.Content.Context Context => Activity;
+
         public View View { get; private set; }
 
         public bool RetainInstance { get; set; }
 
         internal string Tag { get; set; }
+
+        public void StartActivity(Android.Content.Intent intent)
+        {
+            Activity.StartActivity(intent);
+        }
 
         public virtual void OnCreate(Bundle savedInstanceState)
         {

@@ -1,0 +1,20 @@
+// Stands in for Android.Views.InputMethods.InputMethodManager: the soft keyboard, which the device does not show.
+namespace Android.Views.InputMethods
+{
+    public class InputMethodManager : Java.Lang.Object
+    {
+        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
+        {
+        }
+    }
+
+    public enum ShowFlags
+    {
+        Forced = 2,
+    }
+
+    public enum HideSoftInputFlags
+    {
+        None = 0,
+    }
+}

@@ -1,0 +1,18 @@
+// Stands in for Google.Android.Material.TextField.TextInputLayout: a field's frame that keeps the error shown under it.
+using Android.Content;
+using Android.Util;
+using Android.Widget;
+
+namespace Google.Android.Material.TextField
+{
+    public class TextInputLayout : LinearLayout
+    {
+        public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public string Error { get; set; }
+
+        public bool ErrorEnabled { get; set; }
+    }
+}
