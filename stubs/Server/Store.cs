@@ -62,6 +62,8 @@ namespace QuadaTra.Server
             MapMenu(app);
             MapOrders(app);
             MapBills(app);
+            MapBookings(app);
+            MapFeedback(app);
         }
 
         static GenericJSONResponse<T> Ok<T>(T result, string message = null) => new() { S = "Success", Result = result, SuccessMessage = message };
