@@ -13,11 +13,7 @@ namespace QuadaTra.Server
                 s.UserOrder(userId, orderId) is StoredOrder o ? Ok(s.Bill(o)) : Fail<FinalBill>(NoOrder));
             app.MapPost("/api/User/{userId:int}/Order/paybycard/{orderId:int}", (int userId, int orderId, Store s) => Done(s.BillRequest(userId, orderId, "card")));
             app.MapPost("/api/User/{userId:int}/Order/paybycash/{orderId:int}", (int userId, int orderId, Store s) => Done(s.BillRequest(userId, orderId, "cash")));
-            app.MapPost("/api/Orders/UpdatePaymentStatus/{orderId:int}", async (int orderId, HttpRequest r, Store s) =>
-            {
-                var error = s.StartPayment(orderId, await Body<PaymentStart>(r));
-                return Done(error);
-            });
+            app.MapPost("/api/Orders/UpdatePaymentStatus/{orderId:int}", async (int orderId, HttpRequest r, Store s) => Done(s.StartPayment(orderId, await Body<PaymentStart>(r))));
             app.MapPost("/api/Orders/UpdatePaymentStatusV2/{orderId:int}", async (int orderId, HttpRequest r, Store s) =>
             {
                 var error = s.StartPayment(orderId, await Body<PaymentStart>(r));
@@ -182,7 +178,6 @@ namespace QuadaTra.Server
 
         class PaymentStart
         {
-            public double OnScreenPayment { get; set; }
             public Dictionary<string, string> PayloadExtra { get; set; }
         }
     }
