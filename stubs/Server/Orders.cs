@@ -149,7 +149,7 @@ namespace QuadaTra.Server
             var running = Orders.Find(o => o.UserId == userId && IsRunning(o));
             var promo = p == null || string.IsNullOrWhiteSpace(po.PromoCode) ? default : CheckPromo(p, po.PromoCode, false);
             var (lines, error) = p == null ? (null, NoRestaurant) : Price(p, po.OrderItems, 1);
-            int code = ErrorCodes.Other;
+            int code = (int)ErrorCode.Other;
             if (p == null || user == null)
             {
                 error = p == null ? NoRestaurant : "Sign in to place an order.";
@@ -164,13 +164,13 @@ namespace QuadaTra.Server
             }
             else if (running != null)
             {
-                code = running.RestaurantId == restaurantId ? ErrorCodes.OrderAlreadyPlaced : ErrorCodes.Other;
+                code = running.RestaurantId == restaurantId ? (int)ErrorCode.OrderAlreadyPlaced : (int)ErrorCode.Other;
                 error = running.RestaurantId == restaurantId ? $"Your order #{running.Id} is already running here. Add items to it instead."
                     : $"You have a running order at {running.RestaurantName}. Settle its bill before ordering here.";
             }
             else if (Orders.Any(o => o.RestaurantId == restaurantId && IsRunning(o) && o.TableNumber == table))
             {
-                code = ErrorCodes.TableNotFree;
+                code = (int)ErrorCode.TableNotFree;
                 error = $"Table {table} has a running order of another guest. Check the table number or ask the steward.";
             }
             else if (promo.Validity?.IsApplied == false)
@@ -225,12 +225,12 @@ namespace QuadaTra.Server
             var o = UserOrder(userId, orderId);
             if (o == null || o.RestaurantId != restaurantId || !IsRunning(o))
             {
-                return Fail<PlaceOrderResult>($"Order #{orderId} is not running any more. Place a new order.", ErrorCodes.Other);
+                return Fail<PlaceOrderResult>($"Order #{orderId} is not running any more. Place a new order.", (int)ErrorCode.Other);
             }
             var (lines, error) = Price(Find(restaurantId), update.OrderItems, o.OrderItems.Count + 1);
             if (error != null)
             {
-                return Fail<PlaceOrderResult>(error, ErrorCodes.Other);
+                return Fail<PlaceOrderResult>(error, (int)ErrorCode.Other);
             }
             AddLines(o, lines);
             o.Comment = update.Comment ?? o.Comment;

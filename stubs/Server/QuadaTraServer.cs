@@ -111,12 +111,6 @@ namespace QuadaTra.Server
         }
     }
 
-    // Server error codes (GenericJSONResponse.ErrorCode): the numbers of the app's IxvoMex.Model.ErrorCode, kept here until it lands.
-    public static class ErrorCodes
-    {
-        public const int DuplicateRequest = 1, TableNotFree = 2, OrderAlreadyPlaced = 3, Other = 4, PhoneNumberAlreadyExist = 5;
-    }
-
     public static class Program
     {
         public static void Main(string[] args) => QuadaTraServer.Create(args).Run();

@@ -89,7 +89,7 @@ namespace QuadaTra.Server
             var key = request.Path + "|" + id;
             if (_requests.TryGetValue(key, out var first))
             {
-                return duplicateMessage == null ? (GenericJSONResponse<T>)first : Fail<T>(duplicateMessage, ErrorCodes.DuplicateRequest);
+                return duplicateMessage == null ? (GenericJSONResponse<T>)first : Fail<T>(duplicateMessage, (int)ErrorCode.DuplicateRequest);
             }
             var result = work();
             if (result.IsSuccess)

@@ -83,7 +83,7 @@ namespace QuadaTra.Server
             }
             if (ByMobile(mobile) != null)
             {
-                return Fail<User>("This mobile number is already registered. Please sign in.", ErrorCodes.PhoneNumberAlreadyExist);
+                return Fail<User>("This mobile number is already registered. Please sign in.", (int)ErrorCode.PhoneNumberAlreadyExist);
             }
             var u = new User
             {
