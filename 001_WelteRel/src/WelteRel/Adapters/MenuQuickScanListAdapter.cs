@@ -121,7 +121,7 @@ namespace WelteRel.Adapters
             }
 
             vh.Name.Text = item.Name;
-            vh.Price.PaintFlags = PaintFlags.Antialias;
+            vh.Price.PaintFlags = PaintFlags.AntiAlias;
             vh.OfferPrice.Text = string.Empty;
             vh.OfferPrice.Visibility = ViewStates.Gone;
 
@@ -131,7 +131,7 @@ namespace WelteRel.Adapters
                 if (item.Offer != null && item.Offer.Price < item.Price)
                 {
                     vh.OfferPrice.Visibility = ViewStates.Visible;
-                    vh.Price.PaintFlags = PaintFlags.Antialias | PaintFlags.StrikeThruText;
+                    vh.Price.PaintFlags = PaintFlags.AntiAlias | PaintFlags.StrikeThruText;
                     vh.OfferPrice.Text = string.Format(" {0}*", item.Offer.Price);
                 }
             }

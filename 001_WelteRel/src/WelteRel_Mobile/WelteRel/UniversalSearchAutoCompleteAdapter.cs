@@ -53,9 +53,9 @@ namespace WelteRel
                     //Search Type
                     var type = text.Substring(startIndex + 1, endIndex);
                     //Search Text
-                    var displayText = text.Substring(0, startIndex);
+                    var savedText = text.Substring(0, startIndex);
 
-                    _savedSearch.Add(new UniversalSearchItem(displayText, type, true));
+                    _savedSearch.Add(new UniversalSearchItem(savedText, type, true));
                 }
             }
         }

@@ -11,6 +11,7 @@ using IxvoMex.Model.Interfaces;
 using AndroidX.AppCompat.Widget;
 using WelteRel.Adapters;
 using WelteRel.Utility;
+using WelteRel;
 
 namespace IxvoMex.DialogFragment
 {

@@ -1,4 +1,5 @@
 using System;
+using WelteRel;
 using AndroidX.RecyclerView.Widget;
 using Android.Widget;
 using Android.Views;

@@ -176,7 +176,7 @@ namespace WelteRel.Adapters
                     if (item.Offer.Price < item.Price)
                     {
                         viewHolder.OfferPrice.Visibility = ViewStates.Visible;
-                        viewHolder.Price.PaintFlags = PaintFlags.StrikeThruTextFlag | PaintFlags.AntiAlias;
+                        viewHolder.Price.PaintFlags = PaintFlags.StrikeThruText | PaintFlags.AntiAlias;
                         viewHolder.OfferPrice.Text = string.Format("{0}{1}*", "₹", item.Offer.Price);
                     }
 
