@@ -38,6 +38,7 @@ namespace QuadaTra.Device
         public string Execute(string command)
         {
             string note;
+            Looper.MainLooper.RunUntilIdle(TimeSpan.Zero);
             try
             {
                 note = Act(command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));

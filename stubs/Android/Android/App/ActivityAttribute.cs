@@ -3,7 +3,7 @@ using System;
 
 namespace Android.App
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }

@@ -48,6 +48,18 @@ namespace Android.OS
         // limit passed first.
         public bool RunUntilIdle(TimeSpan limit)
         {
+            return Run(limit, true);
+        }
+
+        // Runs callbacks as they come for the whole time (for work the looper cannot see coming, such as the ticks of
+        // a System.Timers.Timer that post to the UI thread).
+        public void RunFor(TimeSpan time)
+        {
+            Run(time, false);
+        }
+
+        private bool Run(TimeSpan limit, bool stopWhenIdle)
+        {
             Enter();
             var deadline = DateTime.UtcNow + limit;
             while (true)
@@ -61,13 +73,13 @@ namespace Android.OS
                         next = _queue[0].Run;
                         _queue.RemoveAt(0);
                     }
-                    else if (_pending == 0 && (_queue.Count == 0 || _queue[0].Due > deadline))
+                    else if (stopWhenIdle && _pending == 0 && (_queue.Count == 0 || _queue[0].Due > deadline))
                     {
                         return true;
                     }
                     else if (now >= deadline)
                     {
-                        return false;
+                        return !stopWhenIdle;
                     }
                     else
                     {
@@ -76,11 +88,11 @@ namespace Android.OS
                         continue;
                     }
                 }
-                Run(next);
+                Dispatch(next);
             }
         }
 
-        internal static void Run(Action action)
+        private static void Dispatch(Action action)
         {
             try
             {
