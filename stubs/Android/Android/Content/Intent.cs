@@ -9,7 +9,6 @@ namespace Android.Content
     {
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionMain = "android.intent.action.MAIN";
 
         private readonly Bundle _extras = new Bundle();
 

@@ -9,7 +9,6 @@ namespace Android.Content.PM
             var ns = Res.ResourceTable.AndroidNs;
             return new PackageInfo
             {
-                PackageName = packageName,
                 VersionCode = (int)manifest.Attribute(ns + "versionCode"),
                 VersionName = (string)manifest.Attribute(ns + "versionName"),
             };
@@ -18,8 +17,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
-
         public int VersionCode { get; set; }
 
         public string VersionName { get; set; }
