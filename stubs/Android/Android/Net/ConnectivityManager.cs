@@ -1,9 +1,12 @@
-// Stands in for Android.Net.ConnectivityManager and NetworkInfo: the device is on Wi-Fi, connected.
+// Stands in for Android.Net.ConnectivityManager and NetworkInfo: the device is on Wi-Fi, connected unless Online is
+// switched off (the device's network, as a test sets it).
 namespace Android.Net
 {
     public class ConnectivityManager : Java.Lang.Object
     {
-        public NetworkInfo ActiveNetworkInfo { get; } = new NetworkInfo();
+        public static bool Online { get; set; } = true;
+
+        public NetworkInfo ActiveNetworkInfo => Online ? new NetworkInfo() : null;
     }
 
     public class NetworkInfo : Java.Lang.Object
@@ -11,6 +14,8 @@ namespace Android.Net
         public bool IsConnected => true;
 
         public ConnectivityType Type => ConnectivityType.Wifi;
+
+        public string TypeName => "WIFI";
     }
 
     public enum ConnectivityType

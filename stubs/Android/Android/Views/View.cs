@@ -34,6 +34,8 @@ namespace Android.Views
 
         public Java.Lang.Object Tag { get; set; }
 
+        public Android.OS.IBinder WindowToken => null;
+
         public IViewParent Parent { get; internal set; }
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }

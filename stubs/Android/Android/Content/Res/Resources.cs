@@ -8,6 +8,18 @@ namespace Android.Content.Res
             return ResourceTable.Value("string", id).Value;
         }
 
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            try
+            {
+                return ResourceTable.Id(char.ToUpperInvariant(defType[0]) + defType.Substring(1), name);
+            }
+            catch (NotFoundException)
+            {
+                return 0;
+            }
+        }
+
         public class NotFoundException : System.Exception
         {
             public NotFoundException(string name) : base("Resource not found: " + name)

@@ -6,6 +6,11 @@ namespace Android.Views.InputMethods
         public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
         {
         }
+
+        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
+        {
+            return false;
+        }
     }
 
     public enum ShowFlags

@@ -1,0 +1,7 @@
+// Stands in for Android.OS.IBinder: a window token.
+namespace Android.OS
+{
+    public interface IBinder
+    {
+    }
+}
