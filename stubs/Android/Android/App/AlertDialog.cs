@@ -49,6 +49,16 @@ namespace Android.App
             return Add(new TextView(_content.Context) { Id = Android.Resource.Id.Message, Text = message });
         }
 
+        public TBuilder SetTitle(int titleId)
+        {
+            return SetTitle(_content.Context.GetString(titleId));
+        }
+
+        public TBuilder SetMessage(int messageId)
+        {
+            return SetMessage(_content.Context.GetString(messageId));
+        }
+
         public TBuilder SetView(View view)
         {
             return Add(view);
