@@ -80,7 +80,7 @@ namespace QuadaTra.Device
 
         private static string Act(string[] w)
         {
-            var activity = AppHost.TopActivity;
+            var activity = AppHost.TopActivity ?? throw new ArgumentException("the app is not running");
             var arg = w.Length > 2 ? w[2] : null;
             switch ((w.Length == 0 ? "" : w[0]) + "/" + w.Length)
             {
@@ -94,7 +94,7 @@ namespace QuadaTra.Device
                     var done = activity.OptionsMenu?.FindItem(id) != null || id == Android.Resource.Id.Home
                         ? activity.SelectMenuItem(id)
                         : Visible(Root()).OfType<NavigationView>().Any(n => n.SelectItem(id));
-                    return done ? null : "menu " + w[1] + " did nothing";
+                    return done ? null : "no menu item " + w[1];
                 case "tap/2":
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":

@@ -131,11 +131,17 @@ namespace Android.App
             OnCreateOptionsMenu(OptionsMenu);
         }
 
-        // The device's "menu ID": the options-menu item of that id hears OnOptionsItemSelected.
+        // The device's "menu ID": the visible options-menu item of that id (or the Up button) is selected; false if
+        // there is none.
         public bool SelectMenuItem(int id)
         {
             var item = id == Android.Resource.Id.Home ? new Menu.Item { ItemId = id, IsVisible = true } : OptionsMenu?.FindItem(id);
-            return item != null && item.IsVisible && OnOptionsItemSelected(item);
+            if (item == null || !item.IsVisible)
+            {
+                return false;
+            }
+            OnOptionsItemSelected(item);
+            return true;
         }
 
         public void Recreate()

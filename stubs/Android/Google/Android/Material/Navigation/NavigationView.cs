@@ -30,7 +30,7 @@ namespace Google.Android.Material.Navigation
             return header;
         }
 
-        // The device's "menu ID" on a drawer item.
+        // The device's "menu ID" on a drawer item; false if it has no such visible item or nobody listens.
         public bool SelectItem(int id)
         {
             var item = Menu.FindItem(id);
