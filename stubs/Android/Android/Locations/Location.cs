@@ -9,6 +9,15 @@ namespace Android.Locations
         public double Latitude { get; set; }
 
         public double Longitude { get; set; }
+
+        // The great-circle distance in metres, in results[0].
+        public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
+        {
+            double Radians(double degrees) => degrees * Math.PI / 180;
+            var a = Math.Pow(Math.Sin(Radians(endLatitude - startLatitude) / 2), 2)
+                + Math.Cos(Radians(startLatitude)) * Math.Cos(Radians(endLatitude)) * Math.Pow(Math.Sin(Radians(endLongitude - startLongitude) / 2), 2);
+            results[0] = (float)(6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a)));
+        }
     }
 
     public class LocationManager : Java.Lang.Object
