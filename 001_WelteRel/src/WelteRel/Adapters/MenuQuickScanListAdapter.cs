@@ -65,9 +65,9 @@ namespace WelteRel.Adapters
 
             if (_suggestionViewLayout != null)
             {
-                _message = _suggestionViewLayout.FindViewById<TextView>(Resource.Id.message);
-                _no = _suggestionViewLayout.FindViewById<Button>(Resource.Id.no);
-                _yes = _suggestionViewLayout.FindViewById<Button>(Resource.Id.yes);
+                _message = _suggestionViewLayout.FindViewById<TextView>(Resource.Id.suggestedText);
+                _no = _suggestionViewLayout.FindViewById<Button>(Resource.Id.noBtn);
+                _yes = _suggestionViewLayout.FindViewById<Button>(Resource.Id.yesBtn);
             }
         }
 
@@ -244,8 +244,8 @@ namespace WelteRel.Adapters
                             }
                             _suggestionViewLayout.Visibility = ViewStates.Visible;
                             shouldAddItemToCart = false;
-                            _no.SetTag(Resource.Id.no, Items[position].Category.Name + "|" + Items[position].Id);
-                            _yes.SetTag(Resource.Id.yes, Items[position].Category.Name + "|" + Items[position].Id);
+                            _no.SetTag(Resource.Id.noBtn, Items[position].Category.Name + "|" + Items[position].Id);
+                            _yes.SetTag(Resource.Id.yesBtn, Items[position].Category.Name + "|" + Items[position].Id);
 
                             ThreadPool.QueueUserWorkItem(async q =>
                             {
