@@ -1,6 +1,8 @@
 extern alias server;
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.OS;
@@ -11,12 +13,18 @@ using QuadaTraServer = server::QuadaTra.Server.QuadaTraServer;
 
 namespace WelteRel.Tests
 {
-    // The backend replacement, started once in-process where the app's api_base_url points, and a fresh device on a
-    // fresh data folder for each test (a new start of the app: DataHolder's memory is reset as a new process has it).
+    // The backend replacement, started once in-process on a free port of this machine, with the app's setting
+    // api_base_url pointed at it; and a fresh device on a fresh data folder for each test (a new start of the app:
+    // DataHolder's memory is reset as a new process has it).
     public static class App
     {
         private static readonly Lazy<Store> _server = new Lazy<Store>(() =>
-            QuadaTraServer.StoreOf(QuadaTraServer.Start("http://localhost:5080").GetAwaiter().GetResult()));
+        {
+            var server = QuadaTraServer.Start().GetAwaiter().GetResult();
+            var strings = Path.Combine(AppContext.BaseDirectory, "Resources", "values", "strings.xml");
+            File.WriteAllText(strings, Regex.Replace(File.ReadAllText(strings), "(name=\"api_base_url\">)[^<]*", "${1}" + server.Urls.First()));
+            return QuadaTraServer.StoreOf(server);
+        });
 
         private static int _mobile = Environment.TickCount & 0xFFFFF;
 
