@@ -98,7 +98,7 @@ namespace QuadaTra.Device
                 case "tap/2":
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":
-                    return TapItem(Find(w[1]), int.Parse(w[2].Split(' ')[0]), w[2].Split(' ').ElementAtOrDefault(1));
+                    return TapItem(Find(w[1]), w[2].Split(' '));
                 case "type/3":
                     var field = Find(w[1]);
                     field.RequestFocus();
@@ -114,6 +114,12 @@ namespace QuadaTra.Device
                     {
                         ((TextView)field).Text = arg;
                     }
+                    return null;
+                case "wait/2":
+                    Looper.MainLooper.RunFor(TimeSpan.FromSeconds(double.Parse(w[1], CultureInfo.InvariantCulture)));
+                    return null;
+                case "enter/2":
+                    ((TextView)Find(w[1])).OnEditorAction(Android.Views.InputMethods.ImeAction.Search);
                     return null;
                 case "check/2":
                     ((CompoundButton)Find(w[1])).PerformClick();
@@ -139,8 +145,11 @@ namespace QuadaTra.Device
             }
         }
 
-        private static string TapItem(View list, int n, string id)
+        // N [ID [N ID ...]]: item N, the view ID inside it, item N of that list, ...
+        private static string TapItem(View list, string[] path)
         {
+            var n = int.Parse(path[0]);
+            var id = path.ElementAtOrDefault(1);
             if (list is AutoCompleteTextView field && id == null)
             {
                 field.PerformCompletion(n);
@@ -150,6 +159,10 @@ namespace QuadaTra.Device
             if (n < 0 || n >= group.ChildCount)
             {
                 return "no item " + n;
+            }
+            if (path.Length > 2)
+            {
+                return TapItem(Find(id, group.GetChildAt(n)), path[2..]);
             }
             if (id != null)
             {

@@ -137,7 +137,9 @@ namespace QuadaTra.Server
             o.TotalAmount = Math.Round(o.OrderItems.Sum(i => i.Offer != null && i.Offer.Price < i.Price ? i.Offer.Price : i.Price), 2);
             foreach (var line in lines)
             {
-                FindItem(Find(o.RestaurantId), line.Id).Item.NumberOfTimeSold += line.Quantity;
+                var item = FindItem(Find(o.RestaurantId), line.Id).Item;
+                item.NumberOfTimeSold += line.Quantity;
+                Rank((MenuCategory)item.Category);
             }
         }
 

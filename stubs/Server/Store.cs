@@ -121,6 +121,16 @@ namespace QuadaTra.Server
         void Notify(int userId, string title, string message) =>
             Notifications.Add(new UserNotification { UserId = userId, Title = title, Notification = message, CreatedDate = DateTime.Now });
 
+        // The display order is the popularity: the most sold first, then the menu's own order.
+        static void Rank(MenuCategory c)
+        {
+            var rank = 0;
+            foreach (var item in c.Items.OrderByDescending(i => i.NumberOfTimeSold))
+            {
+                item.DisplayOrderId = ++rank;
+            }
+        }
+
         void Prepare(Partner p)
         {
             p.CompleteBrandImagePath = MediaBaseUrl + p.BrandImagePath;
@@ -135,8 +145,8 @@ namespace QuadaTra.Server
                 {
                     item.Category = c;
                     item.CompleteImagePath = MediaBaseUrl + item.ImagePath;
-                    item.DisplayOrderId = c.Items.IndexOf(item) + 1;
                 }
+                Rank(c);
                 c.AssociatedMenuItemsCount = c.Items.Count;
                 c.AvailableMenuItemsCount = c.Items.Count(i => i.Available);
                 c.TotalNonVegItemCount = c.Items.Count(i => i.IsNonVeg);

@@ -1,5 +1,6 @@
 // Stands in for Android.Widget.AutoCompleteTextView: typing filters its adapter (when EnoughToFilter) and shows the
-// adapter's rows in a drop-down; the device's tap on row N puts that row's text in the field and raises ItemClick.
+// adapter's rows in a drop-down (none when nothing matched); the device's tap on row N puts that row's text in the
+// field and raises ItemClick.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -9,7 +10,7 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public class AutoCompleteTextView : EditText
+    public class AutoCompleteTextView : EditText, Filter.IFilterListener
     {
         private BaseAdapter _adapter;
         private bool _completing;
@@ -52,12 +53,20 @@ namespace Android.Widget
 
         protected virtual void PerformFiltering(Java.Lang.ICharSequence text, int keyCode)
         {
-            (_adapter as IFilterable)?.Filter?.InvokeFilter(text);
+            (_adapter as IFilterable)?.Filter?.InvokeFilter(text, this);
         }
 
         protected void PerformFiltering(string text, int keyCode)
         {
             PerformFiltering(new Java.Lang.String(text), keyCode);
+        }
+
+        public void OnFilterComplete(int count)
+        {
+            if (count == 0)
+            {
+                DismissDropDown();
+            }
         }
 
         public void DismissDropDown()

@@ -1,5 +1,5 @@
 // Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error and input type, and raises
-// TextChanged whenever the text changes (the app's or the device's typing).
+// TextChanged whenever the text changes (the app's or the device's typing), and EditorAction on the keyboard's action key.
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -67,6 +67,11 @@ namespace Android.Widget
                 }
             }
             return base.PerformClick();
+        }
+
+        public void OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
+        {
+            EditorAction?.Invoke(this, new EditorActionEventArgs());
         }
 
         public int Length()

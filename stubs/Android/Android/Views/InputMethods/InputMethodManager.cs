@@ -1,4 +1,5 @@
-// Stands in for Android.Views.InputMethods.InputMethodManager: the soft keyboard, which the device does not show.
+// Stands in for Android.Views.InputMethods.InputMethodManager: the soft keyboard, which the device does not show; and
+// ImeAction, the action key the device's `enter` presses.
 namespace Android.Views.InputMethods
 {
     public class InputMethodManager : Java.Lang.Object
@@ -16,6 +17,11 @@ namespace Android.Views.InputMethods
     public enum ShowFlags
     {
         Forced = 2,
+    }
+
+    public enum ImeAction
+    {
+        Search = 3,
     }
 
     public enum HideSoftInputFlags
