@@ -180,8 +180,16 @@ namespace QuadaTra.Device
         // The visible view with that id name (or number) in the top window, or under root.
         private static View Find(string id, View root = null)
         {
-            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
+            return (root == null ? Visible(Root()).Concat(ActionViews()) : Visible(root)).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
                 ?? throw new ArgumentException("no view " + id + " on the screen");
+        }
+
+        // The toolbar's action views (a cart icon with its count), under no dialog.
+        private static IEnumerable<View> ActionViews()
+        {
+            var activity = AppHost.TopActivity;
+            var items = activity?.TopDialog == null ? (activity?.OptionsMenu as Menu)?.VisibleItems : null;
+            return (items ?? Enumerable.Empty<IMenuItem>()).SelectMany(i => Visible(i.ActionView));
         }
 
         private static IEnumerable<View> Visible(View view)
@@ -273,6 +281,7 @@ namespace QuadaTra.Device
             foreach (var item in (menu as Menu)?.VisibleItems ?? Enumerable.Empty<IMenuItem>())
             {
                 text.AppendLine("menu " + ResourceTable.Name(item.ItemId) + " \"" + item.Title + "\"");
+                Print(item.ActionView, text, "  ");
             }
         }
     }

@@ -87,14 +87,15 @@ namespace QuadaTra.Server
             return o;
         }
 
-        // Lists and dictionaries are written as [] / {} rather than null: the app counts them.
+        // Lists and dictionaries are written as [] / {} rather than null: the app counts them. An item's Variants stay
+        // null when it has none: the app counts a cart line as ordered items only then.
         static void EmptyCollections(JsonTypeInfo info)
         {
             foreach (var property in info.Properties)
             {
                 var type = property.PropertyType;
                 var get = property.Get;
-                if (get != null && type.IsGenericType
+                if (get != null && property.Name != nameof(MenuItemWithVariant.Variants) && type.IsGenericType
                     && (type.GetGenericTypeDefinition() == typeof(List<>) || type.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
                 {
                     property.Get = o => get(o) ?? Activator.CreateInstance(type);

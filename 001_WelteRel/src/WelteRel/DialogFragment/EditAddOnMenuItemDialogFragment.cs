@@ -113,7 +113,7 @@ namespace WelteRel.DialogFragment
                 _parent.UnitPrice = updatedItemPrice;
                 _parent.Price = updatedItemPrice * qty;
 
-                AndroidBasedMethods.SerializeOrderItem(_context,DataHolder.GetInstance.GetSelectedRestauratId(_context),DataHolder.GetInstance.GetCurrentRunningOrderId(_context), _parent.Id, _parent.Name, _parent.Price, _parent.Quantity, _parent.Category.Name, null, _parent.ClientId, null, list.Where(x => x.AddOnItem != null).ToList());
+                AndroidBasedMethods.SerializeOrderItem(_context,DataHolder.GetInstance.GetSelectedRestauratId(_context),DataHolder.GetInstance.GetCurrentRunningOrderId(_context), _parent.Id, _parent.Name, _parent.UnitPrice, _parent.Quantity, _parent.Category.Name, null, _parent.ClientId, null, list.Where(x => x.AddOnItem != null).ToList());
 
                 _adapter?.NotifyDataSetChanged();
             }

@@ -1,6 +1,6 @@
 // Stands in for AndroidX.RecyclerView.Widget.RecyclerView with its Adapter, ViewHolder and LayoutManager: every item
-// is realised (a holder created and bound, its view a child) when the adapter is set or its data changes; no
-// recycling. A tap on an item is a click on its view.
+// is realised (a holder created and bound, its view a child) when the adapter is set, and again on the UI thread's next
+// pass (the next layout) after the app says its data changed; no recycling. A tap on an item is a click on its view.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Util;
@@ -77,12 +77,12 @@ namespace AndroidX.RecyclerView.Widget
 
             public void NotifyDataSetChanged()
             {
-                Lists.ForEach(l => l.Realise());
+                Lists.ForEach(l => Android.OS.Looper.MainLooper.Post(l.Realise));
             }
 
             public void NotifyItemChanged(int position)
             {
-                Lists.ForEach(l => l.Rebind(position));
+                Lists.ForEach(l => Android.OS.Looper.MainLooper.Post(() => l.Rebind(position)));
             }
 
             public void NotifyItemRemoved(int position)
