@@ -99,6 +99,7 @@ namespace QuadaTra.Device
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":
                     return TapItem(Find(w[1]), int.Parse(w[2].Split(' ')[0]), w[2].Split(' ').ElementAtOrDefault(1));
+                case "type/2":
                 case "type/3":
                     var field = Find(w[1]);
                     field.RequestFocus();
@@ -239,6 +240,7 @@ namespace QuadaTra.Device
             {
                 d.Append(" \"" + t.Text + "\"");
                 d.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
+                d.Append(t.RightDrawable != null ? " " + t.RightDrawable : "");
             }
             var error = (v as TextView)?.Error ?? (v as TextInputLayout)?.Error;
             d.Append(error != null ? " error=\"" + error + "\"" : "");

@@ -1,6 +1,9 @@
 // The stand-in device's console: `dotnet run --project stubs/Device [--data DIR]`, one command a line on standard
-// input (end of input or `quit` ends), the screen printed after each.
+// input (end of input or `quit` ends), the screen printed after each. While it waits for a line the UI thread runs on,
+// as a phone's does (a timer's ticks posted to it run when they come).
 using System;
+using System.Threading.Tasks;
+using Android.OS;
 
 namespace QuadaTra.Device
 {
@@ -19,7 +22,7 @@ namespace QuadaTra.Device
             var device = new Device(data);
             Console.WriteLine(device.Screen());
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while ((line = ReadLine()) != null && line.Trim() != "quit")
             {
                 if (line.Trim().Length > 0)
                 {
@@ -27,6 +30,16 @@ namespace QuadaTra.Device
                     Console.WriteLine(device.Execute(line));
                 }
             }
+        }
+
+        private static string ReadLine()
+        {
+            var read = Task.Run(Console.ReadLine);
+            while (!read.IsCompleted)
+            {
+                Looper.MainLooper.RunFor(TimeSpan.FromMilliseconds(50));
+            }
+            return read.Result;
         }
     }
 }

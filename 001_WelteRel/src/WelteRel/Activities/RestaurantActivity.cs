@@ -546,7 +546,7 @@ namespace WelteRel.Activities
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(this);
             var editor = prefs.Edit();
             editor.Clear();
-            editor.PutBoolean("SeenfirstTimeHelpScreen", true);
+            editor.PutBoolean("introDone", true);
             editor.Apply();
         }
 

@@ -1,6 +1,7 @@
-// Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error and input type, and raises
+// Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error, input type and end icon, and raises
 // TextChanged whenever the text changes (the app's or the device's typing).
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Text;
@@ -59,14 +60,16 @@ namespace Android.Widget
         // A tap on a link, when links are enabled, runs the link's span.
         public override bool PerformClick()
         {
+            var linked = false;
             if (MovementMethod is Android.Text.Method.LinkMovementMethod && _text is SpannableString spannable && Enabled)
             {
-                foreach (var span in spannable.Spans)
+                foreach (var span in spannable.Spans.OfType<Android.Text.Style.ClickableSpan>())
                 {
-                    (span as Android.Text.Style.ClickableSpan)?.OnClick(this);
+                    span.OnClick(this);
+                    linked = true;
                 }
             }
-            return base.PerformClick();
+            return base.PerformClick() || linked;
         }
 
         public int Length()
@@ -101,8 +104,12 @@ namespace Android.Widget
         {
         }
 
+        // The drawable at the end of the text (an icon inside a field), as "@drawable/name".
+        public string RightDrawable { get; private set; }
+
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom)
         {
+            RightDrawable = right == 0 ? null : "@drawable/" + Android.Content.Res.ResourceTable.Name(right);
         }
 
         public class EditorActionEventArgs : EventArgs

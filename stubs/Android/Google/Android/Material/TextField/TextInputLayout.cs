@@ -11,7 +11,17 @@ namespace Google.Android.Material.TextField
         {
         }
 
-        public string Error { get; set; }
+        private string _error;
+
+        public string Error
+        {
+            get => ErrorEnabled ? _error : null;
+            set
+            {
+                _error = value;
+                ErrorEnabled |= !string.IsNullOrEmpty(value);
+            }
+        }
 
         public bool ErrorEnabled { get; set; }
     }
