@@ -2,6 +2,7 @@ extern alias server;
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -15,7 +16,7 @@ namespace WelteRel.Tests
 {
     // The backend replacement, started once in-process on a free port of this machine, with the app's setting
     // api_base_url pointed at it; and a fresh device on a fresh data folder for each test (a new start of the app:
-    // DataHolder's memory is reset as a new process has it).
+    // DataHolder's memory and the cached system settings are reset as a new process has them).
     public static class App
     {
         private static readonly Lazy<Store> _server = new Lazy<Store>(() =>
@@ -39,6 +40,8 @@ namespace WelteRel.Tests
         {
             _ = Server;
             DataHolder.GetInstance.Reset();
+            var settings = typeof(IxvoMex.Service.SystemLevelSettingService).GetField("CACHE", BindingFlags.NonPublic | BindingFlags.Static);
+            settings.SetValue(null, Activator.CreateInstance(settings.FieldType));
             return new Device(dataFolder ?? NewDataFolder());
         }
 
