@@ -139,7 +139,7 @@ namespace WelteRel.Activities
                 SystemLevelSettingService sysLevelSettingService = new SystemLevelSettingService(_httpClient, _appAnalytics);
                 if (restaurants != null)
                 {
-                    var validDistRestaurants = restaurants.Where(x => (x.DistanceInKM <= (sysLevelSettingService.AllowedmaxDistancePlacingOrder() / 1000))).ToList();
+                    var validDistRestaurants = restaurants.Where(x => (x.DistanceInKM <= (sysLevelSettingService.AllowedmaxDistancePlacingOrder() / 1000.0))).ToList();
 
                     if (validDistRestaurants.Count == 1)
                     {

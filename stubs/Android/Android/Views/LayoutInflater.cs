@@ -1,7 +1,8 @@
 // Stands in for Android.Views.LayoutInflater: builds a view tree from Resources/layout/NAME.xml. A tag names a view
 // class by its last dotted segment, looked up among the View classes of the stand-in and of the app (a full name of
 // the app's own class wins); an unknown tag becomes a plain ViewGroup. It applies id, text, hint, visibility,
-// enabled, checked, inputType, rating and <include layout=...>.
+// enabled, checked, inputType, rating and <include layout=...>. A <fragment android:name=...> tag becomes a plain
+// ViewGroup with its id, and the named fragment is put under that id in the activity's FragmentManager.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +53,14 @@ namespace Android.Views
                 var included = Create(ResourceTable.Xml("layout", ResourceTable.Id("Layout", e.Attribute("layout").Value.Substring(8))));
                 Apply(included, a);
                 return included;
+            }
+            if (e.Name.LocalName == "fragment")
+            {
+                var holder = new ViewGroup(_context);
+                Apply(holder, a);
+                var name = a.Get("name").Substring(a.Get("name").LastIndexOf('.') + 1);
+                ((Android.App.Activity)_context).FragmentManager.Fragments[holder.Id] = (Java.Lang.Object)Activator.CreateInstance(typeof(View).Assembly.GetTypes().First(t => t.Name == name));
+                return holder;
             }
             var type = ViewType(e.Name.LocalName);
             var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });

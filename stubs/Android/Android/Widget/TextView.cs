@@ -1,5 +1,5 @@
 // Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error and input type, and raises
-// TextChanged whenever the text changes (the app's or the device's typing).
+// TextChanged whenever the text changes (the app's or the device's typing); a tap on an EditText focuses it.
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -122,6 +122,14 @@ namespace Android.Widget
 
         public void SetSelection(int index)
         {
+        }
+
+        // A tap on a field focuses it, then raises Click if the app listens.
+        public override bool PerformClick()
+        {
+            RequestFocus();
+            base.PerformClick();
+            return true;
         }
     }
 
