@@ -1,5 +1,5 @@
 // Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error, input type and end icon, and raises
-// TextChanged whenever the text changes (the app's or the device's typing).
+// TextChanged whenever the text changes (the app's or the device's typing); a tap on an EditText focuses it.
 using System;
 using System.Linq;
 using Android.Content;
@@ -129,6 +129,14 @@ namespace Android.Widget
 
         public void SetSelection(int index)
         {
+        }
+
+        // A tap on a field focuses it, then raises Click if the app listens.
+        public override bool PerformClick()
+        {
+            RequestFocus();
+            base.PerformClick();
+            return true;
         }
     }
 
