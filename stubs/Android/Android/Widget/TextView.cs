@@ -1,5 +1,6 @@
 // Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error, input type and end icon, and raises
-// TextChanged whenever the text changes (the app's or the device's typing); a tap on an EditText focuses it.
+// TextChanged whenever the text changes (the app's or the device's typing), and EditorAction on the keyboard's action key;
+// a tap on an EditText focuses it.
 using System;
 using System.Linq;
 using Android.Content;
@@ -70,6 +71,11 @@ namespace Android.Widget
                 }
             }
             return base.PerformClick() || linked;
+        }
+
+        public void OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
+        {
+            EditorAction?.Invoke(this, new EditorActionEventArgs());
         }
 
         public int Length()
