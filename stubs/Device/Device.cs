@@ -99,6 +99,7 @@ namespace QuadaTra.Device
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":
                     return TapItem(Find(w[1]), int.Parse(w[2].Split(' ')[0]), w[2].Split(' ').ElementAtOrDefault(1));
+                case "type/2":
                 case "type/3":
                     var field = Find(w[1]);
                     field.RequestFocus();
@@ -112,7 +113,7 @@ namespace QuadaTra.Device
                     }
                     else
                     {
-                        ((TextView)field).Text = arg;
+                        ((TextView)field).Text = arg ?? "";
                     }
                     return null;
                 case "check/2":

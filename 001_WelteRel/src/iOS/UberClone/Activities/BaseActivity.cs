@@ -186,7 +186,7 @@ namespace WelteRel.Activities
             if (btn != null)
             {
                 btn.Clickable = true;
-                btn.Text = string.Format("{0}", btn.Tag);
+                btn.Text = string.Format("{0}", btn.Tag ?? btn.Text);
                 btn.Alpha = 1f;
             }
         }

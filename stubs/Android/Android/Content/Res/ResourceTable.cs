@@ -40,7 +40,7 @@ namespace Android.Content.Res
                     {
                         var name = type == resource ? field.Name : char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
                         _ids[(int)field.GetRawConstantValue()] = (kind.Name, name);
-                        _byName[kind.Name + "/" + name] = (int)field.GetRawConstantValue();
+                        _byName.TryAdd(kind.Name + "/" + name, (int)field.GetRawConstantValue());
                     }
                 }
             }
