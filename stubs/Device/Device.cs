@@ -168,7 +168,7 @@ namespace QuadaTra.Device
         // The visible view with that id name (or number) in the top window, or under root.
         private static View Find(string id, View root = null)
         {
-            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
+            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != -1 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
                 ?? throw new ArgumentException("no view " + id + " on the screen");
         }
 
@@ -199,7 +199,7 @@ namespace QuadaTra.Device
             {
                 return;
             }
-            if (view.Id != 0)
+            if (view.Id != -1)
             {
                 text.AppendLine(indent + (ResourceTable.Name(view.Id) ?? view.Id.ToString()) + " " + view.GetType().Name + Describe(view));
             }
@@ -228,7 +228,7 @@ namespace QuadaTra.Device
         {
             for (var i = 0; i < items.Count; i++)
             {
-                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == 0 ? " \"" + t.Text + "\"" : ""));
+                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == -1 ? " \"" + t.Text + "\"" : ""));
                 Print(items[i], text, indent + "    ");
             }
         }

@@ -22,7 +22,7 @@ namespace Android.Views
 
         public Context Context { get; }
 
-        public int Id { get; set; }
+        public int Id { get; set; } = -1;
 
         public ViewStates Visibility { get; set; }
 

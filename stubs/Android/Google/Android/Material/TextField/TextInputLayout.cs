@@ -13,6 +13,17 @@ namespace Google.Android.Material.TextField
 
         public string Error { get; set; }
 
-        public bool ErrorEnabled { get; set; }
+        private bool _errorEnabled;
+
+        // Turning errors off removes the error shown, as on Android.
+        public bool ErrorEnabled
+        {
+            get => _errorEnabled;
+            set
+            {
+                _errorEnabled = value;
+                Error = value ? Error : null;
+            }
+        }
     }
 }
