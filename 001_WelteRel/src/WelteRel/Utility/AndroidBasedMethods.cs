@@ -165,7 +165,7 @@ namespace WelteRel.Utility
         {
             var builder = new AlertDialog.Builder(activity);
             builder.SetTitle("Wallet Redeem Rules");
-            builder.SetMessage(string.Join("\n", rules.Select((rule, index) => $"{index + 1}. {rule}")));
+            builder.SetMessage(string.Join("\n", rules));
             builder.SetPositiveButton("Ok", delegate { });
             builder.Show();
         }
