@@ -99,6 +99,7 @@ namespace QuadaTra.Device
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":
                     return TapItem(Find(w[1]), w[2].Split(' '));
+                case "type/2":
                 case "type/3":
                     var field = Find(w[1]);
                     field.RequestFocus();
@@ -112,7 +113,7 @@ namespace QuadaTra.Device
                     }
                     else
                     {
-                        ((TextView)field).Text = arg;
+                        ((TextView)field).Text = arg ?? "";
                     }
                     return null;
                 case "wait/2":
@@ -180,7 +181,7 @@ namespace QuadaTra.Device
         // The visible view with that id name (or number) in the top window, or under root.
         private static View Find(string id, View root = null)
         {
-            return (root == null ? Visible(Root()).Concat(ActionViews()) : Visible(root)).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
+            return (root == null ? Visible(Root()).Concat(ActionViews()) : Visible(root)).FirstOrDefault(v => v.Id != -1 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
                 ?? throw new ArgumentException("no view " + id + " on the screen");
         }
 
@@ -219,7 +220,7 @@ namespace QuadaTra.Device
             {
                 return;
             }
-            if (view.Id != 0)
+            if (view.Id != -1)
             {
                 text.AppendLine(indent + (ResourceTable.Name(view.Id) ?? view.Id.ToString()) + " " + view.GetType().Name + Describe(view));
             }
@@ -248,7 +249,7 @@ namespace QuadaTra.Device
         {
             for (var i = 0; i < items.Count; i++)
             {
-                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == 0 ? " \"" + t.Text + "\"" : ""));
+                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == -1 ? " \"" + t.Text + "\"" : ""));
                 Print(items[i], text, indent + "    ");
             }
         }
@@ -260,6 +261,7 @@ namespace QuadaTra.Device
             {
                 d.Append(" \"" + t.Text + "\"");
                 d.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
+                d.Append(t.RightDrawable != null ? " " + t.RightDrawable : "");
             }
             var error = (v as TextView)?.Error ?? (v as TextInputLayout)?.Error;
             d.Append(error != null ? " error=\"" + error + "\"" : "");

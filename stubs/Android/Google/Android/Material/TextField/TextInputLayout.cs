@@ -1,5 +1,4 @@
-// Stands in for Google.Android.Material.TextField.TextInputLayout: a field's frame that keeps the error shown under it
-// (setting one enables errors; disabling them clears it).
+// Stands in for Google.Android.Material.TextField.TextInputLayout: a field's frame that keeps the error shown under it.
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -8,30 +7,32 @@ namespace Google.Android.Material.TextField
 {
     public class TextInputLayout : LinearLayout
     {
-        private string _error;
-        private bool _errorEnabled;
-
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
+        private string _error;
+
         public string Error
         {
-            get => _error;
+            get => ErrorEnabled ? _error : null;
             set
             {
                 _error = value;
-                _errorEnabled |= value != null;
+                ErrorEnabled |= !string.IsNullOrEmpty(value);
             }
         }
 
+        private bool _errorEnabled;
+
+        // Turning errors off removes the error shown, as on Android.
         public bool ErrorEnabled
         {
             get => _errorEnabled;
             set
             {
                 _errorEnabled = value;
-                _error = value ? _error : null;
+                Error = value ? Error : null;
             }
         }
     }
