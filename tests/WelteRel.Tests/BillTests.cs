@@ -40,7 +40,7 @@ namespace WelteRel.Tests
             var busy = App.Server.Orders.Where(o => o.RestaurantId == 1 && server::QuadaTra.Server.Store.IsRunning(o)).Select(o => o.TableNumber);
             var order = new PlaceOrder
             {
-                TableNumber = App.Server.Find(1).InHouseOrderingSetting.TableNumbers.Except(busy).First(),
+                TableNumber = App.Server.Find(1).InHouseOrderingSetting.TableNumbers.Except(busy).Last(),
                 OrderItems = items.Select(i => new OrderItem { Id = i.Split(':')[0], Quantity = int.Parse(i.Split(':')[1]) }).ToList()
             };
             var placed = App.Run(Users().PlaceOrder(userId, 1, order, Guid.NewGuid()));
