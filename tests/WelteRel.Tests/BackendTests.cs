@@ -46,7 +46,7 @@ namespace WelteRel.Tests
 
             var order = new PlaceOrder
             {
-                TableNumber = "T4",
+                TableNumber = "T1",
                 TotalGuests = 2,
                 OrderItems = new List<OrderItem> { new OrderItem { Id = item.Id, Name = item.Name, Quantity = 2, UnitPrice = 1, Price = 2, Category = item.Category } }
             };
