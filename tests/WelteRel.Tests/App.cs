@@ -56,6 +56,13 @@ namespace WelteRel.Tests
             return task.GetAwaiter().GetResult();
         }
 
+        // A table of the restaurant with no running order on the shared server.
+        public static string FreeTable(int restaurantId)
+        {
+            var restaurant = Server.Find(restaurantId);
+            return restaurant.InHouseOrderingSetting.TableNumbers.First(t => !Server.Orders.Any(o => o.RestaurantId == restaurantId && o.TableNumber == t && (o.Status == "A" || o.Status == "P")));
+        }
+
         // A mobile number no other test has used.
         public static string NewMobile()
         {

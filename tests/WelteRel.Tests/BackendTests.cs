@@ -38,7 +38,8 @@ namespace WelteRel.Tests
             var restaurants = App.Run(new RestaurantService(http, analytics, 0, userId).Search(new RestaurantSearchCriteria { Area = "Koramangala" }));
             var spiceRoute = Assert.Single(restaurants);
             var settings = App.Run(new RestaurantService(http, analytics, spiceRoute.Id, userId).GetInHouseOrderingSetting());
-            Assert.Contains("T4", settings.TableNumbers);
+            var table = App.FreeTable(spiceRoute.Id);
+            Assert.Contains(table, settings.TableNumbers);
 
             var menu = new MenuService(http, spiceRoute.Id, userId, analytics);
             var category = App.Run(menu.GetCategories(0, false)).First();
@@ -46,7 +47,7 @@ namespace WelteRel.Tests
 
             var order = new PlaceOrder
             {
-                TableNumber = "T4",
+                TableNumber = table,
                 TotalGuests = 2,
                 OrderItems = new List<OrderItem> { new OrderItem { Id = item.Id, Name = item.Name, Quantity = 2, UnitPrice = 1, Price = 2, Category = item.Category } }
             };

@@ -33,9 +33,9 @@ namespace WelteRel.Tests
         {
             var data = App.NewDataFolder();
             ProfileTests.SignedIn(out var userId, data);
-            Order(userId, 1, "T4");
-            Order(userId, 1, "T5");
-            Order(userId, 2, "3");
+            Order(userId, 1, App.FreeTable(1));
+            Order(userId, 1, App.FreeTable(1));
+            Order(userId, 2, App.FreeTable(2));
             var wallet = App.Server.Wallet.Where(w => w.UserId == userId).ToList();
             Assert.Contains(wallet, w => w.Amount < 0);
 
@@ -77,7 +77,7 @@ namespace WelteRel.Tests
             Assert.Contains("toast: We have no notification to show you.", device.Execute("menu sideMenu_Notifications"));
             device.Execute("back");
 
-            Order(userId, 1, "T2", paid: false);
+            Order(userId, 1, App.FreeTable(1), paid: false);
             var sent = App.Server.Notifications.Single(n => n.UserId == userId);
             device.Execute("menu home");
             var screen = device.Execute("menu sideMenu_Notifications");

@@ -32,7 +32,7 @@ namespace Google.Android.Material.TextField
             set
             {
                 _errorEnabled = value;
-                Error = value ? Error : null;
+                _error = value ? _error : null;
             }
         }
     }
