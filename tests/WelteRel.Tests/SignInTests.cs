@@ -10,7 +10,8 @@ namespace WelteRel.Tests
     // J2, J4, J5, J27, J28: sign in, forgot password, guest mode, sign out, and the forced update and push token of every screen.
     public class SignInTests
     {
-        private static Device AtOptions(string data)
+        // A fresh start (on a fresh folder unless given) taken past the introduction to the sign-up/sign-in options.
+        internal static Device AtOptions(string data = null)
         {
             var device = App.NewDevice(data);
             device.Execute("page viewpager 3");
