@@ -1,5 +1,6 @@
 // Stands in for Android.Widget.TextView: keeps its text (plain or formatted), hint, error, input type and end icon, and raises
-// TextChanged whenever the text changes (the app's or the device's typing).
+// TextChanged whenever the text changes (the app's or the device's typing), and EditorAction on the keyboard's action key;
+// a tap on an EditText focuses it.
 using System;
 using System.Linq;
 using Android.Content;
@@ -72,6 +73,11 @@ namespace Android.Widget
             return base.PerformClick() || linked;
         }
 
+        public void OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
+        {
+            EditorAction?.Invoke(this, new EditorActionEventArgs());
+        }
+
         public int Length()
         {
             return Text.Length;
@@ -129,6 +135,14 @@ namespace Android.Widget
 
         public void SetSelection(int index)
         {
+        }
+
+        // A tap on a field focuses it, then raises Click if the app listens.
+        public override bool PerformClick()
+        {
+            RequestFocus();
+            base.PerformClick();
+            return true;
         }
     }
 
