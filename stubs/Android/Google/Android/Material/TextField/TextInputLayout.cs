@@ -12,27 +12,26 @@ namespace Google.Android.Material.TextField
         }
 
         private string _error;
+        private bool _errorEnabled;
 
+        // Setting an error turns errors on; turning them off removes the error shown, as on Android.
         public string Error
         {
-            get => ErrorEnabled ? _error : null;
+            get => _error;
             set
             {
                 _error = value;
-                ErrorEnabled |= !string.IsNullOrEmpty(value);
+                _errorEnabled |= !string.IsNullOrEmpty(value);
             }
         }
 
-        private bool _errorEnabled;
-
-        // Turning errors off removes the error shown, as on Android.
         public bool ErrorEnabled
         {
             get => _errorEnabled;
             set
             {
                 _errorEnabled = value;
-                Error = value ? Error : null;
+                _error = value ? _error : null;
             }
         }
     }
