@@ -54,6 +54,9 @@ namespace WelteRel.Tests
         public void BookingChecksAndTheSignInGate()
         {
             var device = ProfileTests.SignedIn(out var userId);
+            device.Execute("menu home");
+            Assert.Contains("\"You do not have any table bookings.\"", device.Execute("menu sideMenu_Table_Bookings"));
+            device.Execute("tap button1");
             device.Execute("tap restaurantListView 0 btn_selectres");
             device.Execute("tap usersList 2");
             Assert.Contains("error=\"Date is missing.\"", device.Execute("tap reservetable"));
