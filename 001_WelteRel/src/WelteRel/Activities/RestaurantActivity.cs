@@ -139,7 +139,7 @@ namespace WelteRel.Activities
                 SystemLevelSettingService sysLevelSettingService = new SystemLevelSettingService(_httpClient, _appAnalytics);
                 if (restaurants != null)
                 {
-                    var validDistRestaurants = restaurants.Where(x => (x.DistanceInKM <= (sysLevelSettingService.AllowedmaxDistancePlacingOrder() / 1000))).ToList();
+                    var validDistRestaurants = restaurants.Where(x => (x.DistanceInKM <= (sysLevelSettingService.AllowedmaxDistancePlacingOrder() / 1000.0))).ToList();
 
                     if (validDistRestaurants.Count == 1)
                     {
@@ -546,7 +546,7 @@ namespace WelteRel.Activities
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(this);
             var editor = prefs.Edit();
             editor.Clear();
-            editor.PutBoolean("SeenfirstTimeHelpScreen", true);
+            editor.PutBoolean("introDone", true);
             editor.Apply();
         }
 

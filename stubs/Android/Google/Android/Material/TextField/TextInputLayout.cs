@@ -11,19 +11,18 @@ namespace Google.Android.Material.TextField
         {
         }
 
-        public string Error { get; set; }
+        private string _error;
 
-        private bool _errorEnabled;
-
-        // Turning errors off removes the error shown, as on Android.
-        public bool ErrorEnabled
+        public string Error
         {
-            get => _errorEnabled;
+            get => ErrorEnabled ? _error : null;
             set
             {
-                _errorEnabled = value;
-                Error = value ? Error : null;
+                _error = value;
+                ErrorEnabled |= !string.IsNullOrEmpty(value);
             }
         }
+
+        public bool ErrorEnabled { get; set; }
     }
 }
