@@ -59,8 +59,7 @@ namespace WelteRel.Tests
         // A table of the restaurant with no running order on the shared server.
         public static string FreeTable(int restaurantId)
         {
-            var restaurant = Server.Find(restaurantId);
-            return restaurant.InHouseOrderingSetting.TableNumbers.First(t => !Server.Orders.Any(o => o.RestaurantId == restaurantId && o.TableNumber == t && (o.Status == "A" || o.Status == "P")));
+            return Server.Find(restaurantId).InHouseOrderingSetting.TableNumbers.First(t => !Server.Orders.Any(o => o.RestaurantId == restaurantId && o.TableNumber == t && Store.IsRunning(o)));
         }
 
         // A mobile number no other test has used.

@@ -26,7 +26,7 @@ namespace WelteRel.Tests
         [Fact]
         public void BookListAndCancel()
         {
-            var device = ProfileTests.SignedIn(out var userId);
+            var (device, userId, _) = Diner.SignIn();
             OpenBooking(device, Tomorrow, "19:30", "4");
             device.Execute("check 0");
             device.Execute("type promocode table15");
@@ -53,7 +53,10 @@ namespace WelteRel.Tests
         [Fact]
         public void BookingChecksAndTheSignInGate()
         {
-            var device = ProfileTests.SignedIn(out var userId);
+            var (device, userId, _) = Diner.SignIn();
+            device.Execute("menu home");
+            Assert.Contains("\"You do not have any table bookings.\"", device.Execute("menu sideMenu_Table_Bookings"));
+            device.Execute("tap button1");
             device.Execute("tap restaurantListView 0 btn_selectres");
             device.Execute("tap usersList 2");
             Assert.Contains("error=\"Date is missing.\"", device.Execute("tap reservetable"));

@@ -1,10 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using Android.App;
-using IxvoMex.Model;
-using IxvoMex.Service;
-using WelteRel.Utility;
 using Xunit;
 
 namespace WelteRel.Tests
@@ -12,30 +6,14 @@ namespace WelteRel.Tests
     // J21-J22: the wallet a user's paid orders made, and the notifications the server sent.
     public class WalletTests
     {
-        // An order of the restaurant's first item placed through the services, settled as paid when paid is set.
-        private static void Order(int userId, int restaurantId, string table, bool paid = true)
-        {
-            var context = AppHost.TopActivity;
-            var users = new UserServices(DataHolder.GetInstance.HttpClient(context), DataHolder.GetInstance.AppAnalytics(context));
-            var item = App.Server.Find(restaurantId).AllItems().First(i => i.Available);
-            var order = new PlaceOrder
-            {
-                TableNumber = table,
-                TotalGuests = 2,
-                OrderItems = new List<OrderItem> { new OrderItem { Id = item.Id, Name = item.Name, Quantity = 4, UnitPrice = item.Price, Price = 4 * item.Price } }
-            };
-            var placed = App.Run(users.PlaceOrder(userId, restaurantId, order, Guid.NewGuid()));
-            Assert.Null(paid ? App.Server.Settle(App.Server.Orders.Single(o => o.Id == placed.Id), "PD") : null);
-        }
-
         [Fact]
         public void WalletBalancesTransactionsAndRules()
         {
-            var data = App.NewDataFolder();
-            ProfileTests.SignedIn(out var userId, data);
-            Order(userId, 1, App.FreeTable(1));
-            Order(userId, 1, App.FreeTable(1));
-            Order(userId, 2, App.FreeTable(2));
+            var (_, userId, data) = Diner.SignIn();
+            foreach (var items in new[] { "SR102:4", "SR301:2", "DB201:3" })
+            {
+                Assert.Null(App.Server.Settle(Diner.Order(userId, items), "PD"));
+            }
             var wallet = App.Server.Wallet.Where(w => w.UserId == userId).ToList();
             Assert.Contains(wallet, w => w.Amount < 0);
 
@@ -72,12 +50,12 @@ namespace WelteRel.Tests
         [Fact]
         public void Notifications()
         {
-            var device = ProfileTests.SignedIn(out var userId);
+            var (device, userId, _) = Diner.SignIn();
             device.Execute("menu home");
             Assert.Contains("toast: We have no notification to show you.", device.Execute("menu sideMenu_Notifications"));
             device.Execute("back");
 
-            Order(userId, 1, App.FreeTable(1), paid: false);
+            App.Server.Settle(Diner.Order(userId, "SR202:1"), "PD");
             var sent = App.Server.Notifications.Single(n => n.UserId == userId);
             device.Execute("menu home");
             var screen = device.Execute("menu sideMenu_Notifications");
