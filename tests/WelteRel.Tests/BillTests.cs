@@ -96,16 +96,18 @@ namespace WelteRel.Tests
             Assert.Contains("Final bill amount has been updated to Rs " + App.Server.Bill(order).Amount, device.Execute("tap buy_now_orderdetail"));
             Assert.Contains("final_bill_amount TextView \"" + App.Server.Bill(order).Amount.GetFormattedAmount() + "\"", device.Execute("tap button1"));
 
+            var api = AppHost.TopActivity.ApiURL();
             var form = Pay(device);
             Assert.Equal(App.Server.Bill(order).Amount.ToString(), form["amount"]);
             Assert.Equal(order.Id.ToString(), form["udf1"]);
             Assert.Equal(UtilityMethods.Generatehash512(string.Join("|", form["key"], form["txnid"], form["amount"], form["productinfo"], form["firstname"], form["email"], form["udf1"], "", "", "", "", "", "", "", "", "", App.Server.PayUSalt)), form["hash"]);
-            Assert.Contains("WebView " + AppHost.TopActivity.ApiURL() + "/Payment/Success", device.Execute("web " + AppHost.TopActivity.ApiURL() + "/Payment/Success"));
+            Assert.Contains("WebView " + api + "/Payment/Success", device.Execute("web " + api + "/Payment/Success"));
+            Assert.Equal(Constants.OrderConfirmedStatus, order.Status);
             Assert.Contains("Your payment could not be processed. Please try again.", device.Execute("web " + PayU(form, "/Payment/Error", "failure")));
             Assert.Contains("[Bill Summary]", device.Execute("tap button1"));
 
-            form = Pay(device);
-            Assert.Contains("Your request could not be processed.", device.Execute($"web {AppHost.TopActivity.ApiURL()}/payment/status?statuscode=0&orderid={order.Id + 1}"));
+            Pay(device);
+            Assert.Contains("Your request could not be processed.", device.Execute($"web {api}/payment/status?statuscode=0&orderid={order.Id + 1}"));
             device.Execute("tap button1");
             form = Pay(device);
             Assert.Contains("due to an unknown error", device.Execute("web " + PayU(form, "/Payment/Success", "success", "guessed-salt")));
