@@ -11,8 +11,29 @@ namespace Google.Android.Material.TextField
         {
         }
 
-        public string Error { get; set; }
+        private string _error;
 
-        public bool ErrorEnabled { get; set; }
+        public string Error
+        {
+            get => ErrorEnabled ? _error : null;
+            set
+            {
+                _error = value;
+                ErrorEnabled |= !string.IsNullOrEmpty(value);
+            }
+        }
+
+        private bool _errorEnabled;
+
+        // Turning errors off removes the error shown, as on Android.
+        public bool ErrorEnabled
+        {
+            get => _errorEnabled;
+            set
+            {
+                _errorEnabled = value;
+                Error = value ? Error : null;
+            }
+        }
     }
 }
