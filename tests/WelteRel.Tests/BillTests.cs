@@ -1,6 +1,5 @@
 extern alias server;
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Net.Http;
@@ -37,10 +36,9 @@ namespace WelteRel.Tests
 
         public static StoredOrder Order(int userId, params string[] items)
         {
-            var busy = App.Server.Orders.Where(o => o.RestaurantId == 1 && server::QuadaTra.Server.Store.IsRunning(o)).Select(o => o.TableNumber);
             var order = new PlaceOrder
             {
-                TableNumber = App.Server.Find(1).InHouseOrderingSetting.TableNumbers.Except(busy).First(),
+                TableNumber = App.FreeTable(1),
                 OrderItems = items.Select(i => new OrderItem { Id = i.Split(':')[0], Quantity = int.Parse(i.Split(':')[1]) }).ToList()
             };
             var placed = App.Run(Users().PlaceOrder(userId, 1, order, Guid.NewGuid()));
