@@ -1,0 +1,95 @@
+extern alias server;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using Android.Gms.Maps;
+using IxvoMex.Service;
+using QuadaTra.Device;
+using Xunit;
+using User = server::IxvoMex.Model.User;
+
+namespace WelteRel.Tests
+{
+    // J7, J8, J26: suggested, searched and nearby restaurants, a card's deals and map, the options and the details.
+    public class FindRestaurantTests
+    {
+        // A new verified user of the server, signed in through the sign-in screen of a fresh device.
+        internal static (Device Device, User User, string Data) SignedIn()
+        {
+            var user = new User { Id = App.Server.Users.Max(u => u.Id) + 1, FName = "Neha", MobileNumber = App.NewMobile(), Password = "neha123", MobileVerified = true };
+            App.Server.Users.Add(user);
+            var data = App.NewDataFolder();
+            var device = App.NewDevice(data);
+            foreach (var command in new[] { "page viewpager 3", "tap introduction_signin_button", "tap signin", "type phone " + user.MobileNumber, "type password neha123", "tap signin" })
+            {
+                device.Execute(command);
+            }
+            return (device, user, data);
+        }
+
+        // The app's settings as a new start of the app reads them from the server.
+        internal static void ForgetSettings()
+        {
+            typeof(SystemLevelSettingService).GetField("CACHE", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        // Each part is on the screen.
+        internal static void Shows(string screen, params string[] parts)
+        {
+            Assert.All(parts, part => Assert.Contains(part, screen));
+        }
+
+        [Fact]
+        public void SearchAPickedAreaThenOpenTheRestaurantDetails()
+        {
+            var (device, _, _) = SignedIn();
+            Shows(device.Screen(), "[Recommended restaurants]", "Here are the restaurants QuadaTra recommends.");
+            device.Execute("tap search");
+            Shows(device.Execute("type search_auto_complete kor"), "txt TextView \"KORAMANGALA\"", "ResultType TextView \"AREA\"");
+            var screen = device.Execute("tap search_auto_complete 0");
+            Shows(screen, "[Koramangala]", "We found 1 restaurant for your search.", "tvResLocation TextView \"Koramangala\"",
+                "tvResCusines TextView \"Cuisines: North Indian, Mughlai\"", "Avg. bill size for 2: ₹900.00", "ratingbar RatingBar");
+            Assert.DoesNotContain("Dragon Bowl", screen);
+            device.Execute("tap search");
+            Shows(device.Execute("tap search_auto_complete"), "cmdClock ImageView", "\"KORAMANGALA \"");
+            device.Execute("back");
+
+            Shows(device.Execute("tap restaurantListView 0 tvResDeals"), "Running Deals: Spice Route", "Lunch combo : Biryani with a lassi at Rs 349, 12-3 PM");
+            device.Execute("back");
+            Shows(device.Execute("tap restaurantListView 0 tvResMap"), "80 Feet Road, 4th Block\nNear Forum Mall");
+            var marker = ((MapFragment)AppHost.TopActivity.FragmentManager.FindFragmentById(Resource.Id.map2)).Map.Markers.Single();
+            Assert.Equal(("Spice Route Koramangala", 12.9352), (marker.Title, marker.Position.Latitude));
+            device.Execute("back");
+
+            Shows(device.Execute("tap restaurantListView 0 btn_selectres"), "[Spice Route, Koramangala]", "Title TextView \"Restaurant Details\"");
+            Shows(device.Execute("tap usersList 3"), "restaurant_cuisines TextView \"North Indian, Mughlai\"", "restaurant_phone TextView \"9845000001\"",
+                "restaurant_timings TextView \"Mon-Sun 12:00 PM - 11:00 PM\"", "price_two TextView \"₹900.00\"");
+            Shows(device.Execute("tap website"), "intent: android.intent.action.VIEW https://spiceroute.example");
+            Assert.StartsWith("[Menu : Spice Route]", device.Execute("tap menu"));
+        }
+
+        [Fact]
+        public void NearbyListsByDistanceAndChecksInWithinTheOrderingDistance()
+        {
+            var (device, _, _) = SignedIn();
+            var screen = device.Execute("location 12.9330 77.6130");
+            Shows(screen, "[Nearby Search]", "We found 2 restaurants around your area.");
+            Assert.Matches("Koramangala \\(1\\.2\\d Km\\.\\)[\\s\\S]*Jayanagar \\(2\\.2\\d Km\\.\\)", screen);
+            Assert.DoesNotContain("Dragon Bowl", screen);
+
+            // maxDistanceAllowedPlacingOrder is in metres: 1500 m lets the user check in 1.2 km away.
+            App.Server.SystemSettings["maxDistanceAllowedPlacingOrder"] = new() { "1500" };
+            ForgetSettings();
+            try
+            {
+                device = SignedIn().Device;
+                Assert.Contains("Welcome to Spice Route", device.Execute("location 12.9330 77.6130"));
+            }
+            finally
+            {
+                App.Server.SystemSettings["maxDistanceAllowedPlacingOrder"] = new() { "1000" };
+                ForgetSettings();
+            }
+        }
+    }
+}
