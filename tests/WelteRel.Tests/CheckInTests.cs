@@ -69,6 +69,14 @@ namespace WelteRel.Tests
                 device.Execute("tap button2");
                 Assert.Contains("Title TextView \"Go to Running Order\"", device.Execute("tap restaurantListView 2 btn_selectres"));
                 Assert.Contains($"Order #{placed.Id} is running", device.Execute("tap usersList 0"));
+                App.Server.Orders.Single(o => o.Id == placed.Id).Status = IxvoMex.Utility.Constants.OrderPaymentDoneStatus;
+                device = App.NewDevice(data);
+                Assert.Contains("tvTitle TextView \"Rate Green Leaf Cafe's food\"", device.Screen());
+                device.Execute("location 12.9380 77.6245");
+                device.Execute("check 3");
+                Assert.Contains("dialog \"Rate QuadaTra\"", device.Execute("tap button1"));
+                FindRestaurantTests.Shows(device.Execute("tap button2"), "tvrate TextView \"Do you like Filter Coffee on your current order?\"",
+                    "card_rateus_title TextView \"Rate Green Leaf Cafe\"");
             }
             finally
             {
