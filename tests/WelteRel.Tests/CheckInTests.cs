@@ -69,6 +69,7 @@ namespace WelteRel.Tests
                 device.Execute("tap button2");
                 Assert.Contains("Title TextView \"Go to Running Order\"", device.Execute("tap restaurantListView 2 btn_selectres"));
                 Assert.Contains($"Order #{placed.Id} is running", device.Execute("tap usersList 0"));
+                // Paid: the list and the home ask to rate it.
                 App.Server.Orders.Single(o => o.Id == placed.Id).Status = IxvoMex.Utility.Constants.OrderPaymentDoneStatus;
                 device = App.NewDevice(data);
                 Assert.Contains("tvTitle TextView \"Rate Green Leaf Cafe's food\"", device.Screen());

@@ -124,12 +124,15 @@ namespace Android.Widget
         {
         }
 
-        // A tap on a field focuses it, then raises Click if the app listens.
+        // A tap on an enabled field focuses it, then raises Click if the app listens.
         public override bool PerformClick()
         {
-            RequestFocus();
-            base.PerformClick();
-            return true;
+            if (Enabled)
+            {
+                RequestFocus();
+                base.PerformClick();
+            }
+            return Enabled;
         }
     }
 
