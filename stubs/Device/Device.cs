@@ -98,7 +98,8 @@ namespace QuadaTra.Device
                 case "tap/2":
                     return Find(w[1]).PerformClick() ? null : "tap " + w[1] + " did nothing";
                 case "tap/3":
-                    return TapItem(Find(w[1]), int.Parse(w[2].Split(' ')[0]), w[2].Split(' ').ElementAtOrDefault(1));
+                    return TapItem(Find(w[1]), w[2].Split(' '));
+                case "type/2":
                 case "type/3":
                     var field = Find(w[1]);
                     field.RequestFocus();
@@ -112,8 +113,14 @@ namespace QuadaTra.Device
                     }
                     else
                     {
-                        ((TextView)field).Text = arg;
+                        ((TextView)field).Text = arg ?? "";
                     }
+                    return null;
+                case "wait/2":
+                    Looper.MainLooper.RunFor(TimeSpan.FromSeconds(double.Parse(w[1], CultureInfo.InvariantCulture)));
+                    return null;
+                case "enter/2":
+                    ((TextView)Find(w[1])).OnEditorAction(Android.Views.InputMethods.ImeAction.Search);
                     return null;
                 case "check/2":
                     ((CompoundButton)Find(w[1])).PerformClick();
@@ -139,8 +146,11 @@ namespace QuadaTra.Device
             }
         }
 
-        private static string TapItem(View list, int n, string id)
+        // N [ID [N ID ...]]: item N, the view ID inside it, item N of that list, ...
+        private static string TapItem(View list, string[] path)
         {
+            var n = int.Parse(path[0]);
+            var id = path.ElementAtOrDefault(1);
             if (list is AutoCompleteTextView field && id == null)
             {
                 field.PerformCompletion(n);
@@ -150,6 +160,10 @@ namespace QuadaTra.Device
             if (n < 0 || n >= group.ChildCount)
             {
                 return "no item " + n;
+            }
+            if (path.Length > 2)
+            {
+                return TapItem(Find(id, group.GetChildAt(n)), path[2..]);
             }
             if (id != null)
             {
@@ -167,7 +181,7 @@ namespace QuadaTra.Device
         // The visible view with that id name (or number) in the top window, or under root.
         private static View Find(string id, View root = null)
         {
-            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != 0 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
+            return Visible(root ?? Root()).FirstOrDefault(v => v.Id != -1 && (ResourceTable.Name(v.Id) == id || v.Id.ToString() == id))
                 ?? throw new ArgumentException("no view " + id + " on the screen");
         }
 
@@ -198,7 +212,7 @@ namespace QuadaTra.Device
             {
                 return;
             }
-            if (view.Id != 0)
+            if (view.Id != -1)
             {
                 text.AppendLine(indent + (ResourceTable.Name(view.Id) ?? view.Id.ToString()) + " " + view.GetType().Name + Describe(view));
             }
@@ -227,7 +241,7 @@ namespace QuadaTra.Device
         {
             for (var i = 0; i < items.Count; i++)
             {
-                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == 0 ? " \"" + t.Text + "\"" : ""));
+                text.AppendLine(indent + "  [" + i + "]" + (items[i] is TextView t && items[i].Id == -1 ? " \"" + t.Text + "\"" : ""));
                 Print(items[i], text, indent + "    ");
             }
         }
@@ -239,6 +253,7 @@ namespace QuadaTra.Device
             {
                 d.Append(" \"" + t.Text + "\"");
                 d.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
+                d.Append(t.RightDrawable != null ? " " + t.RightDrawable : "");
             }
             var error = (v as TextView)?.Error ?? (v as TextInputLayout)?.Error;
             d.Append(error != null ? " error=\"" + error + "\"" : "");

@@ -11,8 +11,28 @@ namespace Google.Android.Material.TextField
         {
         }
 
-        public string Error { get; set; }
+        private string _error;
+        private bool _errorEnabled;
 
-        public bool ErrorEnabled { get; set; }
+        // Setting an error turns errors on; turning them off removes the error shown, as on Android.
+        public string Error
+        {
+            get => _error;
+            set
+            {
+                _error = value;
+                _errorEnabled |= !string.IsNullOrEmpty(value);
+            }
+        }
+
+        public bool ErrorEnabled
+        {
+            get => _errorEnabled;
+            set
+            {
+                _errorEnabled = value;
+                _error = value ? _error : null;
+            }
+        }
     }
 }
