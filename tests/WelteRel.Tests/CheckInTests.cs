@@ -16,7 +16,7 @@ namespace WelteRel.Tests
         [Fact]
         public void CheckInAtARestaurantLandsOnItsHome()
         {
-            var (device, user, _) = FindRestaurantTests.SignedIn();
+            var (device, userId, _) = Diner.SignIn();
             var screen = device.Execute("location 12.9352 77.6245");
             FindRestaurantTests.Shows(screen, "card_home_status_layoutTitle TextView \"Welcome to Spice Route\"", "deals TextView \"1 deal\"",
                 "card_in_house_home_menu_category_1_action Button \"View Starters\"", "card_in_house_home_menu_category_2_action Button \"View Main Course\"",
@@ -25,7 +25,7 @@ namespace WelteRel.Tests
 
             Assert.DoesNotContain("help_layout_container", device.Execute("tap help_layout_container"));
             Assert.Contains("card_quick_info_was_this_helpful TextView \"Thanks for your feedback\"", device.Execute("tap card_quick_info_was_helpful_yes"));
-            var helpful = App.Server.HelpfulFeedback.Single(f => f.UserId == user.Id);
+            var helpful = App.Server.HelpfulFeedback.Single(f => f.UserId == userId);
             Assert.Equal((1, "QuickCardOne", "True"), (helpful.RestaurantId, helpful.Meta["For"].ToString(), helpful.Meta["WasHelpful"].ToString()));
             Assert.Contains("Running Deals: Spice Route", device.Execute("tap btn_more_deals"));
             device.Execute("back");
@@ -44,7 +44,7 @@ namespace WelteRel.Tests
             (greenLeaf.Latitude, greenLeaf.Longitude) = (12.9380, 77.6245);
             try
             {
-                var (device, user, data) = FindRestaurantTests.SignedIn();
+                var (device, userId, data) = Diner.SignIn();
                 var screen = device.Execute("location 12.9366 77.6245");
                 FindRestaurantTests.Shows(screen, "We have 2 QuadaTra partners nearby, please select the one you want to check in to", "3 RadioButton \"Green Leaf Cafe\" unchecked");
                 Assert.Contains("toast: Sorry, no partner was selected", device.Execute("tap button1"));
@@ -53,8 +53,8 @@ namespace WelteRel.Tests
                 Assert.Contains("Welcome to Green Leaf Cafe", device.Execute("tap button1"));
 
                 var context = AppHost.TopActivity;
-                var order = new PlaceOrder { TableNumber = "A6", TotalGuests = 1, OrderItems = new List<OrderItem> { new OrderItem { Id = "GL201", Name = "Filter Coffee", Quantity = 2 } } };
-                var placed = App.Run(new UserServices(DataHolder.GetInstance.HttpClient(context), DataHolder.GetInstance.AppAnalytics(context)).PlaceOrder(user.Id, 3, order, Guid.NewGuid()));
+                var order = new PlaceOrder { TableNumber = App.FreeTable(3), TotalGuests = 1, OrderItems = new List<OrderItem> { new OrderItem { Id = "GL201", Name = "Filter Coffee", Quantity = 2 } } };
+                var placed = App.Run(new UserServices(DataHolder.GetInstance.HttpClient(context), DataHolder.GetInstance.AppAnalytics(context)).PlaceOrder(userId, 3, order, Guid.NewGuid()));
 
                 device = App.NewDevice(data);
                 FindRestaurantTests.Shows(device.Screen(), $"Order #{placed.Id} is running", "order_more Button", "view_bill Button");
@@ -62,7 +62,7 @@ namespace WelteRel.Tests
                 // A bill request leaves this flag (BillRequestDialogFragment); the home asks for app feedback when it resumes.
                 PreferenceManager.GetDefaultSharedPreferences(AppHost.TopActivity).Edit().PutBoolean("ask_user_quadatra_app_feedback", true).Apply();
                 device.Execute("tap order_more");
-                FindRestaurantTests.Shows(device.Execute("back"), "Hi Neha, how was ordering with QuadaTra at Green Leaf Cafe?", "question TextView \"Would you recommend QuadaTra to a friend?\"");
+                FindRestaurantTests.Shows(device.Execute("back"), "Hi Nila, how was ordering with QuadaTra at Green Leaf Cafe?", "question TextView \"Would you recommend QuadaTra to a friend?\"");
 
                 device.Execute("tap btn_txt_txt_cancel");
                 device.Execute("menu home_icon");

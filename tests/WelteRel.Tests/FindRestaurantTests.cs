@@ -1,4 +1,3 @@
-extern alias server;
 using System.Linq;
 using System.Reflection;
 using Android.App;
@@ -6,27 +5,12 @@ using Android.Gms.Maps;
 using IxvoMex.Service;
 using QuadaTra.Device;
 using Xunit;
-using User = server::IxvoMex.Model.User;
 
 namespace WelteRel.Tests
 {
     // J7, J8, J26: suggested, searched and nearby restaurants, a card's deals and map, the options and the details.
     public class FindRestaurantTests
     {
-        // A new verified user of the server, signed in through the sign-in screen of a fresh device.
-        internal static (Device Device, User User, string Data) SignedIn()
-        {
-            var user = new User { Id = App.Server.Users.Max(u => u.Id) + 1, FName = "Neha", MobileNumber = App.NewMobile(), Password = "neha123", MobileVerified = true };
-            App.Server.Users.Add(user);
-            var data = App.NewDataFolder();
-            var device = App.NewDevice(data);
-            foreach (var command in new[] { "page viewpager 3", "tap introduction_signin_button", "tap signin", "type phone " + user.MobileNumber, "type password neha123", "tap signin" })
-            {
-                device.Execute(command);
-            }
-            return (device, user, data);
-        }
-
         // The app's settings as a new start of the app reads them from the server.
         internal static void ForgetSettings()
         {
@@ -42,7 +26,7 @@ namespace WelteRel.Tests
         [Fact]
         public void SearchAPickedAreaThenOpenTheRestaurantDetails()
         {
-            var (device, _, _) = SignedIn();
+            var (device, _, _) = Diner.SignIn();
             Shows(device.Screen(), "[Recommended restaurants]", "Here are the restaurants QuadaTra recommends.");
             device.Execute("tap search");
             Shows(device.Execute("type search_auto_complete kor"), "txt TextView \"KORAMANGALA\"", "ResultType TextView \"AREA\"");
@@ -71,7 +55,7 @@ namespace WelteRel.Tests
         [Fact]
         public void NearbyListsByDistanceAndChecksInWithinTheOrderingDistance()
         {
-            var (device, _, _) = SignedIn();
+            var (device, _, _) = Diner.SignIn();
             var screen = device.Execute("location 12.9330 77.6130");
             Shows(screen, "[Nearby Search]", "We found 2 restaurants around your area.");
             Assert.Matches("Koramangala \\(1\\.2\\d Km\\.\\)[\\s\\S]*Jayanagar \\(2\\.2\\d Km\\.\\)", screen);
@@ -82,7 +66,7 @@ namespace WelteRel.Tests
             ForgetSettings();
             try
             {
-                device = SignedIn().Device;
+                device = Diner.SignIn().Device;
                 Assert.Contains("Welcome to Spice Route", device.Execute("location 12.9330 77.6130"));
             }
             finally
