@@ -1,8 +1,6 @@
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Gms.Maps;
-using IxvoMex.Service;
 using QuadaTra.Device;
 using Xunit;
 
@@ -11,12 +9,6 @@ namespace WelteRel.Tests
     // J7, J8, J26: suggested, searched and nearby restaurants, a card's deals and map, the options and the details.
     public class FindRestaurantTests
     {
-        // The app's settings as a new start of the app reads them from the server.
-        internal static void ForgetSettings()
-        {
-            typeof(SystemLevelSettingService).GetField("CACHE", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
         // Each part is on the screen.
         internal static void Shows(string screen, params string[] parts)
         {
@@ -63,7 +55,6 @@ namespace WelteRel.Tests
 
             // maxDistanceAllowedPlacingOrder is in metres: 1500 m lets the user check in 1.2 km away.
             App.Server.SystemSettings["maxDistanceAllowedPlacingOrder"] = new() { "1500" };
-            ForgetSettings();
             try
             {
                 device = Diner.SignIn().Device;
@@ -72,8 +63,7 @@ namespace WelteRel.Tests
             finally
             {
                 App.Server.SystemSettings["maxDistanceAllowedPlacingOrder"] = new() { "1000" };
-                ForgetSettings();
-            }
+                }
         }
     }
 }
