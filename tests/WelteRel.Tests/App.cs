@@ -56,6 +56,12 @@ namespace WelteRel.Tests
             return task.GetAwaiter().GetResult();
         }
 
+        // A table of the restaurant with no running order on the shared server.
+        public static string FreeTable(int restaurantId)
+        {
+            return Server.Find(restaurantId).InHouseOrderingSetting.TableNumbers.First(t => !Server.Orders.Any(o => o.RestaurantId == restaurantId && o.TableNumber == t && Store.IsRunning(o)));
+        }
+
         // A mobile number no other test has used.
         public static string NewMobile()
         {

@@ -18,7 +18,7 @@ using StoredOrder = server::QuadaTra.Server.StoredOrder;
 
 namespace WelteRel.Tests
 {
-    // A verified diner signed in through the device's screens, and orders at Spice Route placed through the app's service.
+    // A verified diner signed in through the device's screens, and orders placed through the app's service (at the restaurant of their items).
     internal static class Diner
     {
         public static (Device Device, int UserId, string Data) SignIn()
@@ -37,13 +37,13 @@ namespace WelteRel.Tests
 
         public static StoredOrder Order(int userId, params string[] items)
         {
-            var busy = App.Server.Orders.Where(o => o.RestaurantId == 1 && server::QuadaTra.Server.Store.IsRunning(o)).Select(o => o.TableNumber);
+            var restaurant = App.Server.Restaurants.First(p => p.AllItems().Any(i => i.Id == items[0].Split(':')[0])).Id;
             var order = new PlaceOrder
             {
-                TableNumber = App.Server.Find(1).InHouseOrderingSetting.TableNumbers.Except(busy).Last(),
+                TableNumber = App.FreeTable(restaurant),
                 OrderItems = items.Select(i => new OrderItem { Id = i.Split(':')[0], Quantity = int.Parse(i.Split(':')[1]) }).ToList()
             };
-            var placed = App.Run(Users().PlaceOrder(userId, 1, order, Guid.NewGuid()));
+            var placed = App.Run(Users().PlaceOrder(userId, restaurant, order, Guid.NewGuid()));
             return App.Server.Orders.Single(o => o.Id == placed.Id);
         }
 

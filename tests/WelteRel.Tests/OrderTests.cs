@@ -1,4 +1,3 @@
-extern alias server;
 using System.Linq;
 using Android.App;
 using Android.Widget;
@@ -18,12 +17,6 @@ namespace WelteRel.Tests
         private static string Add(Device device, string item)
         {
             return device.Execute("tap " + Ui.At(device.Screen(), item) + " btnCAdd");
-        }
-
-        private static string FreeTable()
-        {
-            var busy = App.Server.Orders.Where(o => o.RestaurantId == 1 && server::QuadaTra.Server.Store.IsRunning(o)).Select(o => o.TableNumber);
-            return App.Server.Find(1).InHouseOrderingSetting.TableNumbers.Except(busy).Last();
         }
 
         [Fact]
@@ -56,7 +49,7 @@ namespace WelteRel.Tests
 
             device.Execute("tap placeOrder");
             device.Execute("type placeOrderConfirmation_noOfPax 2");
-            device.Execute("type placeOrderConfirmation_tableNumber " + FreeTable());
+            device.Execute("type placeOrderConfirmation_tableNumber " + App.FreeTable(1));
             var dialog = AppHost.TopActivity.TopDialog.ContentView;
             dialog.FindViewById<Button>(WelteRel.Resource.Id.btnSubmit).PerformClick();
             Assert.Equal("Your Order is flying to kitchen...", dialog.FindViewById<TextView>(WelteRel.Resource.Id.restHome_tableRequestConfirmation_status_message).Text);

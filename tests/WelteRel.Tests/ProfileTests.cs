@@ -1,9 +1,5 @@
 using System.Linq;
-using Android.App;
-using IxvoMex.Model;
-using IxvoMex.Service;
 using QuadaTra.Device;
-using WelteRel.Utility;
 using Xunit;
 
 namespace WelteRel.Tests
@@ -11,20 +7,7 @@ namespace WelteRel.Tests
     // J23-J25: edit the profile, change the password, write to us; a new verified user signed in on the device.
     public class ProfileTests
     {
-        // A new user signed up through the services, verified on the server, then signed in on a fresh device.
-        internal static Device SignedIn(out int userId, string data = null, string password = "secret1")
-        {
-            var mobile = App.NewMobile();
-            var device = App.NewDevice(data);
-            var context = AppHost.TopActivity;
-            var users = new UserServices(DataHolder.GetInstance.HttpClient(context), DataHolder.GetInstance.AppAnalytics(context));
-            userId = App.Run(users.SignUp(new User { FName = "Nila", LName = "Das", MobileNumber = mobile, Password = password, EmailId = "" }));
-            App.Server.UserById(userId).MobileVerified = true;
-            SignIn(device, mobile, password);
-            return device;
-        }
-
-        internal static string SignIn(Device device, string mobile, string password)
+        private static string SignIn(Device device, string mobile, string password)
         {
             device.Execute("page viewpager 3");
             device.Execute("tap introduction_signin_button");
@@ -37,8 +20,7 @@ namespace WelteRel.Tests
         [Fact]
         public void EditProfile()
         {
-            var data = App.NewDataFolder();
-            var device = SignedIn(out var userId, data);
+            var (device, userId, data) = Diner.SignIn();
             device.Execute("menu home");
             var screen = device.Execute("menu sideMenu_User_Profile");
             Assert.Contains("fName EditText \"Nila\"", screen);
@@ -66,7 +48,7 @@ namespace WelteRel.Tests
         [Fact]
         public void ChangePassword()
         {
-            var device = SignedIn(out var userId);
+            var (device, userId, _) = Diner.SignIn();
             var mobile = App.Server.UserById(userId).MobileNumber;
             device.Execute("menu home");
             device.Execute("menu sideMenu_User_Profile");
@@ -81,21 +63,21 @@ namespace WelteRel.Tests
                 return screen;
             }
 
-            Assert.Contains("\"All fields are mandatory.\"", Save("secret1", "", "secret2"));
-            Assert.Contains("\"Password should be at least 6 characters.\"", Save("secret1", "abcde", "abcde"));
-            Assert.Contains("\"New password and old password cannot be the same.\"", Save("secret1", "secret1", "secret1"));
-            Assert.Contains("\"New password and confirm new password should match.\"", Save("secret1", "secret2", "secret3"));
+            Assert.Contains("\"All fields are mandatory.\"", Save("nila1234", "", "secret2"));
+            Assert.Contains("\"Password should be at least 6 characters.\"", Save("nila1234", "abcde", "abcde"));
+            Assert.Contains("\"New password and old password cannot be the same.\"", Save("nila1234", "nila1234", "nila1234"));
+            Assert.Contains("\"New password and confirm new password should match.\"", Save("nila1234", "secret2", "secret3"));
             Assert.Contains("dialog \"Error!\"", Save("wrong12", "secret2", "secret2"));
-            Assert.Contains("\"Password updated successfully.\"", Save("secret1", "secret2", "secret2"));
+            Assert.Contains("\"Password updated successfully.\"", Save("nila1234", "secret2", "secret2"));
 
-            Assert.Contains("Incorrect mobile number or password", SignIn(App.NewDevice(), mobile, "secret1"));
+            Assert.Contains("Incorrect mobile number or password", SignIn(App.NewDevice(), mobile, "nila1234"));
             Assert.Contains("[Recommended restaurants]", SignIn(App.NewDevice(), mobile, "secret2"));
         }
 
         [Fact]
         public void WriteToUs()
         {
-            var device = SignedIn(out var userId);
+            var (device, userId, _) = Diner.SignIn();
             device.Execute("menu home");
             device.Execute("menu write_us");
             Assert.Contains("error=\"Email is required\"", device.Execute("tap sendNow"));
