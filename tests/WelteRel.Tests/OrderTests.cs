@@ -31,7 +31,9 @@ namespace WelteRel.Tests
             Assert.Contains("orderCount TextView \"2\"", Add(device, "Dal Makhani"));
             Add(device, "Butter Chicken");
             device.Execute("tap verticalRecyclerView 1 ivIncreaseQuantity");
-            Assert.Contains("orderCount TextView \"3\"", device.Execute("back"));
+            screen = device.Execute("back");
+            Assert.Contains("orderCount TextView \"3\"", screen);
+            Assert.Contains("tvCItemQty TextView \"1\"", screen.Substring(screen.IndexOf("\"Butter Chicken\"")).Split('[')[0]);
             Add(device, "Hyderabadi Biryani");
             Assert.Contains("toast: Item not added to cart. Please select the mandatory add on.", device.Execute("back"));
             Add(device, "Hyderabadi Biryani");

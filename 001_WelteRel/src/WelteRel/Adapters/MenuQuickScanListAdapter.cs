@@ -114,7 +114,7 @@ namespace WelteRel.Adapters
                 vh.Quantity.Visibility = ViewStates.Gone;
             }
 
-            var menuItem = AndroidBasedMethods.GetAllMenuItemsFromFile(DataHolder.GetInstance.GetSelectedRestauratId(Context), DataHolder.GetInstance.GetCurrentRunningOrderId(Context)).Where(x => x.Id == item.Id);
+            var menuItem = AndroidBasedMethods.GetAllMenuItemsFromFile(DataHolder.GetInstance.GetSelectedRestauratId(Context), DataHolder.GetInstance.GetCurrentRunningOrderId(Context)).Where(x => x.Id == item.Id || x.Parent?.Id == item.Id);
             if (menuItem != null)
             {
                 item.Quantity = menuItem.Sum(x => x.Quantity);
