@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Android.OS;
 using QuadaTra.Device;
 using WelteRel.Utility;
+using Xunit;
 using Store = server::QuadaTra.Server.Store;
 using QuadaTraServer = server::QuadaTra.Server.QuadaTraServer;
 
@@ -60,6 +61,12 @@ namespace WelteRel.Tests
         public static string FreeTable(int restaurantId)
         {
             return Server.Find(restaurantId).InHouseOrderingSetting.TableNumbers.First(t => !Server.Orders.Any(o => o.RestaurantId == restaurantId && o.TableNumber == t && Store.IsRunning(o)));
+        }
+
+        // Each part is on the screen.
+        public static void Shows(string screen, params string[] parts)
+        {
+            Assert.All(parts, part => Assert.Contains(part, screen));
         }
 
         // A mobile number no other test has used.

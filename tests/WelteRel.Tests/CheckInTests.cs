@@ -18,7 +18,7 @@ namespace WelteRel.Tests
         {
             var (device, userId, _) = Diner.SignIn();
             var screen = device.Execute("location 12.9352 77.6245");
-            FindRestaurantTests.Shows(screen, "card_home_status_layoutTitle TextView \"Welcome to Spice Route\"", "deals TextView \"1 deal\"",
+            App.Shows(screen, "card_home_status_layoutTitle TextView \"Welcome to Spice Route\"", "deals TextView \"1 deal\"",
                 "card_in_house_home_menu_category_1_action Button \"View Starters\"", "card_in_house_home_menu_category_2_action Button \"View Main Course\"",
                 "card_wallet_balance TextView \"Balance ₹0.00\"", "card_update_profile_layoutTitle TextView \"Update your profile\"",
                 "tvResName TextView \"Dragon Bowl\"", "help_layout_container", "start_ordering Button");
@@ -33,7 +33,7 @@ namespace WelteRel.Tests
             Assert.Contains("Are you sure you want to navigate away from this screen", device.Execute("menu home_icon"));
             Assert.Contains("Welcome to Spice Route", device.Execute("tap button1"));
             device.Execute("menu home_icon");
-            FindRestaurantTests.Shows(device.Execute("tap button2"), "[Nearby Search]", "We found 1 restaurant around your area.");
+            App.Shows(device.Execute("tap button2"), "[Nearby Search]", "We found 1 restaurant around your area.");
         }
 
         [Fact]
@@ -46,7 +46,7 @@ namespace WelteRel.Tests
             {
                 var (device, userId, data) = Diner.SignIn();
                 var screen = device.Execute("location 12.9366 77.6245");
-                FindRestaurantTests.Shows(screen, "We have 2 QuadaTra partners nearby, please select the one you want to check in to", "3 RadioButton \"Green Leaf Cafe\" unchecked");
+                App.Shows(screen, "We have 2 QuadaTra partners nearby, please select the one you want to check in to", "3 RadioButton \"Green Leaf Cafe\" unchecked");
                 Assert.Contains("toast: Sorry, no partner was selected", device.Execute("tap button1"));
                 device.Execute("menu nearBySearch");
                 device.Execute("check 3");
@@ -57,12 +57,12 @@ namespace WelteRel.Tests
                 var placed = App.Run(new UserServices(DataHolder.GetInstance.HttpClient(context), DataHolder.GetInstance.AppAnalytics(context)).PlaceOrder(userId, 3, order, Guid.NewGuid()));
 
                 device = App.NewDevice(data);
-                FindRestaurantTests.Shows(device.Screen(), $"Order #{placed.Id} is running", "order_more Button", "view_bill Button");
+                App.Shows(device.Screen(), $"Order #{placed.Id} is running", "order_more Button", "view_bill Button");
 
                 // A bill request leaves this flag (BillRequestDialogFragment); the home asks for app feedback when it resumes.
                 PreferenceManager.GetDefaultSharedPreferences(AppHost.TopActivity).Edit().PutBoolean("ask_user_quadatra_app_feedback", true).Apply();
                 device.Execute("tap order_more");
-                FindRestaurantTests.Shows(device.Execute("back"), "Hi Nila, how was ordering with QuadaTra at Green Leaf Cafe?", "question TextView \"Would you recommend QuadaTra to a friend?\"");
+                App.Shows(device.Execute("back"), "Hi Nila, how was ordering with QuadaTra at Green Leaf Cafe?", "question TextView \"Would you recommend QuadaTra to a friend?\"");
 
                 device.Execute("tap btn_txt_txt_cancel");
                 device.Execute("menu home_icon");
@@ -76,7 +76,7 @@ namespace WelteRel.Tests
                 device.Execute("location 12.9380 77.6245");
                 device.Execute("check 3");
                 Assert.Contains("dialog \"Rate QuadaTra\"", device.Execute("tap button1"));
-                FindRestaurantTests.Shows(device.Execute("tap button2"), "tvrate TextView \"Do you like Filter Coffee on your current order?\"",
+                App.Shows(device.Execute("tap button2"), "tvrate TextView \"Do you like Filter Coffee on your current order?\"",
                     "card_rateus_title TextView \"Rate Green Leaf Cafe\"");
             }
             finally

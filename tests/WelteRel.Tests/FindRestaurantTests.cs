@@ -9,38 +9,32 @@ namespace WelteRel.Tests
     // J7, J8, J26: suggested, searched and nearby restaurants, a card's deals and map, the options and the details.
     public class FindRestaurantTests
     {
-        // Each part is on the screen.
-        internal static void Shows(string screen, params string[] parts)
-        {
-            Assert.All(parts, part => Assert.Contains(part, screen));
-        }
-
         [Fact]
         public void SearchAPickedAreaThenOpenTheRestaurantDetails()
         {
             var (device, _, _) = Diner.SignIn();
-            Shows(device.Screen(), "[Recommended restaurants]", "Here are the restaurants QuadaTra recommends.");
+            App.Shows(device.Screen(), "[Recommended restaurants]", "Here are the restaurants QuadaTra recommends.");
             device.Execute("tap search");
-            Shows(device.Execute("type search_auto_complete kor"), "txt TextView \"KORAMANGALA\"", "ResultType TextView \"AREA\"");
+            App.Shows(device.Execute("type search_auto_complete kor"), "txt TextView \"KORAMANGALA\"", "ResultType TextView \"AREA\"");
             var screen = device.Execute("tap search_auto_complete 0");
-            Shows(screen, "[Koramangala]", "We found 1 restaurant for your search.", "tvResLocation TextView \"Koramangala\"",
+            App.Shows(screen, "[Koramangala]", "We found 1 restaurant for your search.", "tvResLocation TextView \"Koramangala\"",
                 "tvResCusines TextView \"Cuisines: North Indian, Mughlai\"", "Avg. bill size for 2: ₹900.00", "ratingbar RatingBar");
             Assert.DoesNotContain("Dragon Bowl", screen);
             device.Execute("tap search");
-            Shows(device.Execute("tap search_auto_complete"), "cmdClock ImageView", "\"KORAMANGALA \"");
+            App.Shows(device.Execute("tap search_auto_complete"), "cmdClock ImageView", "\"KORAMANGALA \"");
             device.Execute("back");
 
-            Shows(device.Execute("tap restaurantListView 0 tvResDeals"), "Running Deals: Spice Route", "Lunch combo : Biryani with a lassi at Rs 349, 12-3 PM");
+            App.Shows(device.Execute("tap restaurantListView 0 tvResDeals"), "Running Deals: Spice Route", "Lunch combo : Biryani with a lassi at Rs 349, 12-3 PM");
             device.Execute("back");
-            Shows(device.Execute("tap restaurantListView 0 tvResMap"), "80 Feet Road, 4th Block\nNear Forum Mall");
+            App.Shows(device.Execute("tap restaurantListView 0 tvResMap"), "80 Feet Road, 4th Block\nNear Forum Mall");
             var marker = ((MapFragment)AppHost.TopActivity.FragmentManager.FindFragmentById(Resource.Id.map2)).Map.Markers.Single();
             Assert.Equal(("Spice Route Koramangala", 12.9352), (marker.Title, marker.Position.Latitude));
             device.Execute("back");
 
-            Shows(device.Execute("tap restaurantListView 0 btn_selectres"), "[Spice Route, Koramangala]", "Title TextView \"Restaurant Details\"");
-            Shows(device.Execute("tap usersList 3"), "restaurant_cuisines TextView \"North Indian, Mughlai\"", "restaurant_phone TextView \"9845000001\"",
+            App.Shows(device.Execute("tap restaurantListView 0 btn_selectres"), "[Spice Route, Koramangala]", "Title TextView \"Restaurant Details\"");
+            App.Shows(device.Execute("tap usersList 3"), "restaurant_cuisines TextView \"North Indian, Mughlai\"", "restaurant_phone TextView \"9845000001\"",
                 "restaurant_timings TextView \"Mon-Sun 12:00 PM - 11:00 PM\"", "price_two TextView \"₹900.00\"");
-            Shows(device.Execute("tap website"), "intent: android.intent.action.VIEW https://spiceroute.example");
+            App.Shows(device.Execute("tap website"), "intent: android.intent.action.VIEW https://spiceroute.example");
             Assert.StartsWith("[Menu : Spice Route]", device.Execute("tap menu"));
         }
 
@@ -49,7 +43,7 @@ namespace WelteRel.Tests
         {
             var (device, _, _) = Diner.SignIn();
             var screen = device.Execute("location 12.9330 77.6130");
-            Shows(screen, "[Nearby Search]", "We found 2 restaurants around your area.");
+            App.Shows(screen, "[Nearby Search]", "We found 2 restaurants around your area.");
             Assert.Matches("Koramangala \\(1\\.2\\d Km\\.\\)[\\s\\S]*Jayanagar \\(2\\.2\\d Km\\.\\)", screen);
             Assert.DoesNotContain("Dragon Bowl", screen);
 

@@ -13,11 +13,6 @@ namespace WelteRel.Tests
     // J3, J6: register a new user and verify the mobile number with the code the server texts.
     public class SignUpTests
     {
-        private static void Shows(string screen, params string[] lines)
-        {
-            Array.ForEach(lines, line => Assert.Contains(line, screen));
-        }
-
         [Fact]
         public void SignUpThroughVerification()
         {
@@ -52,19 +47,19 @@ namespace WelteRel.Tests
         {
             var device = SignInTests.AtOptions();
             device.Execute("tap signup");
-            Shows(device.Execute("tap register_userAcount"), "register_UserFirstNameLayout TextInputLayout error=\"First Name is required.\"",
+            App.Shows(device.Execute("tap register_userAcount"), "register_UserFirstNameLayout TextInputLayout error=\"First Name is required.\"",
                 "register_UserphoneLayout TextInputLayout error=\"Mobile Number is required.\"", "register_passwordLayout TextInputLayout error=\"Password is required.\"");
             device.Execute("type register_UserFirstName Asha");
             device.Execute("type register_userContact 980000000");
             device.Execute("type register_userPassword asha1");
             Assert.Contains("register_userEmail EditText \"asha@\" @drawable/cross", device.Execute("type register_userEmail asha@"));
-            Shows(device.Execute("tap register_userAcount"), "register_UserFirstNameLayout TextInputLayout\n",
+            App.Shows(device.Execute("tap register_userAcount"), "register_UserFirstNameLayout TextInputLayout\n",
                 "register_passwordLayout TextInputLayout error=\"Password should be at least 6 characters.\"",
                 "register_UserphoneLayout TextInputLayout error=\"Enter 10 digit mobile number.\"", "register_emailLayout TextInputLayout error=\"Enter valid email id.\"");
             device.Execute("type register_userEmail");
             device.Execute("type register_userContact 9800000001");
             device.Execute("type register_userPassword asha123");
-            Shows(device.Execute("tap register_userAcount"), "dialog \"Alert!\"\n  message TextView \"This mobile number is already registered. Please sign in.\"",
+            App.Shows(device.Execute("tap register_userAcount"), "dialog \"Alert!\"\n  message TextView \"This mobile number is already registered. Please sign in.\"",
                 "button2 Button \"Go To Sign In!\"");
             Assert.StartsWith("[Sign In]", device.Execute("tap button2"));
 
