@@ -7,7 +7,7 @@ namespace QuadaTra.Server
 {
     public partial class Store
     {
-        public const string BookingWaiting = "W", BookingConfirmed = "CON", BookingRejected = "R", BookingCancelled = "CAN", BookingCheckedIn = "CI";
+        const string BookingWaiting = "W", BookingConfirmed = "CON", BookingRejected = "R", BookingCancelled = "CAN", BookingCheckedIn = "CI";
 
         static readonly (string Key, string Path, string Status, string Word)[] BookingKinds =
         {
@@ -64,7 +64,6 @@ namespace QuadaTra.Server
             {
                 Id = NextId(Bookings.Select(x => x.Id), 501),
                 UserId = userId,
-                RestaurantId = restaurantId,
                 TotalGuest = b.TotalGuest,
                 ETA = eta.ToString("MM/dd/yyyy H:mm", CultureInfo.InvariantCulture),
                 DisplayETA = When(eta),
@@ -90,8 +89,8 @@ namespace QuadaTra.Server
             });
         }
 
-        // Used by the app's cancel and by the restaurant side (confirm, reject, check in): each change is pushed to the user.
-        public string SetBookingStatus(StoredBooking b, string status)
+        // Each change is pushed to the user.
+        string SetBookingStatus(StoredBooking b, string status)
         {
             b.Status = status;
             var kind = BookingKinds.First(k => k.Status == status);

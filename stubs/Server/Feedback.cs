@@ -37,7 +37,6 @@ namespace QuadaTra.Server
                     return Fail<bool>("Write your message first.");
                 }
                 message.UserId = userId;
-                message.When = DateTime.Now;
                 s.ContactMessages.Add(message);
                 return Ok(true);
             });

@@ -27,7 +27,7 @@ namespace QuadaTra.Server
                 var update = await Body<UpdateOrderObject>(r);
                 return s.Once(r, null, () => s.Update(userId, id, orderId, update));
             });
-            app.MapPost(Restaurant + "/ShareOrder", async (int userId, int id, HttpRequest r, Store s) => Done(s.Share(userId, id, await Body<SharedOrder>(r))));
+            app.MapPost(Restaurant + "/ShareOrder", async (int id, HttpRequest r, Store s) => Done(s.Share(id, await Body<PlaceOrder>(r))));
             app.MapGet(Restaurant + "/Order/CheckPromocodeValidity/{code}", (int id, string code, Store s) => s.ForRestaurant(id, p => s.CheckPromo(p, code, false).Validity));
             app.MapGet("/api/User/{userId:int}/Order/{orderId:int}", (int userId, int orderId, Store s) => Found(s.UserOrder(userId, orderId)));
             app.MapGet("/api/User/{userId:int}/Order/{orderId:int}/Status/{status}", (int userId, int orderId, string status, Store s) =>
@@ -189,8 +189,6 @@ namespace QuadaTra.Server
                 Id = NextId(Orders.Select(o => o.Id), 1001),
                 FriendlyId = Orders.Count(o => o.RestaurantId == restaurantId) + 1,
                 UserId = userId,
-                UserName = po.UserName ?? user.FName,
-                MobileNumber = user.MobileNumber,
                 RestaurantId = restaurantId,
                 RestaurantName = p.Name,
                 Status = Constants.OrderConfirmedStatus,
@@ -240,14 +238,12 @@ namespace QuadaTra.Server
         }
 
         // A pre-order from outside the restaurant: priced, kept, and texted to the restaurant.
-        string Share(int userId, int restaurantId, SharedOrder order)
+        string Share(int restaurantId, PlaceOrder order)
         {
             var p = Find(restaurantId);
             var (lines, error) = p == null ? (null, NoRestaurant) : Price(p, order.OrderItems, 1);
             if (error == null)
             {
-                order.UserId = userId;
-                order.RestaurantId = restaurantId;
                 order.OrderItems = lines;
                 SharedOrders.Add(order);
                 Text(p.MobileNumberPrimary, $"QuadaTra pre-order from {order.UserName} ({order.MobileNumber}): {string.Join(", ", lines.Select(l => $"{l.Quantity} x {l.Name}"))}.");

@@ -19,7 +19,7 @@ namespace QuadaTra.Server
             AllowTrailingCommas = true
         });
 
-        public static WebApplication Create(string[] args, string seedPath = null)
+        public static WebApplication Create(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
             if (builder.Configuration["urls"] == null)
@@ -28,7 +28,7 @@ namespace QuadaTra.Server
             }
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             builder.Services.ConfigureHttpJsonOptions(o => Configure(o.SerializerOptions));
-            builder.Services.AddSingleton(Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            builder.Services.AddSingleton(Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
             var app = builder.Build();
             var gate = new SemaphoreSlim(1);
             app.Use(async (context, next) =>
@@ -59,17 +59,14 @@ namespace QuadaTra.Server
             return app;
         }
 
-        // A started server on url (a free port of localhost when null); StoreOf(app) gives its data.
-        public static async Task<WebApplication> Start(string url = null, string seedPath = null)
+        // A started server on a free port of localhost; StoreOf(app) gives its data.
+        public static async Task<WebApplication> Start()
         {
-            if (url == null)
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-            }
-            var app = Create(new[] { "--urls", url }, seedPath);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var app = Create(new[] { "--urls", url });
             await app.StartAsync();
             return app;
         }

@@ -33,7 +33,7 @@ namespace QuadaTra.Server
         public List<OutboxMessage> Outbox { get; } = new();
         public List<UserNotification> Notifications { get; } = new();
         public List<StoredOrder> Orders { get; } = new();
-        public List<SharedOrder> SharedOrders { get; } = new();
+        public List<PlaceOrder> SharedOrders { get; } = new();
         public List<StoredBooking> Bookings { get; } = new();
         public List<RestaurantFeedbackAnswerSheet> FeedbackSheets { get; } = new();
         public List<IxvoMexFeedbackAnswerSheet> AppFeedback { get; } = new();
@@ -196,8 +196,6 @@ namespace QuadaTra.Server
     {
         public int UserId { get; set; }
         public int FriendlyId { get; set; }
-        public string UserName { get; set; }
-        public string MobileNumber { get; set; }
         public string TableNumber { get; set; }
         public int TotalGuests { get; set; }
         public string PromoCode { get; set; }
@@ -206,16 +204,9 @@ namespace QuadaTra.Server
         public double Redeemed { get; set; }
     }
 
-    public class SharedOrder : PlaceOrder
-    {
-        public int UserId { get; set; }
-        public int RestaurantId { get; set; }
-    }
-
     public class StoredBooking : TableBooking
     {
         public int UserId { get; set; }
-        public int RestaurantId { get; set; }
     }
 
     public class WalletEntry : WalletTransaction
@@ -235,7 +226,6 @@ namespace QuadaTra.Server
         public string EmailId { get; set; }
         public string Topic { get; set; }
         public string Message { get; set; }
-        public DateTime When { get; set; }
     }
 
     public record OutboxMessage(string To, string Text);
