@@ -14,7 +14,7 @@ namespace QuadaTra.Server
                     : s.ForRestaurant(id, p => new FeedbackForm
                     {
                         Answer = s.FeedbackSheets.Find(f => f.UserId == userId && f.RestaurantId == id && f.OrderId == orderId),
-                        QASet = s.Questions(p)
+                        QASet = s.Questions()
                     }));
             app.MapPost(Restaurant + "/Feedback", async (int userId, int id, HttpRequest r, Store s) => Done(s.SaveFeedback(userId, id, await Body<RestaurantFeedbackAnswerSheet>(r))));
             app.MapGet(Restaurant + "/Order/{orderId:int}/AppFeedback/GetForm", (Store s) => Ok(s.AppFeedbackQuestions));
@@ -42,7 +42,7 @@ namespace QuadaTra.Server
             });
         }
 
-        List<FeedbackQA> Questions(Partner p) => (p.FeedbackQuestions ?? FeedbackQuestions).Where(q => q.IsActive).OrderBy(q => q.Order).ToList();
+        List<FeedbackQA> Questions() => FeedbackQuestions.OrderBy(q => q.Order).ToList();
 
         static double Score(object answer) => double.TryParse(answer?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out var score) ? score : 0;
 
@@ -63,7 +63,7 @@ namespace QuadaTra.Server
             sheet.RestaurantName = p.Name;
             sheet.RestaurantArea = p.Area;
             FeedbackSheets.Add(sheet);
-            var rated = Questions(p).Where(q => q.Type == Enums.FeedbackFormQAType.Rated).ToList();
+            var rated = Questions().Where(q => q.Type == Enums.FeedbackFormQAType.Rated).ToList();
             var scores = FeedbackSheets.Where(f => f.RestaurantId == restaurantId)
                 .SelectMany(f => rated.Select(q => (Sheet: f, q.Question, Score: Score(f.GetAnswer(q.Id))))).Where(x => x.Score > 0).ToList();
             p.GuestAvgRating = scores.Count == 0 ? 0 : Math.Round(scores.Average(x => x.Score), 1);

@@ -164,7 +164,6 @@ namespace QuadaTra.Server
         public List<MenuCategory> Categories { get; set; } = new();
         public List<Tax> Taxes { get; set; } = new();
         public List<PromoCode> PromoCodes { get; set; } = new();
-        public List<FeedbackQA> FeedbackQuestions { get; set; }
         public double CashbackPercent { get; set; }
         public double MaxRedeemPercent { get; set; }
 
