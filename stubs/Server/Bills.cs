@@ -131,7 +131,6 @@ namespace QuadaTra.Server
                 Balances = mine.Select(w => w.RestaurantId).Distinct().Select(id => new PartnerWalletDetail
                 {
                     Name = Find(id).Name,
-                    WalletId = id,
                     Balance = Balance(userId, id),
                     IsInUse = running?.RestaurantId == id
                 }).ToList(),

@@ -65,10 +65,9 @@ namespace QuadaTra.Server
             FeedbackSheets.Add(sheet);
             var rated = Questions().Where(q => q.Type == Enums.FeedbackFormQAType.Rated).ToList();
             var scores = FeedbackSheets.Where(f => f.RestaurantId == restaurantId)
-                .SelectMany(f => rated.Select(q => (Sheet: f, q.Question, Score: Score(f.GetAnswer(q.Id))))).Where(x => x.Score > 0).ToList();
+                .SelectMany(f => rated.Select(q => (Sheet: f, Score: Score(f.GetAnswer(q.Id))))).Where(x => x.Score > 0).ToList();
             p.GuestAvgRating = scores.Count == 0 ? 0 : Math.Round(scores.Average(x => x.Score), 1);
             p.TotalTimeRated = FeedbackSheets.Count(f => f.RestaurantId == restaurantId);
-            p.RatedQAs = scores.GroupBy(x => x.Question).Select(g => new KeyValuePair<string, double>(g.Key, Math.Round(g.Average(x => x.Score), 1))).ToList();
             var mine = scores.Where(x => x.Sheet == sheet).ToList();
             if (order != null && mine.Count > 0)
             {

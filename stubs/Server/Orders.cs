@@ -61,7 +61,6 @@ namespace QuadaTra.Server
             return new Order
             {
                 Id = o.Id,
-                RestaurantFriendlyId = o.FriendlyId,
                 Date = o.Date.ToString("dd MMM yyyy", CultureInfo.InvariantCulture),
                 DisplayDate = o.DisplayDate,
                 RestaurantName = p.Name,
@@ -187,7 +186,6 @@ namespace QuadaTra.Server
             var order = new StoredOrder
             {
                 Id = NextId(Orders.Select(o => o.Id), 1001),
-                FriendlyId = Orders.Count(o => o.RestaurantId == restaurantId) + 1,
                 UserId = userId,
                 RestaurantId = restaurantId,
                 RestaurantName = p.Name,

@@ -11,13 +11,7 @@ namespace QuadaTra.Server
 {
     public static class QuadaTraServer
     {
-        public const string RequestIdHeader = "X-Request-Id";
-
-        public static readonly JsonSerializerOptions Json = Configure(new JsonSerializerOptions
-        {
-            ReadCommentHandling = JsonCommentHandling.Skip,
-            AllowTrailingCommas = true
-        });
+        public static readonly JsonSerializerOptions Json = Configure(new JsonSerializerOptions());
 
         public static WebApplication Create(string[] args)
         {

@@ -91,7 +91,7 @@ namespace QuadaTra.Server
                 StatusCard = running
                     ? new Card { Title = $"Order #{latest.Id} is running", Text = $"{latest.OrderItems.Sum(i => i.Quantity)} item(s) worth <b>{Money(latest.TotalAmount)}</b> for table <b>{latest.TableNumber}</b>. Tap <b>Order more</b> to add items or <b>View bill</b> when you are done." }
                     : new Card { Title = $"Welcome to {p.Name}", Text = "Tap <b>Start ordering</b> to see the menu and order from your table." },
-                QuickInfoCard = p.IsDealAvailable ? new Card { Title = "Deals", Text = string.Join("<br/>", p.Deals.Where(d => d.Running).Select(d => d.HtmlFormattedText)) } : null,
+                QuickInfoCard = p.Deals.Any(d => d.Running) ? new Card { Title = "Deals", Text = string.Join("<br/>", p.Deals.Where(d => d.Running).Select(d => d.HtmlFormattedText)) } : null,
                 ExternalNavigationCard = string.IsNullOrEmpty(p.WebsiteURL) ? null
                     : new Card { Title = p.Name, Text = $"Know more about {p.Name} on its website.", ActionButtons = new() { [p.WebsiteURL] = "Visit website" } },
                 UpdateProfileCard = user != null && user.BirthDay == null

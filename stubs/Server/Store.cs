@@ -81,7 +81,7 @@ namespace QuadaTra.Server
         // A request id seen before replays its first success, or, with duplicateMessage, is refused as a duplicate.
         GenericJSONResponse<T> Once<T>(HttpRequest request, string duplicateMessage, Func<GenericJSONResponse<T>> work)
         {
-            string id = request.Headers[QuadaTraServer.RequestIdHeader];
+            string id = request.Headers["X-Request-Id"];
             if (string.IsNullOrEmpty(id))
             {
                 return work();
@@ -136,9 +136,6 @@ namespace QuadaTra.Server
             p.CompleteBrandImagePath = MediaBaseUrl + p.BrandImagePath;
             p.AppCuisinesDisplay = string.Join(", ", p.Cuisines);
             p.WHTimingDisplay = p.WorkingHours.Select(w => w.DisplayText).ToList();
-            p.IsDealAvailable = p.Deals.Any(d => d.Running);
-            p.InHouseOrderingSetting.TableNumberAsCommaSeparated = string.Join(",", p.InHouseOrderingSetting.TableNumbers);
-            p.CashbackOffers = new() { new($"{p.CashbackPercent}%", $"cashback in your QuadaTra wallet on every bill at {p.Name}") };
             foreach (var c in p.Categories)
             {
                 foreach (var item in c.Items)
@@ -147,11 +144,9 @@ namespace QuadaTra.Server
                     item.CompleteImagePath = MediaBaseUrl + item.ImagePath;
                 }
                 Rank(c);
-                c.AssociatedMenuItemsCount = c.Items.Count;
                 c.AvailableMenuItemsCount = c.Items.Count(i => i.Available);
                 c.TotalNonVegItemCount = c.Items.Count(i => i.IsNonVeg);
                 c.IsNonVegOnly = c.Items.Count > 0 && c.Items.All(i => i.IsNonVeg);
-                c.HasDeals = c.Items.Any(i => i.Offer != null);
             }
             p.TodaysSpecial = p.AllItems().Where(i => i.FilterTagList?.Contains("Today's Special") == true).Cast<MenuItem>().ToList();
             p.AppTodaysSpecialDisplay = p.TodaysSpecial.Select(i => $"{i.Name} ({Money(i.Price)})").ToList();
@@ -194,7 +189,6 @@ namespace QuadaTra.Server
     public class StoredOrder : OrderDetail
     {
         public int UserId { get; set; }
-        public int FriendlyId { get; set; }
         public string TableNumber { get; set; }
         public int TotalGuests { get; set; }
         public string PromoCode { get; set; }
