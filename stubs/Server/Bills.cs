@@ -62,32 +62,34 @@ namespace QuadaTra.Server
         string BillRequest(int userId, int orderId, string mode)
         {
             var o = UserOrder(userId, orderId);
-            if (o == null || !IsRunning(o))
+            var error = Open(o);
+            if (error == null)
             {
-                return o == null ? NoOrder : "The bill of this order is already settled.";
+                o.BillRequest = mode;
+                Notify(userId, "Bill requested", $"Your request to pay by {mode} for order #{o.Id} is sent to the manager of {o.RestaurantName}. Bill amount {Money(Bill(o).Amount)}.");
             }
-            o.BillRequest = mode;
-            Notify(userId, "Bill requested", $"Your request to pay by {mode} for order #{o.Id} is sent to the manager of {o.RestaurantName}. Bill amount {Money(Bill(o).Amount)}.");
-            return null;
+            return error;
         }
+
+        static string Open(StoredOrder o) => o == null ? NoOrder : IsRunning(o) ? null : "The bill of this order is already settled.";
 
         string StartPayment(int orderId, PaymentStart payment)
         {
             var o = Orders.Find(x => x.Id == orderId);
-            if (o == null || !IsRunning(o))
+            var error = Open(o);
+            if (error == null)
             {
-                return o == null ? NoOrder : "The bill of this order is already settled.";
+                o.TxnId = payment.PayloadExtra?.GetValueOrDefault("TID");
             }
-            o.TxnId = payment.PayloadExtra?.GetValueOrDefault("TID");
-            return null;
+            return error;
         }
 
         // The restaurant side settles a running order (PD paid online, C completed at the counter): the wallet pays its part, the cashback is credited.
         public string Settle(StoredOrder o, string status)
         {
-            if (!IsRunning(o))
+            if (Open(o) is string error)
             {
-                return "The bill of this order is already settled.";
+                return error;
             }
             var bill = Bill(o);
             var p = Find(o.RestaurantId);

@@ -37,7 +37,6 @@ namespace QuadaTra.Server
                     Category = i.Category.Name,
                     UnitPrice = i.Variants?.Count > 0 ? i.Variants.Min(v => v.Price) : i.Price,
                     ServingSize = i.ServingSize,
-                    HaveAddons = i.AddOns?.Count > 0,
                     IsNonVeg = i.IsNonVeg,
                     NumberOfTimeSold = i.NumberOfTimeSold
                 }

@@ -49,13 +49,15 @@ namespace QuadaTra.Server
 
         User ByMobile(string mobile) => Users.Find(u => u.MobileNumber == mobile?.Trim());
 
+        User ByMail(string mail) => Users.Find(u => Same(u.EmailId, mail));
+
         static bool IsMobile(string mobile) => mobile?.Length == 10 && mobile.All(char.IsDigit);
 
         GenericJSONResponse<User> SignIn(User login)
         {
             bool byMail = !string.IsNullOrWhiteSpace(login.EmailId);
             var what = byMail ? "e-mail id" : "mobile number";
-            var u = byMail ? Users.Find(x => Same(x.EmailId, login.EmailId)) : ByMobile(login.MobileNumber);
+            var u = byMail ? ByMail(login.EmailId) : ByMobile(login.MobileNumber);
             if (u == null)
             {
                 return Fail<User>($"No account is registered with this {what}. Please sign up.");
@@ -75,7 +77,7 @@ namespace QuadaTra.Server
                 : string.IsNullOrWhiteSpace(n.FName) ? "Enter your first name."
                 : (n.Password ?? "").Length < 6 ? Constants.MinLengthPasswordErrorMessage
                 : !string.IsNullOrEmpty(mail) && !UtilityMethods.IsValidEmail(mail) ? "Enter a valid e-mail id."
-                : !string.IsNullOrEmpty(mail) && Users.Any(x => Same(x.EmailId, mail)) ? "This e-mail id is already registered. Please sign in."
+                : !string.IsNullOrEmpty(mail) && ByMail(mail) != null ? "This e-mail id is already registered. Please sign in."
                 : null;
             if (error != null)
             {
@@ -169,7 +171,7 @@ namespace QuadaTra.Server
 
         string ResetPassword(User body)
         {
-            var u = string.IsNullOrWhiteSpace(body.EmailId) ? ByMobile(body.MobileNumber) : Users.Find(x => Same(x.EmailId, body.EmailId));
+            var u = string.IsNullOrWhiteSpace(body.EmailId) ? ByMobile(body.MobileNumber) : ByMail(body.EmailId);
             if (u == null || !VerificationCodes.TryGetValue(u.Id, out var code) || code != body.ResetPasswordCode)
             {
                 return "The code you entered is not correct. Please try again.";
