@@ -11,8 +11,7 @@ namespace QuadaTra.Server
             app.MapPost("/api/User/{userId:int}/Search/Restaurant", async (HttpRequest r, Store s) => s.Search(await Body<RestaurantSearchCriteria>(r)));
             app.MapPost("/api/User/{userId:int}/Restaurant/Suggested", (Store s) =>
                 Ok(s.Restaurants.OrderByDescending(p => p.Score).Cast<Restaurant>().ToList(), "Here are the restaurants QuadaTra recommends. Turn on GPS to find those around you."));
-            app.MapGet("/api/User/{userId:int}/Search/Restaurant/NearBy", (double latitude, double longitude, double? maxDistance, Store s) =>
-                s.NearBy(latitude, longitude, maxDistance ?? double.Parse(s.SystemSettings["nearbyDistance"][0])));
+            app.MapGet("/api/User/{userId:int}/Search/Restaurant/NearBy", (double latitude, double longitude, double maxDistance, Store s) => s.NearBy(latitude, longitude, maxDistance));
             app.MapGet("/api/User/{userId:int}/GetRestaurantDetail/{id:int}", (int id, Store s) => s.ForRestaurant<Restaurant>(id, p => p));
             app.MapGet("/api/user/{userId:int}/restaurant/{id:int}/RestaurantHomeViewData", (int userId, int id, Store s) => s.ForRestaurant(id, p => s.HomeView(userId, p)));
             app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/tablebooking", (int id, Store s) => s.ForRestaurant(id, p => p.TableBookingSetting));
