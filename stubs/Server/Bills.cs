@@ -11,8 +11,14 @@ namespace QuadaTra.Server
         {
             app.MapGet("/api/User/{userId:int}/Orders/GetFinalBill/{orderId:int}", (int userId, int orderId, Store s) =>
                 s.UserOrder(userId, orderId) is StoredOrder o ? Ok(s.Bill(o)) : Fail<FinalBill>(NoOrder));
-            app.MapPost("/api/User/{userId:int}/Order/paybycard/{orderId:int}", (int userId, int orderId, Store s) => Done(s.BillRequest(userId, orderId, "card")));
-            app.MapPost("/api/User/{userId:int}/Order/paybycash/{orderId:int}", (int userId, int orderId, Store s) => Done(s.BillRequest(userId, orderId, "cash")));
+            foreach (var mode in new[] { "card", "cash" })
+            {
+                app.MapPost("/api/User/{userId:int}/Order/payby" + mode + "/{orderId:int}", (int userId, int orderId, Store s) => Done(s.BillRequest(userId, orderId, mode)));
+            }
+            foreach (var page in new[] { "/Payment/Success", "/Payment/Error" })
+            {
+                app.MapPost(page, async (HttpRequest r, Store s) => Results.Redirect(s.PaymentReturn(await r.ReadFormAsync())));
+            }
             app.MapPost("/api/Orders/UpdatePaymentStatus/{orderId:int}", async (int orderId, HttpRequest r, Store s) => Done(s.StartPayment(orderId, await Body<PaymentStart>(r))));
             app.MapPost("/api/Orders/UpdatePaymentStatusV2/{orderId:int}", async (int orderId, HttpRequest r, Store s) =>
             {
@@ -27,8 +33,6 @@ namespace QuadaTra.Server
             app.MapPost("/api/User/{userId:int}/Orders/payumoneyhash/{orderId:int}", async (int userId, int orderId, HttpRequest r, Store s) =>
                 s.PayUHash(s.UserOrder(userId, orderId), await Body<Dictionary<string, string>>(r)));
             app.MapGet("/api/User/{userId:int}/Orders/paytmpayload/{reference}", (int userId, string reference, Store s) => s.PaytmPayload(userId, reference));
-            app.MapPost("/Payment/Success", async (HttpRequest r, Store s) => Results.Redirect(s.PaymentReturn(await r.ReadFormAsync())));
-            app.MapPost("/Payment/Error", async (HttpRequest r, Store s) => Results.Redirect(s.PaymentReturn(await r.ReadFormAsync())));
             app.MapGet("/api/User/{userId:int}/WalletV2", (int userId, Store s) => s.UserById(userId) == null ? Fail<UserWalletAppViewV2>("Sign in to see your wallet.") : Ok(s.WalletView(userId)));
         }
 

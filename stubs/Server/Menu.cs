@@ -43,8 +43,10 @@ namespace QuadaTra.Server
             }).ToList()));
             app.MapGet(Items + "/Rated/{itemId}", (int id, string itemId, Store s) =>
                 s.ForRestaurant(id, p => s.Ratings.Where(x => x.RestaurantId == id && FindItem(p, x.Id).Item?.Id == itemId).ToList()));
-            app.MapPost("/api/order/{orderId:int}/user/{userId:int}/rateitem", async (int orderId, int userId, HttpRequest r, Store s) => Done(s.Rate(orderId, userId, await Body<Rating>(r), false)));
-            app.MapPost("/api/order/{orderId:int}/user/{userId:int}/updaterating", async (int orderId, int userId, HttpRequest r, Store s) => Done(s.Rate(orderId, userId, await Body<Rating>(r), true)));
+            foreach (var (path, update) in new[] { ("rateitem", false), ("updaterating", true) })
+            {
+                app.MapPost("/api/order/{orderId:int}/user/{userId:int}/" + path, async (int orderId, int userId, HttpRequest r, Store s) => Done(s.Rate(orderId, userId, await Body<Rating>(r), update)));
+            }
         }
 
         static string Words(MenuItemWithVariant i) => string.Join(" ", new[] { i.Name, i.Detail, i.ItemSubCategory, i.Category.Name }
