@@ -14,10 +14,11 @@ namespace QuadaTra.Server
             app.MapGet("/api/User/{userId:int}/Search/Restaurant/NearBy", (double latitude, double longitude, double maxDistance, Store s) => s.NearBy(latitude, longitude, maxDistance));
             app.MapGet("/api/User/{userId:int}/GetRestaurantDetail/{id:int}", (int id, Store s) => s.ForRestaurant<Restaurant>(id, p => p));
             app.MapGet("/api/user/{userId:int}/restaurant/{id:int}/RestaurantHomeViewData", (int userId, int id, Store s) => s.ForRestaurant(id, p => s.HomeView(userId, p)));
-            app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/tablebooking", (int id, Store s) => s.ForRestaurant(id, p => p.TableBookingSetting));
-            app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/menu", (int id, Store s) => s.ForRestaurant(id, p => p.MenuSettings));
-            app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/feedback", (int id, Store s) => s.ForRestaurant(id, p => p.FeedBackSettings));
-            app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/inhouseordering", (int id, Store s) => s.ForRestaurant(id, p => p.InHouseOrderingSetting));
+            foreach (var (kind, read) in new (string, Func<Partner, object>)[]
+                { ("tablebooking", p => p.TableBookingSetting), ("menu", p => p.MenuSettings), ("feedback", p => p.FeedBackSettings), ("inhouseordering", p => p.InHouseOrderingSetting) })
+            {
+                app.MapGet("/api/User/{userId:int}/Restaurant/{id:int}/Setting/" + kind, (int id, Store s) => s.ForRestaurant(id, read));
+            }
             app.MapGet("/api/SystemSetting/GetAll", (Store s) => Ok(s.AllSettings()));
             app.MapGet("/api/SystemSetting/userId/{userId:int}/ByPassAllowedDistanceCheckPlacingOrderV2", (int userId, Store s) => Ok(s.DistanceCheckBypassUserIds.Contains(userId)));
         }
