@@ -19,10 +19,10 @@ namespace QuadaTra.Server
             {
                 app.MapPost(page, async (HttpRequest r, Store s) => Results.Redirect(s.PaymentReturn(await r.ReadFormAsync())));
             }
-            app.MapPost("/api/Orders/UpdatePaymentStatus/{orderId:int}", async (int orderId, HttpRequest r, Store s) => Done(s.StartPayment(orderId, await Body<PaymentStart>(r))));
+            app.MapPost("/api/Orders/UpdatePaymentStatus/{orderId:int}", async (int orderId, HttpRequest r, Store s) => Done(s.StartPayment(orderId, (await Body<PaymentStart>(r)).PayloadExtra?.GetValueOrDefault("TID"))));
             app.MapPost("/api/Orders/UpdatePaymentStatusV2/{orderId:int}", async (int orderId, HttpRequest r, Store s) =>
             {
-                var error = s.StartPayment(orderId, await Body<PaymentStart>(r));
+                var error = s.StartPayment(orderId, (await Body<PaymentStart>(r)).PayloadExtra?.GetValueOrDefault("TID"));
                 return error == null ? Ok(s.Bill(s.Orders.Find(o => o.Id == orderId)).Amount) : Fail<double>(error);
             });
             app.MapPost("/api/Orders/paid/{orderId:int}", (int orderId, Store s) =>
@@ -77,13 +77,13 @@ namespace QuadaTra.Server
 
         static string Open(StoredOrder o) => o == null ? NoOrder : IsRunning(o) ? null : "The bill of this order is already settled.";
 
-        string StartPayment(int orderId, PaymentStart payment)
+        string StartPayment(int orderId, string txnId)
         {
             var o = Orders.Find(x => x.Id == orderId);
             var error = Open(o);
             if (error == null)
             {
-                o.TxnId = payment.PayloadExtra?.GetValueOrDefault("TID");
+                o.TxnId = txnId;
             }
             return error;
         }
@@ -152,7 +152,7 @@ namespace QuadaTra.Server
             string error = o == null ? NoOrder
                 : d.GetValueOrDefault("key") != PayUKey ? "Online payment is not set up for this merchant key."
                 : !double.TryParse(d.GetValueOrDefault("amount"), NumberStyles.Float, CultureInfo.InvariantCulture, out var amount) || amount != Bill(o).Amount ? "The bill amount has changed. Refresh the bill and pay again."
-                : StartPayment(o.Id, new PaymentStart { PayloadExtra = new() { ["TID"] = d.GetValueOrDefault("txnid") } });
+                : StartPayment(o.Id, d.GetValueOrDefault("txnid"));
             return error != null ? Fail<string>(error) : Ok(UtilityMethods.Generatehash512(string.Join("|",
                 d["key"], d["txnid"], d["amount"], d.GetValueOrDefault("productDetail"), d.GetValueOrDefault("firstname"), d.GetValueOrDefault("email"), o.Id, "", "", "", "", "", "", "", "", "", PayUSalt)));
         }
@@ -172,7 +172,7 @@ namespace QuadaTra.Server
         {
             int.TryParse(new string(reference.TakeWhile(char.IsDigit).ToArray()), out var orderId);
             var o = UserOrder(userId, orderId);
-            var error = o == null ? NoOrder : StartPayment(orderId, new PaymentStart { PayloadExtra = new() { ["TID"] = reference } });
+            var error = o == null ? NoOrder : StartPayment(orderId, reference);
             if (error != null)
             {
                 return Fail<string>(error);
