@@ -18,8 +18,6 @@ namespace Android.App
 
         public static string DataDir { get; private set; }
 
-        public static IReadOnlyList<Activity> Activities => _stack;
-
         public static Activity TopActivity => _stack.LastOrDefault();
 
         // Intents for other apps (ActionView of a URL, ActionDial, a share), in the order the app sent them.

@@ -39,11 +39,6 @@ namespace Android.App
             ContentView = view;
         }
 
-        public void SetContentView(int layoutResID)
-        {
-            ContentView = LayoutInflater.From(Context).Inflate(layoutResID, null);
-        }
-
         public T FindViewById<T>(int id) where T : View
         {
             return ContentView?.FindViewById<T>(id);

@@ -70,6 +70,5 @@ namespace Android.Widget
     public enum Orientation
     {
         Horizontal = 0,
-        Vertical = 1,
     }
 }

@@ -38,8 +38,6 @@ namespace Android.Widget
             }
 
             public float Rating { get; }
-
-            public bool FromUser => true;
         }
     }
 }

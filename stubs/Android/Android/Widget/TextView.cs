@@ -87,11 +87,6 @@ namespace Android.Widget
         {
         }
 
-        public void Append(string text)
-        {
-            Text += text;
-        }
-
         public void SetTextColor(Color color)
         {
             TextColor = color;

@@ -9,8 +9,6 @@ namespace Java.IO
         }
 
         public string AbsolutePath { get; }
-
-        public string Path => AbsolutePath;
     }
 
     public class IOException : System.IO.IOException

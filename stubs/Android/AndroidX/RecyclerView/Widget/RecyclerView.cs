@@ -70,11 +70,6 @@ namespace AndroidX.RecyclerView.Widget
                 return 0;
             }
 
-            public virtual long GetItemId(int position)
-            {
-                return -1;
-            }
-
             public void NotifyDataSetChanged()
             {
                 Lists.ForEach(l => Android.OS.Looper.MainLooper.Post(l.Realise));

@@ -1,8 +1,6 @@
-// Stands in for Google.Android.Material.BottomSheet.BottomSheetDialog and BottomSheetDialogFragment: dialogs that
-// slide up from the bottom; to the device, dialogs like any other.
-using Android.App;
+// Stands in for Google.Android.Material.BottomSheet.BottomSheetDialog: a dialog that slides up from the bottom; to the
+// device, a dialog like any other.
 using Android.Content;
-using Android.OS;
 using AndroidX.AppCompat.App;
 
 namespace Google.Android.Material.BottomSheet
@@ -11,14 +9,6 @@ namespace Google.Android.Material.BottomSheet
     {
         public BottomSheetDialog(Context context) : base(context)
         {
-        }
-    }
-
-    public class BottomSheetDialogFragment : AppCompatDialogFragment
-    {
-        public override Dialog OnCreateDialog(Bundle savedInstanceState)
-        {
-            return new BottomSheetDialog(Activity);
         }
     }
 }
