@@ -1,5 +1,5 @@
-// Stands in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction: a transaction's adds, replaces and
-// removes run, in order, when it is committed (the stand-in commits at once).
+// Stands in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction: a transaction's adds and removes run,
+// in order, when it is committed (the stand-in commits at once).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,16 +41,6 @@ namespace AndroidX.Fragment.App
                 fragment.PerformRemove();
             }
         }
-
-        internal ViewGroup Container(int id)
-        {
-            return _activity.FindViewById<ViewGroup>(id);
-        }
-
-        internal IEnumerable<Fragment> In(ViewGroup container)
-        {
-            return _added.Where(f => f.View != null && f.View.Parent == container).ToList();
-        }
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -66,20 +56,6 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add(Fragment fragment, string tag)
         {
             _ops.Add(() => _manager.Add(fragment, null, tag));
-            return this;
-        }
-
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
-        {
-            _ops.Add(() =>
-            {
-                var container = _manager.Container(containerViewId);
-                foreach (var old in _manager.In(container))
-                {
-                    _manager.Remove(old);
-                }
-                _manager.Add(fragment, container, null);
-            });
             return this;
         }
 
