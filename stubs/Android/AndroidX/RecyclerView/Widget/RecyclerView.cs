@@ -13,10 +13,6 @@ namespace AndroidX.RecyclerView.Widget
         private readonly List<ViewHolder> _holders = new List<ViewHolder>();
         private Adapter _adapter;
 
-        public RecyclerView(Context context) : base(context)
-        {
-        }
-
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
