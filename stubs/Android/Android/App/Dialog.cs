@@ -88,9 +88,6 @@ namespace Android.App
 
     public interface IDialogInterface
     {
-        void Dismiss();
-
-        void Cancel();
     }
 
     public class DialogClickEventArgs : EventArgs
