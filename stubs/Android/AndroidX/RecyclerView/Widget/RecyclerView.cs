@@ -13,10 +13,6 @@ namespace AndroidX.RecyclerView.Widget
         private readonly List<ViewHolder> _holders = new List<ViewHolder>();
         private Adapter _adapter;
 
-        public RecyclerView(Context context) : base(context)
-        {
-        }
-
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
@@ -68,11 +64,6 @@ namespace AndroidX.RecyclerView.Widget
             public virtual int GetItemViewType(int position)
             {
                 return 0;
-            }
-
-            public virtual long GetItemId(int position)
-            {
-                return -1;
             }
 
             public void NotifyDataSetChanged()
