@@ -26,11 +26,25 @@ namespace QuadaTra.Device
     {
         public static readonly TimeSpan IdleLimit = TimeSpan.FromSeconds(30);
 
-        public Device(string dataDir)
+        // extras: NAME=VALUE, put on the launcher Intent as a tapped notification does (true/false a boolean, else a string).
+        public Device(string dataDir, params string[] extras)
         {
             var app = typeof(WelteRel.Resource).Assembly;
             var main = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            AppHost.Start(dataDir, app, main);
+            var launcher = new Android.Content.Intent(null, main);
+            foreach (var extra in extras.Select(e => e.Split('=', 2)))
+            {
+                var value = extra.ElementAtOrDefault(1) ?? "";
+                if (bool.TryParse(value, out var flag))
+                {
+                    launcher.PutExtra(extra[0], flag);
+                }
+                else
+                {
+                    launcher.PutExtra(extra[0], value);
+                }
+            }
+            AppHost.Start(dataDir, app, launcher);
             Looper.MainLooper.RunUntilIdle(IdleLimit);
         }
 

@@ -37,13 +37,13 @@ namespace WelteRel.Tests
             return Path.Combine(Path.GetTempPath(), "quadatra-" + Path.GetRandomFileName());
         }
 
-        public static Device NewDevice(string dataFolder = null)
+        public static Device NewDevice(string dataFolder = null, params string[] extras)
         {
             _ = Server;
             DataHolder.GetInstance.Reset();
             var settings = typeof(IxvoMex.Service.SystemLevelSettingService).GetField("CACHE", BindingFlags.NonPublic | BindingFlags.Static);
             settings.SetValue(null, Activator.CreateInstance(settings.FieldType));
-            return new Device(dataFolder ?? NewDataFolder());
+            return new Device(dataFolder ?? NewDataFolder(), extras);
         }
 
         // Waits for the app's work as the UI thread does: running the looper until the task is done.

@@ -42,6 +42,18 @@ namespace WelteRel.Tests
             Assert.DoesNotContain("Wallet Redeem Rules", device.Execute("menu wallet"));
         }
 
+        // J21 by a push: a tapped notification starts the app with goto=mywallet.
+        [Fact]
+        public void OpenFromNotification()
+        {
+            var (_, userId, data) = Diner.SignIn();
+            Assert.Null(App.Server.Settle(Diner.Order(userId, "SR102:1"), "PD"));
+            var screen = App.NewDevice(data, "goto=mywallet").Execute("tap button1");
+            Assert.StartsWith("[My Wallet]", screen);
+            Assert.Contains("textViewValue TextView \"" + Money(App.Server.Wallet.Where(w => w.UserId == userId).Sum(w => w.Amount)) + "\"", screen);
+            Assert.Contains("event WalletScreenFromPush {quadatra_user_id=" + userId + "}", Microsoft.AppCenter.AppCenter.Log);
+        }
+
         private static string Money(double amount)
         {
             return IxvoMex.Utility.UtilityMethods.GetFormattedAmount(amount);

@@ -23,8 +23,9 @@ namespace Android.App
         // Intents for other apps (ActionView of a URL, ActionDial, a share), in the order the app sent them.
         public static List<Intent> ExternalIntents { get; } = new List<Intent>();
 
-        // Makes the calling thread the UI thread, forgets any earlier run, and launches the app's main activity.
-        public static void Start(string dataDir, Assembly app, Type mainActivity)
+        // Makes the calling thread the UI thread, forgets any earlier run, and launches the app's main activity with the
+        // launcher Intent (the extras of a tapped notification, if any).
+        public static void Start(string dataDir, Assembly app, Intent launcher)
         {
             DataDir = System.IO.Path.GetFullPath(dataDir);
             _stack.Clear();
@@ -36,7 +37,7 @@ namespace Android.App
             Looper.Prepare();
             Looper.UncaughtException = ex => Print("crash: " + ex);
             Content.Res.ResourceTable.Load(app);
-            StartActivity(new Intent(null, mainActivity));
+            StartActivity(launcher);
         }
 
         public static void Print(string line)
