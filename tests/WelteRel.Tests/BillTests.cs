@@ -118,6 +118,9 @@ namespace WelteRel.Tests
             var screen = device.Execute("tap button1");
             Assert.Contains("[Bill Summary]", screen);
             Assert.DoesNotContain("buy_now_orderdetail", screen);
+            // The home under the bill stayed hidden through the recreated and cleared screens: one feedback sheet on return.
+            Assert.Contains("titleLabel TextView \"QuadaTra Feedback\"", device.Execute("back"));
+            Assert.DoesNotContain("dialog", device.Execute("tap btn_txt_txt_cancel"));
         }
 
         private static NameValueCollection Pay(Device device)

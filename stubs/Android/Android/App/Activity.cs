@@ -146,8 +146,7 @@ namespace Android.App
 
         public void Recreate()
         {
-            Finish();
-            StartActivity(Intent);
+            AppHost.Recreate(this);
         }
 
         public bool MoveTaskToBack(bool nonRoot)

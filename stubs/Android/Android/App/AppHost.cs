@@ -112,6 +112,21 @@ namespace Android.App
             Looper.MainLooper.Post(() => Remove(activity));
         }
 
+        // Recreate: a new instance with the same Intent takes the activity's place; none other is shown meanwhile.
+        internal static void Recreate(Activity activity)
+        {
+            Looper.MainLooper.Post(() =>
+            {
+                var index = _stack.IndexOf(activity);
+                if (index >= 0)
+                {
+                    Remove(activity, false);
+                    Create(activity.Intent, index);
+                }
+            });
+        }
+
+        // ClearTop finishes the activities from the old instance of the target up, without showing any of them.
         private static void Launch(Intent intent)
         {
             var below = TopActivity;
@@ -120,13 +135,10 @@ namespace Android.App
                 var existing = _stack.FindIndex(a => a.GetType() == intent.Component);
                 for (var i = _stack.Count - 1; existing >= 0 && i >= existing; i--)
                 {
-                    Remove(_stack[i]);
+                    Remove(_stack[i], false);
                 }
             }
-            var activity = (Activity)Activator.CreateInstance(intent.Component);
-            activity.Intent = intent;
-            _stack.Add(activity);
-            activity.PerformCreate();
+            Create(intent, _stack.Count);
             if (below != null && _stack.Contains(below))
             {
                 below.PerformStop();
@@ -137,7 +149,15 @@ namespace Android.App
             }
         }
 
-        private static void Remove(Activity activity)
+        private static void Create(Intent intent, int index)
+        {
+            var activity = (Activity)Activator.CreateInstance(intent.Component);
+            activity.Intent = intent;
+            _stack.Insert(index, activity);
+            activity.PerformCreate();
+        }
+
+        private static void Remove(Activity activity, bool resumeBelow = true)
         {
             var index = _stack.IndexOf(activity);
             if (index < 0)
@@ -146,7 +166,7 @@ namespace Android.App
             }
             var wasTop = activity == TopActivity;
             _stack.RemoveAt(index);
-            if (wasTop)
+            if (wasTop && resumeBelow)
             {
                 TopActivity?.PerformRestart();
             }
