@@ -65,7 +65,7 @@ namespace QuadaTra.Server
                 Id = NextId(Bookings.Select(x => x.Id), 501),
                 UserId = userId,
                 TotalGuest = b.TotalGuest,
-                ETA = eta.ToString("MM/dd/yyyy H:mm", CultureInfo.InvariantCulture),
+                ETA = eta.ToString("o", CultureInfo.InvariantCulture),
                 DisplayETA = When(eta),
                 UserName = b.UserName ?? user.FName,
                 MobileNumber = b.MobileNumber ?? user.MobileNumber,

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using QuadaTra.Device;
 using Xunit;
@@ -27,12 +28,14 @@ namespace WelteRel.Tests
         public void BookListAndCancel()
         {
             var (device, userId, _) = Diner.SignIn();
-            OpenBooking(device, Tomorrow, "19:30", "4");
+            var month = DateTime.Today.AddMonths(1);
+            var visit = new DateTime(month.Year, month.Month, 20);
+            OpenBooking(device, visit.ToString("yyyy-MM-dd"), "19:30", "4");
             device.Execute("check 0");
             device.Execute("type promocode table15");
             Assert.Contains("applyPromoCode Button \"Applied\"", device.Execute("tap applyPromoCode"));
             var screen = device.Execute("tap reservetable");
-            Assert.Contains("\"Your are booking table at \"Spice Route\" for \"4 people\" on \"" + DateTime.Today.AddDays(1).ToString("MM/dd/yyyy") + " 7:30 PM\"  with promo code \"TABLE15\".\"", screen);
+            Assert.Contains("\"Your are booking table at \"Spice Route\" for \"4 people\" on \"" + visit.ToString("MM/dd/yyyy") + " 7:30 PM\"  with promo code \"TABLE15\".\"", screen);
             Assert.Contains("messageLabel TextView \"Booking request is pending", device.Execute("tap button1"));
             var booking = App.Server.Bookings.Single(b => b.UserId == userId);
             Assert.Equal(("W", 4, "TABLE15", "Window_seat"), (booking.Status, booking.TotalGuest, booking.PromoCode, booking.MetaData.Single()));
@@ -40,6 +43,9 @@ namespace WelteRel.Tests
             device.Execute("tap button1");
             device.Execute("back");
             device.Execute("menu home");
+            // A phone set to India's English reads the booking's time in its own culture (day 20: no month).
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-IN");
             screen = device.Execute("menu sideMenu_Table_Bookings");
             Assert.Contains("date TextView \"Waiting\"\n    balance TextView \"1\"", screen);
             screen = device.Execute("tap lvBookingStatuses 0");
@@ -47,6 +53,7 @@ namespace WelteRel.Tests
             Assert.Contains("intent: android.intent.action.DIAL tel:" + App.Server.Find(1).MobileNumberPrimary, device.Execute("tap listViewTableBookingsHistory 0 btn_call"));
             Assert.Contains("\"Are you sure you want to cancel this booking?\"", device.Execute("tap listViewTableBookingsHistory 0 btn_cancel"));
             Assert.Contains("\"Booking has been cancelled successfully.\"", device.Execute("tap button1"));
+            CultureInfo.CurrentCulture = culture;
             Assert.Equal("CAN", booking.Status);
         }
 
