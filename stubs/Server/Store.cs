@@ -135,6 +135,7 @@ namespace QuadaTra.Server
         {
             p.CompleteBrandImagePath = MediaBaseUrl + p.BrandImagePath;
             p.AppCuisinesDisplay = string.Join(", ", p.Cuisines);
+            p.AppMetaDisplay = string.Join(", ", p.Meta);
             p.WHTimingDisplay = p.WorkingHours.Select(w => w.DisplayText).ToList();
             foreach (var c in p.Categories)
             {

@@ -17,7 +17,13 @@ namespace WelteRel.Tests
         public void CheckInAtARestaurantLandsOnItsHome()
         {
             var (device, userId, _) = Diner.SignIn();
+            device.Execute("tap restaurantListView 1 btn_selectres");
+            Assert.Contains("facilities TextView \"Live music on Fridays\"", device.Execute("tap usersList 3"));
+            device.Execute("back");
+            device.Execute("back");
+            // The home is titled with the restaurant checked in at, not the one whose details were read last.
             var screen = device.Execute("location 12.9352 77.6245");
+            Assert.StartsWith("[Spice Route]", screen);
             App.Shows(screen, "card_home_status_layoutTitle TextView \"Welcome to Spice Route\"", "deals TextView \"1 deal\"",
                 "card_in_house_home_menu_category_1_action Button \"View Starters\"", "card_in_house_home_menu_category_2_action Button \"View Main Course\"",
                 "card_wallet_balance TextView \"Balance ₹0.00\"", "card_update_profile_layoutTitle TextView \"Update your profile\"",

@@ -112,11 +112,11 @@ namespace WelteRel.Activities
             _internalScreenName = "InHouseHomeScreen";
             base.OnCreate(savedInstanceState);
             CheckRequiredData(true, false);
-            Title = DataHolder.GetInstance.SelectedRestaurantName;
             try
             {
                 await FetchData().ConfigureAwait(continueOnCapturedContext: true);
                 BindViewInitialData();
+                Title = DataHolder.GetInstance.SelectedRestaurantName;
                 if (_userLatestOrder != null)
                 {
                     if (_userLatestOrder.Status == "A")
