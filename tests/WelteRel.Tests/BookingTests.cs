@@ -46,14 +46,20 @@ namespace WelteRel.Tests
             // A phone set to India's English reads the booking's time in its own culture (day 20: no month).
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-IN");
-            screen = device.Execute("menu sideMenu_Table_Bookings");
-            Assert.Contains("date TextView \"Waiting\"\n    balance TextView \"1\"", screen);
-            screen = device.Execute("tap lvBookingStatuses 0");
-            Assert.Contains("today TextView \"Booking Id: " + booking.Id + "\"\n    restaurantName TextView \"Spice Route\"\n    guestsCount TextView \"4 PAX\"\n    time TextView \"" + booking.DisplayETA + "\"", screen);
-            Assert.Contains("intent: android.intent.action.DIAL tel:" + App.Server.Find(1).MobileNumberPrimary, device.Execute("tap listViewTableBookingsHistory 0 btn_call"));
-            Assert.Contains("\"Are you sure you want to cancel this booking?\"", device.Execute("tap listViewTableBookingsHistory 0 btn_cancel"));
-            Assert.Contains("\"Booking has been cancelled successfully.\"", device.Execute("tap button1"));
-            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                screen = device.Execute("menu sideMenu_Table_Bookings");
+                Assert.Contains("date TextView \"Waiting\"\n    balance TextView \"1\"", screen);
+                screen = device.Execute("tap lvBookingStatuses 0");
+                Assert.Contains("today TextView \"Booking Id: " + booking.Id + "\"\n    restaurantName TextView \"Spice Route\"\n    guestsCount TextView \"4 PAX\"\n    time TextView \"" + booking.DisplayETA + "\"", screen);
+                Assert.Contains("intent: android.intent.action.DIAL tel:" + App.Server.Find(1).MobileNumberPrimary, device.Execute("tap listViewTableBookingsHistory 0 btn_call"));
+                Assert.Contains("\"Are you sure you want to cancel this booking?\"", device.Execute("tap listViewTableBookingsHistory 0 btn_cancel"));
+                Assert.Contains("\"Booking has been cancelled successfully.\"", device.Execute("tap button1"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal("CAN", booking.Status);
         }
 
