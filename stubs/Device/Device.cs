@@ -9,6 +9,7 @@ using System.Text;
 using Android.App;
 using Android.Content.Res;
 using Android.OS;
+using Android.Text;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
@@ -276,6 +277,7 @@ namespace QuadaTra.Device
                 d.Append(" \"" + t.Text + "\"");
                 d.Append(t.Text.Length == 0 && t.Hint != null ? " hint=\"" + t.Hint + "\"" : "");
                 d.Append(t.RightDrawable != null ? " " + t.RightDrawable : "");
+                d.Append(t.InputType.HasFlag(InputTypes.TextVariationPassword) && !t.InputType.HasFlag(InputTypes.TextVariationVisiblePassword) ? " masked" : "");
             }
             var error = (v as TextView)?.Error ?? (v as TextInputLayout)?.Error;
             d.Append(error != null ? " error=\"" + error + "\"" : "");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using Android.App;
 using Android.Net;
 using IxvoMex.Model;
@@ -89,6 +90,7 @@ namespace WelteRel.Tests
 
             var client = new OkHttpBasedHttpClient(context, DataHolder.GetInstance.AppAnalytics(context)) { Timeout = TimeSpan.Zero };
             Assert.Throws<RequestTimeoutException>(() => App.Run(client.MakeGetRequestAsync("/api/SystemSetting/GetAll")));
+            Assert.Throws<HttpRequestException>(() => App.Run(DataHolder.GetInstance.HttpClient(context).MakeGetRequestAsync("/api/SystemSetting/NoSuchSetting")));
         }
     }
 }

@@ -21,12 +21,12 @@ namespace WelteRel.Tests
     // A verified diner signed in through the device's screens, and orders placed through the app's service (at the restaurant of their items).
     internal static class Diner
     {
-        public static (Device Device, int UserId, string Data) SignIn()
+        public static (Device Device, int UserId, string Data) SignIn(string firstName = "Nila")
         {
             var data = App.NewDataFolder();
             var device = App.NewDevice(data);
             var mobile = App.NewMobile();
-            var userId = App.Run(Users().SignUp(new User { FName = "Nila", MobileNumber = mobile, Password = "nila1234", EmailId = mobile + "@example.com" }));
+            var userId = App.Run(Users().SignUp(new User { FName = firstName, MobileNumber = mobile, Password = "nila1234", EmailId = mobile + "@example.com" }));
             App.Server.UserById(userId).MobileVerified = true;
             foreach (var command in new[] { "page viewpager 3", "tap introduction_signin_button", "tap signin", "type phone " + mobile, "type password nila1234", "tap signin" })
             {
@@ -88,7 +88,7 @@ namespace WelteRel.Tests
         [Fact]
         public void PayingOnlineCountsOnlyWhatTheGatewayReturns()
         {
-            var (_, userId, data) = Diner.SignIn();
+            var (_, userId, data) = Diner.SignIn("Nila & Ravi");
             var order = Diner.Order(userId, "SR301:2");
             var device = App.NewDevice(data);
             device.Execute("tap view_bill");
@@ -99,6 +99,7 @@ namespace WelteRel.Tests
             var form = Pay(device);
             Assert.Equal(App.Server.Bill(order).Amount.ToString(), form["amount"]);
             Assert.Equal(order.Id.ToString(), form["udf1"]);
+            Assert.Equal("Nila & ravi", form["firstname"]);
             Assert.Equal(UtilityMethods.Generatehash512(string.Join("|", form["key"], form["txnid"], form["amount"], form["productinfo"], form["firstname"], form["email"], form["udf1"], "", "", "", "", "", "", "", "", "", App.Server.PayUSalt)), form["hash"]);
             Assert.Contains("WebView " + AppHost.TopActivity.ApiURL() + "/Payment/Success", device.Execute("web " + AppHost.TopActivity.ApiURL() + "/Payment/Success"));
             Assert.Contains("Your payment could not be processed. Please try again.", device.Execute("web " + PayU(form, "/Payment/Error", "failure")));

@@ -15,6 +15,7 @@ namespace WelteRel.Tests
             var (device, _, _) = Diner.SignIn();
             App.Shows(device.Screen(), "[Recommended restaurants]", "Here are the restaurants QuadaTra recommends.");
             device.Execute("tap search");
+            App.Shows(device.Execute("type search_auto_complete caf"), "txt TextView \"GREEN LEAF CAFE\"");
             App.Shows(device.Execute("type search_auto_complete kor"), "txt TextView \"KORAMANGALA\"", "ResultType TextView \"AREA\"");
             var screen = device.Execute("tap search_auto_complete 0");
             App.Shows(screen, "[Koramangala]", "We found 1 restaurant for your search.", "tvResLocation TextView \"Koramangala\"",

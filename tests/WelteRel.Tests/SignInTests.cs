@@ -47,6 +47,10 @@ namespace WelteRel.Tests
             App.Server.PushTokens.Remove(1);
             Assert.StartsWith("[Recommended restaurants]", App.NewDevice(data).Screen());
             Assert.False(App.Server.PushTokens.ContainsKey(1));
+
+            // Signed in and verified but no longer authenticated: the next start asks to sign in again.
+            PreferenceManager.GetDefaultSharedPreferences(AppHost.TopActivity).Edit().PutBoolean("authenticated_user", false).Commit();
+            Assert.StartsWith("[Hello Foodie!]", App.NewDevice(data).Screen());
         }
 
         [Fact]
@@ -91,6 +95,8 @@ namespace WelteRel.Tests
             screen = SignIn(device, "9800000001", "wrong1");
             Assert.Contains("dialog \"Oops!\"\n  message TextView \"Incorrect mobile number or password. Please try again.\"", screen);
             device.Execute("tap button2");
+            Assert.Contains("password EditText \"wrong1\"\n", device.Execute("tap showpassword"));
+            Assert.Contains("password EditText \"wrong1\" masked", device.Execute("tap showpassword"));
             Assert.Contains("intent: android.intent.action.VIEW https://www.legal-pages.example/home/termofservices", device.Execute("tap termsConditions"));
             Assert.Contains("intent: android.intent.action.VIEW https://www.legal-pages.example/home/privacypolicy", device.Execute("tap privacyPolicy"));
 
@@ -110,7 +116,7 @@ namespace WelteRel.Tests
             {
                 settings["minsupportedversion"] = new List<string> { "12" };
                 Assert.DoesNotContain("dialog", App.NewDevice(data).Screen());
-                settings["minsupportedversion"] = new List<string> { "9", "13" };
+                settings["minsupportedversion"] = new List<string> { "9", "12.5", "13" };
                 device = App.NewDevice(data);
                 Assert.Contains("dialog \"Alert\"\n  message TextView \"QuadaTra has undergone major changes and you must update it to continue using it.\"", device.Screen());
                 Assert.Contains("intent: android.intent.action.VIEW market://details?id=com.quadatra.androidapp", device.Execute("tap button1"));

@@ -34,6 +34,9 @@ namespace WelteRel.Tests
             device.Execute("type verificationCode 0");
             Assert.Contains("dialog \"Alert!\"\n  message TextView \"The code you entered is not correct. Please try again.\"", device.Execute("tap btnVerifyNow"));
             device.Execute("tap button1");
+            device.Execute("type verificationCode 12ab");
+            Assert.Contains("dialog \"Oops!\"", device.Execute("tap btnVerifyNow"));
+            device.Execute("tap button2");
             device.Execute("type verificationCode " + App.Server.Outbox.Last(m => m.To == mobile).Text.Split(' ')[0]);
             Assert.StartsWith("[Recommended restaurants]", device.Execute("tap btnVerifyNow"));
             var prefs = PreferenceManager.GetDefaultSharedPreferences(AppHost.TopActivity);

@@ -19,7 +19,7 @@ namespace WelteRel.DialogFragment
     public class AddOnMenuItemsDialogFragment : AppCompatDialogFragment
     {
         private readonly List<AddOnListItemViewModal> _addOnList;        
-        private readonly Activity _context;        
+        private Activity _context => Activity;
         private readonly RecyclerView.Adapter _adapter;
         private readonly TextView _parantQntTextView;
         private readonly MenuItemWithVariant _parent;
@@ -27,7 +27,6 @@ namespace WelteRel.DialogFragment
         public AddOnMenuItemsDialogFragment(Activity context, List<AddOnListItemViewModal> addonList, MenuItemWithVariant parent, RecyclerView.Adapter adapter, int itemPositionInAdapter)
         {
             _addOnList = addonList;
-            _context = context;
             _adapter = adapter;
             _parent = parent;
             _itemPositionInAdapter = itemPositionInAdapter;
@@ -36,7 +35,6 @@ namespace WelteRel.DialogFragment
         public AddOnMenuItemsDialogFragment(Activity context, List<AddOnListItemViewModal> addonList, MenuItemWithVariant parent, TextView qnt, int itemPositionInAdapter)
         {
             _addOnList = addonList;
-            _context = context;           
             _parent = parent;
             _adapter = null;
             _parantQntTextView = qnt;
@@ -52,7 +50,6 @@ namespace WelteRel.DialogFragment
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
             var view = inflater.Inflate(Resource.Layout.VerticalListDialog, container, false);
             var listView = view.FindViewById<ListView>(Resource.Id.verticalListView);
             var header = view.FindViewById<TextView>(Resource.Id.custom_title);

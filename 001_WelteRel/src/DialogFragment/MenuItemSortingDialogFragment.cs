@@ -15,14 +15,12 @@ namespace WelteRel.DialogFragment
 {
     public class MenuItemSortingDialogFragment : AppCompatDialogFragment
     {
-        private readonly Activity _context;
-        private readonly IOnMenuDataChangeListner _menuSort;
+        private Activity _context => Activity;
+        private IOnMenuDataChangeListner _menuSort => Activity as IOnMenuDataChangeListner;
         private readonly Button _displayedTextView;
         private readonly IAppAnalytics _appAnalytics;
         public MenuItemSortingDialogFragment(Activity context, IOnMenuDataChangeListner menuSort, IAppAnalytics appAnalytics, Button displayedTextView = null)
         {
-            _context = context;
-            _menuSort = menuSort;
             _displayedTextView = displayedTextView;
             _appAnalytics = appAnalytics;
         }
@@ -35,8 +33,6 @@ namespace WelteRel.DialogFragment
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);            
-
             View v = Activity.LayoutInflater.Inflate(Resource.Layout.VerticalMenuDialog, null);
             var listView = v.FindViewById<ListView>(Resource.Id.listGridView);
             var adapter = new ArrayAdapter<string>(_context, Resource.Layout.TextViewDropdown, UtilityMethods.MenuSortingOptionList);

@@ -18,15 +18,18 @@ namespace WelteRel.DialogFragment
     {
         private AutoCompleteTextView _search;
         private ISharedPreferences _prefs;
-        private readonly Activity _context;
+        private Activity _context => Activity;
         private readonly Dictionary<string, List<string>> _autocompleteData;
         private readonly IAppAnalytics _appAnalytics;
 
         public SearchRestaurantDialogFragment(Activity context, Dictionary<string, List<string>> autocompleteData, IAppAnalytics appAnalytics)
         {
-            _context = context;
             _autocompleteData = autocompleteData;
             _appAnalytics = appAnalytics;
+        }
+
+        public SearchRestaurantDialogFragment()
+        {
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -45,7 +48,11 @@ namespace WelteRel.DialogFragment
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
+            if (_autocompleteData == null)
+            {
+                Dismiss();
+                return null;
+            }
             var window = Dialog.Window;
             var view = inflater.Inflate(Resource.Layout.SearchRestaurantDialog, container, false);
             _search = view.FindViewById<AutoCompleteTextView>(Resource.Id.search_auto_complete);

@@ -71,7 +71,7 @@ namespace IxvoMex.Model
 
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return Id.ToLower().GetHashCode();
         }
     }
 }

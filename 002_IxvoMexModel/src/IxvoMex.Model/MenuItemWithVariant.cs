@@ -39,6 +39,12 @@ namespace IxvoMex.Model
             DisplayOrderId = item.DisplayOrderId;
             TotalRating = item.TotalRating;
             AccumlateiveRating = item.AccumlateiveRating; 
+            Offer = item.Offer;
+            IsNonVeg = item.IsNonVeg;
+            FilterTagList = item.FilterTagList;
+            SearchKeyWords = item.SearchKeyWords;
+            NumberOfTimeSold = item.NumberOfTimeSold;
+            PlayVideoText = item.PlayVideoText;
         }
     }
 }

@@ -80,7 +80,7 @@ namespace WelteRel.Activities
 
             _userAction = Intent.GetStringExtra("fromUserAction");
 
-            _userName.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+            _userName.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress | Android.Text.InputTypes.TextFlagNoSuggestions;
             
         }
 
@@ -118,7 +118,8 @@ namespace WelteRel.Activities
 
         void ShowPassword_Click(object sender, EventArgs e)
         {
-            _password.InputType = Android.Text.InputTypes.TextVariationPassword;
+            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
+            _password.InputType = _password.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
 
             _password.SetSelection(_password.Text.Length);
         }

@@ -57,7 +57,7 @@ namespace WelteRel.Activities
                     DataHolder.GetInstance.AppAnalytics(this).TrackException(ex, "Splash", "OnCreate");
                 }
 
-                if (!userLoggedIn || !userMobileVerified) 
+                if (!userLoggedIn || !userMobileVerified || !userAuthenticated) 
                 {
                     if (preferenceManager.GetBoolean("introDone", false) == false)
                     {

@@ -274,6 +274,10 @@ namespace WelteRel.Adapters
             _appAnalytics.TrackEvent("ShowMenuItemDetail");
 
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
             var activityOptions = ActivityOptionsCompat.MakeSceneTransitionAnimation(Context, new AndroidX.Core.Util.Pair(holder.Pic, "Pic"), new AndroidX.Core.Util.Pair(holder.Name, "Name"));
             var intent = new Intent(Context, typeof(MenuItemDetailActivity));
@@ -307,6 +311,10 @@ namespace WelteRel.Adapters
         void ReduceQuantity(MenuQuickScanItemViewHolder holder)
         {
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
 
             if (item.Variants != null && item.Variants.Count > 0)
@@ -382,6 +390,10 @@ namespace WelteRel.Adapters
         void IncreaseQuantity(MenuQuickScanItemViewHolder holder)
         {
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
 
             if (DisplayedMenuCategory != null && DisplayedMenuCategory.OrderId < 0)

@@ -43,7 +43,6 @@ namespace WelteRel.DialogFragment
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
             View rootView = inflater.Inflate(Resource.Layout.AddOnMenuItemSelectionOption, container, false);
             var lstSdt = rootView.FindViewById<ListView>(Resource.Id.listview);
             var dialogTitle = rootView.FindViewById<TextView>(Resource.Id.dialog_title);

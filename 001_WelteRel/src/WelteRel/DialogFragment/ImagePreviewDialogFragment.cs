@@ -18,7 +18,7 @@ namespace WelteRel.DialogFragment
 {
     public class ImagePreviewDialogFragment : AppCompatDialogFragment
     {
-        private readonly Activity _context;
+        private Activity _context => Activity;
         private readonly List<KeyValuePair<string, string>> _imagePaths;
         private readonly string _itemId;
         private readonly string _itemName;
@@ -33,7 +33,6 @@ namespace WelteRel.DialogFragment
 
         public ImagePreviewDialogFragment(Activity context, IHttpClient httpClient, IAppAnalytics appAnalytics,int userId, string userName, string itemId, string itemName, List<KeyValuePair<string,string>> imagePaths, string description)
         {
-            _context = context;
             _imagePaths = imagePaths;
             _itemId = itemId;
             _itemName = itemName;
@@ -44,9 +43,18 @@ namespace WelteRel.DialogFragment
             _appAnalytics = appAnalytics;
         }
 
+        public ImagePreviewDialogFragment()
+        {
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
+            RetainInstance = true;
+            if (_imagePaths == null)
+            {
+                Dismiss();
+                return null;
+            }
             View rootView = inflater.Inflate(Resource.Layout.Preview, container, false);
             var imagePreview = rootView.FindViewById<ImageView>(Resource.Id.imagePreview);
             var title = rootView.FindViewById<TextView>(Resource.Id.dialog_title);
@@ -105,7 +113,7 @@ namespace WelteRel.DialogFragment
                 .CaptureWasItHelpfulFeedback(feedback).ConfigureAwait(true);
             if (!responseStatus)
             {
-                _appAnalytics.TrackException(new Exception("CaptureWasItHelpfulFeedback Photo Error"), _context.Title, "PhotoCaptureWasHelpfulFeedback");
+                _appAnalytics.TrackException(new Exception("CaptureWasItHelpfulFeedback Photo Error"), _context?.Title, "PhotoCaptureWasHelpfulFeedback");
             }
         }
 

@@ -45,6 +45,7 @@ namespace WelteRel.Activities
         private AutoCompleteTextView _query;
         private LinearLayout _helpLayoutContainer;
         private RelativeLayout _suggestionViewLayout;
+        private bool _suggestionHandlersBound;
         private ImageView _clearQuery;
         private ProgressBar _progressBar;
 
@@ -233,7 +234,7 @@ namespace WelteRel.Activities
                 _categoryList = new List<Category>();
                 foreach (var item in list.Select(x => x.Category).Distinct())
                 {
-                    _categoryList.Add(categoryList.Where(z => z.Name == item.Name).FirstOrDefault());
+                    _categoryList.AddRange(categoryList.Where(z => z.Name == item.Name).Take(1));
                 }
 
 
@@ -292,8 +293,9 @@ namespace WelteRel.Activities
             _pager.OffscreenPageLimit = _fragments.Count == 1 ? 1 : _fragments.Count - 1;
             var tabLayout = (TabLayout)FindViewById(Resource.Id.sliding_tabs);
             tabLayout.SetupWithViewPager(_pager);
-            if (_suggestionViewLayout != null)
+            if (_suggestionViewLayout != null && !_suggestionHandlersBound)
             {
+                _suggestionHandlersBound = true;
                 var suggestionViewLayoutText = _suggestionViewLayout.FindViewById<TextView>(Resource.Id.suggestedText);
                 var suggestionViewLayoutNo = _suggestionViewLayout.FindViewById<Button>(Resource.Id.noBtn);
                 var suggestionViewLayoutYes = _suggestionViewLayout.FindViewById<Button>(Resource.Id.yesBtn);

@@ -67,6 +67,7 @@ namespace WelteRel.Services
                 using (var cancellation = new CancellationTokenSource(Timeout))
                 {
                     var response = await _client.SendAsync(request, cancellation.Token).ConfigureAwait(false);
+                    response.EnsureSuccessStatusCode();
                     return await response.Content.ReadAsStringAsync(cancellation.Token).ConfigureAwait(false);
                 }
             }

@@ -165,10 +165,12 @@ namespace WelteRel.Utility
                 try
                 {
                     URL url = new URL("http://" + host);
-                    if (url.OpenConnection().ContentLength == -1)
+                    var connection = (HttpURLConnection)url.OpenConnection();
+                    if (connection.ContentLength == -1)
                     {
                         isReachable = false;
                     }
+                    connection.Disconnect();
                 }
                 catch (UnknownHostException unknownHostException)
                 {
@@ -182,6 +184,7 @@ namespace WelteRel.Utility
                 }
             }));
             thread.Start();
+            thread.Join();
             return isReachable;
         }
     }

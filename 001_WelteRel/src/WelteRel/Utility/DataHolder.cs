@@ -196,7 +196,7 @@ namespace WelteRel.Utility
         public string GetFirstName(Context context)
         {
             var sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(context);
-            var firstName = sharedPreferences.GetString("first_name", string.Empty);
+            var firstName = sharedPreferences.GetString("first_name", string.Empty)?.Trim();
 
             if (!string.IsNullOrEmpty(firstName))
             {
@@ -211,7 +211,7 @@ namespace WelteRel.Utility
         public string GetLastName(Context context)
         {
             var sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(context);
-            var lastName = sharedPreferences.GetString("last_name", string.Empty);
+            var lastName = sharedPreferences.GetString("last_name", string.Empty)?.Trim();
 
             if (!string.IsNullOrEmpty(lastName))
             {

@@ -36,7 +36,7 @@ namespace WelteRel.Utility
             if (gainFocus == true)
             {
                 var inputManager = (context.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager);
-                inputManager.ToggleSoftInput(Android.Views.InputMethods.ShowFlags.Forced, Android.Views.InputMethods.HideSoftInputFlags.None);
+                inputManager.ShowSoftInput(this, Android.Views.InputMethods.ShowFlags.Forced);
                 PerformFiltering(Text, 0);
             }
         }

@@ -109,6 +109,10 @@ namespace WelteRel.Adapters
 
         private void ShowAddOnListOption(NowOrderingItemViewHolder holder)
         {
+            if (holder.AdapterPosition < 0)
+            {
+                return;
+            }
             var item = _itemsList[holder.AdapterPosition];
             var transaction = (_activity as AndroidX.AppCompat.App.AppCompatActivity).SupportFragmentManager.BeginTransaction();
             List<AddOnListItemViewModal> viewList = new List<AddOnListItemViewModal>();
@@ -159,6 +163,10 @@ namespace WelteRel.Adapters
 
         void ReduceQuantity(NowOrderingItemViewHolder holder)
         {
+            if (holder.AdapterPosition < 0)
+            {
+                return;
+            }
             var item = _itemsList[holder.AdapterPosition];
 
             if (item.Quantity > 1)
@@ -179,6 +187,10 @@ namespace WelteRel.Adapters
 
         void IncreaseQuantity(NowOrderingItemViewHolder holder)
         {
+            if (holder.AdapterPosition < 0)
+            {
+                return;
+            }
             var item = _itemsList[holder.AdapterPosition];
 
             item.Price += item.UnitPrice;
@@ -195,6 +207,10 @@ namespace WelteRel.Adapters
         void ConfirmAndRemoveItem(NowOrderingItemViewHolder holder)
         {
             var position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
 
             AndroidX.AppCompat.App.AlertDialog.Builder removeItemConfirmation = new AndroidX.AppCompat.App.AlertDialog.Builder(_activity);
             removeItemConfirmation.SetTitle("Alert!");

@@ -208,7 +208,7 @@ namespace WelteRel
                 }
 
                 filterResults.Values = obj_names;
-                filterResults.Count = filteredResults.Count;
+                filterResults.Count = sortedDetailsFound.Count;
 
                 return filterResults;
             }

@@ -43,9 +43,9 @@ namespace WelteRel
                 foreach (var text in search.Split('|'))
                 {
                     //Get Start Index of the Type in String
-                    var startIndex = text.IndexOf("(");
+                    var startIndex = text.LastIndexOf("(");
                     //Get End Index of the Type in String
-                    var endIndex = text.IndexOf(")") - startIndex - 1;
+                    var endIndex = text.LastIndexOf(")") - startIndex - 1;
                     if (endIndex <= 0)
                     {
                         throw new System.ApplicationException("In Search , type of the search is missing , the search text was " + text);
@@ -120,7 +120,7 @@ namespace WelteRel
                             {
                                 relevanceWeight += count;
                             }
-                            count -= 0.5;
+                            count /= 2;
                         }
 
                         if (relevanceWeight > 0)

@@ -24,7 +24,7 @@ namespace IxvoMex.Utility
             byte[] message = Encoding.UTF8.GetBytes(text);
 
             byte[] hashValue;
-            SHA512Managed sha512 = new SHA512Managed();
+            using SHA512Managed sha512 = new SHA512Managed();
 
             string hex = "";
 
@@ -52,8 +52,7 @@ namespace IxvoMex.Utility
         public static bool IsValidEmail(string email)
         {
             return Regex.IsMatch(email,
-                @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)
-					|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
+                @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
         }
 
         public static string[] MenuSortingOptionList

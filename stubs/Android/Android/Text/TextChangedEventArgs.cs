@@ -17,6 +17,8 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
+        ClassText = 0x1,
+        TextVariationEmailAddress = 0x20,
         TextVariationPassword = 0x80,
         TextVariationVisiblePassword = 0x90,
         TextFlagNoSuggestions = 0x80000,

@@ -92,7 +92,7 @@ namespace Android.Views
                 text.Hint = ResourceTable.Text(a.Get("hint"));
                 if (a.Get("inputType")?.Contains("Password") == true)
                 {
-                    text.InputType = Android.Text.InputTypes.TextVariationPassword;
+                    text.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
                 }
             }
             if (view is CompoundButton button)

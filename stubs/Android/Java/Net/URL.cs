@@ -1,4 +1,4 @@
-// Stands in for Java.Net (URL, URLConnection, UnknownHostException): opening a URL asks the host for it.
+// Stands in for Java.Net (URL, URLConnection, HttpURLConnection, UnknownHostException): opening a URL asks the host for it.
 using System.Net.Http;
 
 namespace Java.Net
@@ -18,7 +18,7 @@ namespace Java.Net
             {
                 using (var client = new HttpClient())
                 {
-                    return new URLConnection(client.GetAsync(_spec).Result.Content.Headers.ContentLength ?? -1);
+                    return new HttpURLConnection(client.GetAsync(_spec).Result.Content.Headers.ContentLength ?? -1);
                 }
             }
             catch (System.AggregateException ex) when (ex.InnerException is HttpRequestException)
@@ -36,6 +36,18 @@ namespace Java.Net
         }
 
         public int ContentLength { get; }
+    }
+
+    // The answer is read whole when the connection opens, so there is nothing left to close.
+    public class HttpURLConnection : URLConnection
+    {
+        internal HttpURLConnection(long contentLength) : base(contentLength)
+        {
+        }
+
+        public void Disconnect()
+        {
+        }
     }
 
     public class UnknownHostException : Java.IO.IOException

@@ -468,6 +468,7 @@ namespace WelteRel.Activities
                         DataHolder.GetInstance.GetSelectedRestauratId(this)).ConfigureAwait(true);
                     _homeViewData = result;
                     latestOrder = _homeViewData.UserLatestOrderDetail;
+                    _userLatestOrder = latestOrder;
                     _walletData = _homeViewData.UserWalletV2;
                     BindWalletUIWithData();
                     if (latestOrder != null)

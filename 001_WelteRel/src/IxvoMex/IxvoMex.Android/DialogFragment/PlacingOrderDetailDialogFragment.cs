@@ -76,7 +76,6 @@ namespace WelteRel.DialogFragment
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
             var view = BindUILayout(inflater, container);
             BindEventHandlers();
             return view;

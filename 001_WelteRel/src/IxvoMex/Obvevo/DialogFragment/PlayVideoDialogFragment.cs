@@ -64,7 +64,6 @@ namespace WelteRel.DialogFragment
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState);
             var view = inflater.Inflate(Resource.Layout.play_video, container, false);
             _video = view.FindViewById<VideoView>(Resource.Id.video);
             var title = view.FindViewById<TextView>(Resource.Id.titleLabel);
@@ -113,6 +112,12 @@ namespace WelteRel.DialogFragment
             return view;
         }
 
+        public override void OnDestroyView()
+        {
+            _timer.Stop();
+            base.OnDestroyView();
+        }
+
         public void OnPrepared(MediaPlayer mp)
         {
             _video.Start();
@@ -122,12 +127,12 @@ namespace WelteRel.DialogFragment
         {
             if (_video.CurrentPosition > 0)
             {
-                Activity.RunOnUiThread(VideoPostVisiblitySetup);
+                Activity?.RunOnUiThread(VideoPostVisiblitySetup);
                 _timer.Stop();
                 return;
             }
 
-            Activity.RunOnUiThread(
+            Activity?.RunOnUiThread(
                 () => {
                     if (_counter < 0)
                     {

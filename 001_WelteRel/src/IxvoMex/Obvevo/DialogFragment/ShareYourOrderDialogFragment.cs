@@ -12,13 +12,12 @@ namespace WelteRel.DialogFragment
 {
     public class ShareYourOrderDialogFragment : AppCompatDialogFragment
     {
-        private readonly Activity _context;
+        private Activity _context => Activity;
         private readonly int _stepId;
         public bool IsStepOneYes { get; set; }
 
         public ShareYourOrderDialogFragment(Activity context, int stepId)
         {
-            _context = context;
             _stepId = stepId;
         }
         public override void OnCreate(Bundle savedInstanceState)

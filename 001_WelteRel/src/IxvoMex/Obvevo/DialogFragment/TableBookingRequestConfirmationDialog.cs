@@ -10,13 +10,12 @@ namespace WelteRel.DialogFragment
 {
     public class TableBookingRequestConfirmationDialog : AppCompatDialogFragment
     {
-        private readonly Activity _context;
+        private Activity _context => Activity;
         private readonly string _title, _message, _notemessage;
         private readonly Intent _redirectIntent;
 
         public TableBookingRequestConfirmationDialog(Activity context, string title, string message, string notemessage,Intent redirectIntent)
         {
-            _context = context;
             _title = title;
             _message = message;
             _notemessage = notemessage;

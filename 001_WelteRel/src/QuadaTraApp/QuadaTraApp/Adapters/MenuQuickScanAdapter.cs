@@ -92,6 +92,12 @@ namespace WelteRel.Adapters
                 {
                     menuList = await menuService.GetMenu(detail.Name, DataHolder.GetInstance.MenuSortingOrder);
                 }
+
+                // The holder was bound to another category while this one loaded.
+                if (itemHolder.AdapterPosition != position)
+                {
+                    return;
+                }
                 
                 if (DataHolder.GetInstance.IsOnlyVegFilterEnabled(Context))
                 {
@@ -135,7 +141,11 @@ namespace WelteRel.Adapters
                                     {
                                         filterTagDict.Add(tag, 0);
                                     }
-                                    filterTagDict[tag] += 1;
+                                    // A dish counts once, at its first variant with the tag.
+                                    if (item.Variants.First(x => x.FilterTagList != null && x.FilterTagList.Contains(tag)) == variant)
+                                    {
+                                        filterTagDict[tag] += 1;
+                                    }
                                 }
                             }
                         }

@@ -119,7 +119,8 @@ namespace WelteRel.Activities
 
         private void ShowPassword(object sender, EventArgs e)
         {
-            _password.InputType = Android.Text.InputTypes.TextVariationPassword;
+            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
+            _password.InputType = _password.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
 
             _password.SetSelection(_password.Text.Length);
         }

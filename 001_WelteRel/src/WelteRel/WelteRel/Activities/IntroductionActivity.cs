@@ -7,6 +7,7 @@ using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using WelteRel.Adapters;
 using WelteRel.Fragments;
+using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace WelteRel.Activities
 {

@@ -48,6 +48,7 @@ namespace WelteRel.Adapters
             {
                 FeedbackQABooleanViewHolder holderCasted = holder as FeedbackQABooleanViewHolder;
                 holderCasted.QA.Text = question;
+                holderCasted.Yes.Checked = holderCasted.No.Checked = false;
                 if (answer != null)
                 {
                     bool val = (bool)answer;
@@ -70,6 +71,10 @@ namespace WelteRel.Adapters
                     string val = (string)answer;
                     holderCasted.Answer.Text = val;
                 }
+                else if (holderCasted.Answer.Text.Length > 0)
+                {
+                    holderCasted.Answer.Text = string.Empty;
+                }
             }
             if (holder is FeedbackQARatingViewHolder)
             {
@@ -87,6 +92,11 @@ namespace WelteRel.Adapters
                     }
                     SetRatingTextView(qaDetail, holderCasted.SelectedRating, holderCasted.Rating.Rating);
                 }
+                else
+                {
+                    holderCasted.Rating.Rating = 0;
+                    holderCasted.SelectedRating.Visibility = ViewStates.Gone;
+                }
             }
             if (holder is FeedbackQAMultiChoiceViewHolder)
             {
@@ -95,6 +105,8 @@ namespace WelteRel.Adapters
 
                 string optionsValue = ((Dictionary<string, object>)qaDetail.Meta)[@"choices"] as string;
                 string[] options = optionsValue.Split('|');
+                holderCasted.Option1.Visibility = holderCasted.Option2.Visibility = holderCasted.Option3.Visibility = holderCasted.Option4.Visibility = ViewStates.Gone;
+                holderCasted.Option1.Checked = holderCasted.Option2.Checked = holderCasted.Option3.Checked = holderCasted.Option4.Checked = false;
                 if (options != null)
                 {
                     for(int i = 0; i < options.Length; i++)
@@ -163,6 +175,8 @@ namespace WelteRel.Adapters
 
                 string optionsValue = ((Dictionary<string, object>)qaDetail.Meta)[@"choices"] as string;
                 string[] options = optionsValue.Split('|');
+                holderCasted.Option1.Visibility = holderCasted.Option2.Visibility = holderCasted.Option3.Visibility = holderCasted.Option4.Visibility = holderCasted.Option5.Visibility = ViewStates.Gone;
+                holderCasted.Option1.Checked = holderCasted.Option2.Checked = holderCasted.Option3.Checked = holderCasted.Option4.Checked = holderCasted.Option5.Checked = false;
                 if (options != null)
                 {
                     for (int i = 0; i < options.Length; i++)

@@ -49,7 +49,7 @@ namespace WelteRel.Activities
             int maxVal = 0;
             foreach (var val in minSupportedVersions)
             {
-                maxVal = Math.Max(maxVal, int.Parse(val));
+                maxVal = Math.Max(maxVal, int.TryParse(val, out var version) ? version : 0);
             }
             if (int.Parse(Utility.AndroidBasedMethods.GetAppVersionNumber(this)) < maxVal)
             {

@@ -61,7 +61,7 @@ namespace WelteRel.Activities
             _emailLayout = FindViewById<TextInputLayout>(Resource.Id.register_emailLayout);
             _phoneNumberLayout = FindViewById<TextInputLayout>(Resource.Id.register_UserphoneLayout);
             _passwordLayout = FindViewById<TextInputLayout>(Resource.Id.register_passwordLayout);
-            _email.InputType = InputTypes.TextFlagNoSuggestions;
+            _email.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress | InputTypes.TextFlagNoSuggestions;
 
             _firstName = FindViewById<EditText>(Resource.Id.register_UserFirstName);
             _firstNameLayout = FindViewById<TextInputLayout>(Resource.Id.register_UserFirstNameLayout);
@@ -137,7 +137,8 @@ namespace WelteRel.Activities
 
         private void ShowPassword(object sender, EventArgs e)
         {
-            _password.InputType = InputTypes.TextVariationPassword;
+            var visible = InputTypes.ClassText | InputTypes.TextVariationVisiblePassword;
+            _password.InputType = _password.InputType == visible ? InputTypes.ClassText | InputTypes.TextVariationPassword : visible;
             _password.SetSelection(_password.Text.Length);
         }
 
@@ -312,7 +313,7 @@ namespace WelteRel.Activities
 
             int response = await new UserServices(_httpClient, _appAnalytics).SignUp(userDetails).ConfigureAwait(true);
             _newUserId = response;
-            if (_newUserId >= 0)
+            if (_newUserId > 0)
             {
                 SaveSharedPreferences(userDetails);
                 return _newUserId;

@@ -4,8 +4,9 @@ namespace Android.Views.InputMethods
 {
     public class InputMethodManager : Java.Lang.Object
     {
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
+        public bool ShowSoftInput(View view, ShowFlags flags)
         {
+            return false;
         }
 
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)

@@ -378,6 +378,10 @@ namespace WelteRel.Adapters
             }
 
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
 
             holder.Description.Text = string.Empty;
@@ -413,6 +417,10 @@ namespace WelteRel.Adapters
         private void ShowDishPic(MenuViewHolder holder)
         {
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
 
             _appAnalytics.TrackEvent("MenuItemPic");
 
@@ -441,6 +449,10 @@ namespace WelteRel.Adapters
         private void ShowDishVideo(MenuViewHolder holder)
         {
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
 
             if (DisplayedMenuCategory != null && DisplayedMenuCategory.OrderId < 0)
             {
@@ -461,6 +473,10 @@ namespace WelteRel.Adapters
         {
             
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
 
             if (item.Variants != null && item.Variants.Count > 0)
@@ -507,6 +523,11 @@ namespace WelteRel.Adapters
                 }
             }
 
+            if (item.Quantity <= 0)
+            {
+                return;
+            }
+
             item.Quantity -= 1;
             if (item.Quantity <= 0)
             {
@@ -532,6 +553,10 @@ namespace WelteRel.Adapters
         private void IncreaseQuantity(MenuViewHolder holder)
         {
             int position = holder.AdapterPosition;
+            if (position < 0)
+            {
+                return;
+            }
             var item = Items[position];
 
             if (DisplayedMenuCategory != null && DisplayedMenuCategory.OrderId < 0)

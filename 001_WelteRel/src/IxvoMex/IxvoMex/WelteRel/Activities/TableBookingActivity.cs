@@ -368,6 +368,10 @@ namespace WelteRel.Activities
                         {
                             DuplicateRequestErrorMessage(ex);
                         }
+                        else
+                        {
+                            GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(ReserveTable), _appAnalytics, false);
+                        }
                     }
                     catch (RequestTimeoutException ex)
                     {

@@ -76,19 +76,22 @@ namespace WelteRel.Activities
 
         private void ShowConfirmNewPassword_Click(object sender, EventArgs e)
         {
-            _confirmNewPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
+            _confirmNewPassword.InputType = _confirmNewPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
             _confirmNewPassword.SetSelection(_confirmNewPassword.Text.Length);
         }
 
         private void ShowNewPassword_Click(object sender, EventArgs e)
         {
-            _newPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
+            _newPassword.InputType = _newPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
             _newPassword.SetSelection(_newPassword.Text.Length);
         }
 
         private void ShowOldPassword_Click(object sender, EventArgs e)
         {
-            _oldPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
+            _oldPassword.InputType = _oldPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
             _oldPassword.SetSelection(_oldPassword.Text.Length);
         }
 
@@ -134,7 +137,7 @@ namespace WelteRel.Activities
                         }
                         catch (Exception ex)
                         {
-                            GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(SavePassword), _appAnalytics, showAlert: false);
+                            GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(SavePassword), _appAnalytics);
                         }
                         finally
                         {

@@ -203,7 +203,7 @@ namespace WelteRel.Activities
             }
             catch (Exception ex)
             {
-                GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(Save), _appAnalytics, showAlert: false);
+                GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(Save), _appAnalytics);
             }
             finally
             {

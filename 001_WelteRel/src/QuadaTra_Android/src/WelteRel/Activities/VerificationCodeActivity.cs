@@ -87,7 +87,11 @@ namespace WelteRel.Activities
             int id = DataHolder.GetInstance.GetId(this);
             if (id == -1)
             {
-                GenerateAlert.ShowGenericAlert(this, new ApplicationException("user id is null"), Title, nameof(VerifyCode), _appAnalytics, showAlert: false);
+                if (_timer != null)
+                {
+                    _timer.Start();
+                }
+                GenerateAlert.ShowGenericAlert(this, new ApplicationException("user id is null"), Title, nameof(VerifyCode), _appAnalytics);
                 return;
             }
 
@@ -119,7 +123,11 @@ namespace WelteRel.Activities
             }
             catch (Exception ex)
             {
-                GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(VerifyCode), _appAnalytics, showAlert: false);
+                if (_timer != null)
+                {
+                    _timer.Start();
+                }
+                GenerateAlert.ShowGenericAlert(this, ex, Title, nameof(VerifyCode), _appAnalytics);
             }
             finally
             {
@@ -293,10 +301,10 @@ namespace WelteRel.Activities
                 "On <b>QuadaTra</b>, you can <b>search</b> & <b>sort</b> menu items easily.",
                 "A <b>Kitchen Order Ticket</b> (KOT) is the details of your order that goes to the kitchen.",
                 "<b>QuadaTra</b> sends <b>KOT directly to the kitchen</b> once you place an order.",
-                "<b>Item wise ratings</b> on <b>QuadaTra</> helps you know how other users have rated an item.",
+                "<b>Item wise ratings</b> on <b>QuadaTra</b> helps you know how other users have rated an item.",
                 "<b>Paper menus</b> are touched by numerous <b>infected hands</b>.",
                 "Onion is Latin for <i>large pearl</i>.",
-                "<b>Carrots</> have <b>zero fat</b> content.",
+                "<b>Carrots</b> have <b>zero fat</b> content.",
                 "Biting a wooden spoon whilst chopping an onion will stop your eyes from watering.",
                 "There are more than <b>600 pasta shapes</b> produced worldwide.",
                 "<b>Casu Marzu</b> is a <b>cheese</b> found in Sardinia that is purposely <b>infested with maggots</b>.",

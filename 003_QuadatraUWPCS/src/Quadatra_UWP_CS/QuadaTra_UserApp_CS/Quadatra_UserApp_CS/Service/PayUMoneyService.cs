@@ -5,6 +5,7 @@ using IxvoMex.Model.Interfaces;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -39,7 +40,7 @@ namespace IxvoMex.Service
             {
                 {"name","quadatra" },
                 {"description", string.Format("For Order Id : {0}  and Restaurant Id {1} ({2})",orderId,restaurantId,restaurantName)},
-                {"value", amount.ToString() },
+                {"value", amount.ToString(CultureInfo.InvariantCulture) },
                 {"isRequired", "true" },
                 {"settlementEvent", "EmailConfirmation" },
             };
@@ -57,25 +58,25 @@ namespace IxvoMex.Service
             var requestBody = new Dictionary<string, string>();
             requestBody.Add("key", key);
             requestBody.Add("txnid", txnid);
-            requestBody.Add("amount", amount.ToString());
+            requestBody.Add("amount", amount.ToString(CultureInfo.InvariantCulture));
             requestBody.Add("productDetail", productDetail);
             requestBody.Add("firstname", firstname);
             requestBody.Add("email", email);
             UserServices userService = new UserServices(_httpClient, _appAnalytics);
             var hash = await userService.GetPayUMoneyHash(orderId, _userId, requestBody);
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendFormat("key={0}", key);
-            stringBuilder.AppendFormat("&txnid={0}", txnid);
-            stringBuilder.AppendFormat("&amount={0}", amount);
-            stringBuilder.AppendFormat("&productinfo={0}", productDetail);
-            stringBuilder.AppendFormat("&firstname={0}", firstname);
-            stringBuilder.AppendFormat("&email={0}", email);
-            stringBuilder.AppendFormat("&udf1={0}", udf1);
-            stringBuilder.AppendFormat("&phone={0}", mobileNumber);
-            stringBuilder.AppendFormat("&surl={0}", surl);
-            stringBuilder.AppendFormat("&furl={0}", furl);
-            stringBuilder.AppendFormat("&hash={0}", hash);
-            stringBuilder.AppendFormat("&service_provider={0}", serviceProvider);
+            stringBuilder.AppendFormat("key={0}", Uri.EscapeDataString(key));
+            stringBuilder.AppendFormat("&txnid={0}", Uri.EscapeDataString(txnid));
+            stringBuilder.AppendFormat("&amount={0}", Uri.EscapeDataString(amount.ToString(CultureInfo.InvariantCulture)));
+            stringBuilder.AppendFormat("&productinfo={0}", Uri.EscapeDataString(productDetail));
+            stringBuilder.AppendFormat("&firstname={0}", Uri.EscapeDataString(firstname));
+            stringBuilder.AppendFormat("&email={0}", Uri.EscapeDataString(email));
+            stringBuilder.AppendFormat("&udf1={0}", Uri.EscapeDataString(udf1));
+            stringBuilder.AppendFormat("&phone={0}", Uri.EscapeDataString(mobileNumber));
+            stringBuilder.AppendFormat("&surl={0}", Uri.EscapeDataString(surl));
+            stringBuilder.AppendFormat("&furl={0}", Uri.EscapeDataString(furl));
+            stringBuilder.AppendFormat("&hash={0}", Uri.EscapeDataString(hash));
+            stringBuilder.AppendFormat("&service_provider={0}", Uri.EscapeDataString(serviceProvider));
 
             return stringBuilder.ToString();
         }

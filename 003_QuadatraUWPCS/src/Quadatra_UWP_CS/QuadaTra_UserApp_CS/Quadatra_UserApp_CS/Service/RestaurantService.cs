@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using IxvoMex.Model;
 using IxvoMex.Model.Interfaces;
@@ -127,7 +128,7 @@ namespace IxvoMex.Service
         {
             SystemLevelSettingService systemSettingService = new SystemLevelSettingService(_httpClient, _appAnalytics);
             var _nearbyDistance = systemSettingService.GetSearchWithinDistance();
-            string url = string.Format("/api/User/" + _userId + "/Search/Restaurant/NearBy?longitude={0}&latitude={1}&maxDistance=" + _nearbyDistance, longitude, latitude);
+            string url = string.Format(CultureInfo.InvariantCulture, "/api/User/" + _userId + "/Search/Restaurant/NearBy?longitude={0}&latitude={1}&maxDistance={2}", longitude, latitude, _nearbyDistance);
             List<Restaurant> listRestaurant = new List<Restaurant>();
             var data = await _httpClient.MakeGetRequestAsync(url);
             GenericJSONResponse<List<Restaurant>> result = JsonConvert.DeserializeObject<GenericJSONResponse<List<Restaurant>>>(data);
@@ -148,9 +149,9 @@ namespace IxvoMex.Service
         public async Task<TableBookingSetting> GetTableBookingSetting()
         {
             TableBookingSetting setting = new TableBookingSetting();
-            if (restaurantTableSettingCached != null && restaurantTableSettingCached.TryGetValue(_restaurantId, out setting))
+            if (restaurantTableSettingCached != null && restaurantTableSettingCached.TryGetValue(_restaurantId, out var cached))
             {
-                return setting;
+                return cached;
             }
             string url = string.Format("/api/User/" + _userId + "/Restaurant/" + _restaurantId + "/Setting/" + "tablebooking");
             string data = await _httpClient.MakeGetRequestAsync(url);
@@ -166,9 +167,9 @@ namespace IxvoMex.Service
         public async Task<MenuSettings> GetMenuSetting()
         {
             MenuSettings setting = new MenuSettings();
-            if (restaurantMenuSettingCached != null && restaurantMenuSettingCached.TryGetValue(_restaurantId, out setting))
+            if (restaurantMenuSettingCached != null && restaurantMenuSettingCached.TryGetValue(_restaurantId, out var cached))
             {
-                return setting;
+                return cached;
             }
             string url = string.Format("/api/User/" + _userId + "/Restaurant/" + _restaurantId + "/Setting/" + "menu");
             string data = await _httpClient.MakeGetRequestAsync(url);
@@ -184,9 +185,9 @@ namespace IxvoMex.Service
         public async Task<FeedbackSettings> GetFeedbackSetting()
         {
             FeedbackSettings setting = new FeedbackSettings();
-            if (restaurantFeedbackSettingCached != null && restaurantFeedbackSettingCached.TryGetValue(_restaurantId, out setting))
+            if (restaurantFeedbackSettingCached != null && restaurantFeedbackSettingCached.TryGetValue(_restaurantId, out var cached))
             {
-                return setting;
+                return cached;
             }
             string url = string.Format("/api/User/" + _userId + "/Restaurant/" + _restaurantId + "/Setting/" + "feedback");
             string data = await _httpClient.MakeGetRequestAsync(url);
@@ -202,9 +203,9 @@ namespace IxvoMex.Service
         public async Task<InHouseOrderingSettings> GetInHouseOrderingSetting()
         {
             InHouseOrderingSettings setting = new InHouseOrderingSettings();
-            if (restaurantInHouseOrderingSettingCached != null && restaurantInHouseOrderingSettingCached.TryGetValue(_restaurantId, out setting))
+            if (restaurantInHouseOrderingSettingCached != null && restaurantInHouseOrderingSettingCached.TryGetValue(_restaurantId, out var cached))
             {
-                return setting;
+                return cached;
             }
             string url = string.Format("/api/User/" + _userId + "/Restaurant/" + _restaurantId + "/Setting/" + "inhouseordering");
             string data = await _httpClient.MakeGetRequestAsync(url);
@@ -232,7 +233,10 @@ namespace IxvoMex.Service
             string data =  await _httpClient.MakeGetRequestAsync(url);
             var resultContent = JsonConvert.DeserializeObject<GenericJSONResponse<Restaurant>>(data);
             var restaurant = resultContent.Result;
-            restaurantDetailCache.TryAdd(restaurantId, restaurant);
+            if (restaurant != null)
+            {
+                restaurantDetailCache.TryAdd(restaurantId, restaurant);
+            }
             return restaurant;
         }
 
