@@ -118,8 +118,7 @@ namespace WelteRel.Activities
 
         void ShowPassword_Click(object sender, EventArgs e)
         {
-            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
-            _password.InputType = _password.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
+            AndroidBasedMethods.TogglePasswordVisibility(_password);
 
             _password.SetSelection(_password.Text.Length);
         }

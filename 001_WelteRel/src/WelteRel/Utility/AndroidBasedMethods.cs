@@ -161,6 +161,13 @@ namespace WelteRel.Utility
             inputMethodManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
         }
 
+        // The show-password icon: reveals the typed password, or masks it again.
+        public static void TogglePasswordVisibility(Android.Widget.EditText password)
+        {
+            var visible = InputTypes.ClassText | InputTypes.TextVariationVisiblePassword;
+            password.InputType = password.InputType == visible ? InputTypes.ClassText | InputTypes.TextVariationPassword : visible;
+        }
+
         public static void ShowRedeemRule(Activity activity, List<string> rules)
         {
             var builder = new AlertDialog.Builder(activity);

@@ -137,8 +137,7 @@ namespace WelteRel.Activities
 
         private void ShowPassword(object sender, EventArgs e)
         {
-            var visible = InputTypes.ClassText | InputTypes.TextVariationVisiblePassword;
-            _password.InputType = _password.InputType == visible ? InputTypes.ClassText | InputTypes.TextVariationPassword : visible;
+            AndroidBasedMethods.TogglePasswordVisibility(_password);
             _password.SetSelection(_password.Text.Length);
         }
 

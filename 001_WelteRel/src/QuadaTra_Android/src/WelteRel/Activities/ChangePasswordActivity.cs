@@ -76,22 +76,19 @@ namespace WelteRel.Activities
 
         private void ShowConfirmNewPassword_Click(object sender, EventArgs e)
         {
-            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
-            _confirmNewPassword.InputType = _confirmNewPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
+            AndroidBasedMethods.TogglePasswordVisibility(_confirmNewPassword);
             _confirmNewPassword.SetSelection(_confirmNewPassword.Text.Length);
         }
 
         private void ShowNewPassword_Click(object sender, EventArgs e)
         {
-            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
-            _newPassword.InputType = _newPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
+            AndroidBasedMethods.TogglePasswordVisibility(_newPassword);
             _newPassword.SetSelection(_newPassword.Text.Length);
         }
 
         private void ShowOldPassword_Click(object sender, EventArgs e)
         {
-            var visible = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
-            _oldPassword.InputType = _oldPassword.InputType == visible ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : visible;
+            AndroidBasedMethods.TogglePasswordVisibility(_oldPassword);
             _oldPassword.SetSelection(_oldPassword.Text.Length);
         }
 
