@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 using IxvoMex.Model;
 using IxvoMex.Utility;
 
-namespace WelteRel.Activities
+namespace WelteRel.Fragments
 {
     internal class BalanceFragment : Fragment
     {

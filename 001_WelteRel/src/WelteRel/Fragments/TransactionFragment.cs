@@ -8,7 +8,7 @@ using WelteRel.Adapters;
 using Newtonsoft.Json;
 using IxvoMex.Model;
 
-namespace WelteRel.Activities
+namespace WelteRel.Fragments
 {
     internal class TransactionFragment : Fragment
     {

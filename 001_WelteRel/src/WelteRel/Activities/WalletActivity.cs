@@ -8,6 +8,7 @@ using AndroidX.ViewPager.Widget;
 using Android.Views;
 using Android.Widget;
 using WelteRel.Adapters;
+using WelteRel.Fragments;
 using WelteRel.Utility;
 using IxvoMex.Model;
 using IxvoMex.Service;
