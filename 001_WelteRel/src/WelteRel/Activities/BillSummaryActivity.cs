@@ -458,7 +458,7 @@ namespace WelteRel.Activities
                     AlertDialog.Builder alertProceed = new AlertDialog.Builder(this);
                     alertProceed.SetTitle("Alert!");
                     alertProceed.SetMessage($"Final bill amount has been updated to Rs {newAmount}. Bill summary will now get synced. Pay your bill online.");
-                    alertProceed.SetPositiveButton("Ok", (carlog, args) =>
+                    alertProceed.SetPositiveButton("Ok", (senderAlert, args) =>
                     {
                         this.Recreate();
                     });
