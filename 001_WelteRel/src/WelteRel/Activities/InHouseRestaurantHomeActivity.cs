@@ -464,9 +464,8 @@ namespace WelteRel.Activities
                     _allDataContanierLayout.Visibility = ViewStates.Gone;
                     _bottomFixedLayout.Visibility = ViewStates.Gone;
                     _progressBar.Visibility = ViewStates.Visible;
-                    var result = await new UserServices(_httpClient, _appAnalytics).GetRestaurantHomeViewData(_userId,
+                    _homeViewData = await new UserServices(_httpClient, _appAnalytics).GetRestaurantHomeViewData(_userId,
                         DataHolder.GetInstance.GetSelectedRestauratId(this)).ConfigureAwait(true);
-                    _homeViewData = result;
                     latestOrder = _homeViewData.UserLatestOrderDetail;
                     _userLatestOrder = latestOrder;
                     _walletData = _homeViewData.UserWalletV2;
@@ -542,8 +541,7 @@ namespace WelteRel.Activities
             var service = new UserServices(this._httpClient, _appAnalytics);
             int currentRestaurantId = DataHolder.GetInstance.GetSelectedRestauratId(this);
             _progressBar.Visibility = ViewStates.Visible;
-            var result = await service.GetRestaurantHomeViewData(_userId, currentRestaurantId).ConfigureAwait(true);
-            _homeViewData = result;
+            _homeViewData = await service.GetRestaurantHomeViewData(_userId, currentRestaurantId).ConfigureAwait(true);
             _restaurantDetail = _homeViewData.RestaurantDetail;
             _appFeedbackQuestions = _homeViewData.AppFeedbackQuestion;
             _walletData = _homeViewData.UserWalletV2;
