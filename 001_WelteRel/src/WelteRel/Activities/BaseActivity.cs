@@ -57,7 +57,7 @@ namespace WelteRel.Activities
                 var intent = new Intent(Intent.ActionView, uri);
                 try
                 {
-                    Utility.GenerateAlert.ShowMessage(this, "QuadaTra has undergone major changes and you must update it to continue using it.", "Alert", true, intent);
+                    Utility.GenerateAlert.ShowMessage(this, IxvoMex.Utility.Constants.MustUpgradeMessage, "Alert", true, intent);
                 }
                 catch (ActivityNotFoundException ex)
                 {
@@ -70,7 +70,7 @@ namespace WelteRel.Activities
             {
                 ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(this);
                 DataHolder.GetInstance.Auhthenticated(this);
-                string deviceFCMToken = prefs.GetString("registration_id", null) ?? prefs.GetString(IxvoMex.Utility.Constants.NEW_FCMId, string.Empty);
+                string deviceFCMToken = prefs.GetString(IxvoMex.Utility.Constants.DeviceGCMRegistrationPrefKey, null) ?? prefs.GetString(IxvoMex.Utility.Constants.NEW_FCMId, string.Empty);
 
                 if (string.IsNullOrWhiteSpace(deviceFCMToken) && _userId > 0)
                 {
@@ -88,7 +88,7 @@ namespace WelteRel.Activities
                     if (tokenSavedInServer)
                     {
                         ISharedPreferencesEditor editor = prefs.Edit();
-                        editor.PutString("registration_id", deviceFCMToken);
+                        editor.PutString(IxvoMex.Utility.Constants.DeviceGCMRegistrationPrefKey, deviceFCMToken);
                         editor.Apply();
                     }
                 }

@@ -70,7 +70,7 @@ namespace WelteRel.Activities
             CheckRequiredData(false,false,true);
                       
             int orderId = Intent.GetIntExtra("orderid", -1);
-            int notificationId = Intent.GetIntExtra("notificaitonid", -1);
+            int notificationId = Intent.GetIntExtra(Constants.NOTIFICATIONIDKEYNAME, -1);
             if ( notificationId >= 0)
             {
                 _appAnalytics.TrackEvent("BillSummaryFromNotification");

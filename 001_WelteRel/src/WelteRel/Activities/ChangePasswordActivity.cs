@@ -5,6 +5,7 @@ using Android.Widget;
 using WelteRel.Utility;
 using IxvoMex.Model;
 using IxvoMex.Service;
+using IxvoMex.Utility;
 using System;
 using System.Threading.Tasks;
 
@@ -105,7 +106,7 @@ namespace WelteRel.Activities
                 {
                     if (_oldPassword.Text == _newPassword.Text)
                     {
-                        GenerateAlert.ShowMessage(this, "New password and old password cannot be the same.", "Alert!", shouldFinish: false);
+                        GenerateAlert.ShowMessage(this, Constants.OldandNewSamePassowordErrorMessage, "Alert!", shouldFinish: false);
                     }
                     else if (_newPassword.Text == _confirmNewPassword.Text)
                     {
@@ -124,12 +125,12 @@ namespace WelteRel.Activities
                             var userService = new UserServices(_httpClient, _appAnalytics);
                             if (await userService.UpdatePassword(loggedInUser, DataHolder.GetInstance.GetId(this)).ConfigureAwait(true))
                             {
-                                GenerateAlert.ShowMessage(this, "Password updated successfully.", "Success!");
+                                GenerateAlert.ShowMessage(this, Constants.PasswordUpdatedMessage, "Success!");
                             }
                             else
                             {
                                 // nothing updated or there is an error
-                                GenerateAlert.ShowMessage(this, "We were not able to update the password. Make sure your current password is correct. Please try again.", "Error!", shouldFinish: false);
+                                GenerateAlert.ShowMessage(this, Constants.PasswordNotUpdatedErrorMessage, "Error!", shouldFinish: false);
                             }
                         }
                         catch (Exception ex)
@@ -144,17 +145,17 @@ namespace WelteRel.Activities
                     }
                     else
                     {
-                        GenerateAlert.ShowMessage(this, "New password and confirm new password should match.", "Alert!", shouldFinish: false);
+                        GenerateAlert.ShowMessage(this, Constants.PasswordsNotMatchingErrorMessage, "Alert!", shouldFinish: false);
                     }
                 }
                 else
                 {
-                    GenerateAlert.ShowMessage(this, "Password should be at least 6 characters.", "Alert!", shouldFinish: false);
+                    GenerateAlert.ShowMessage(this, Constants.MinLengthPasswordErrorMessage, "Alert!", shouldFinish: false);
                 }
             }
             else
             {
-                GenerateAlert.ShowMessage(this, "All fields are mandatory.", "Alert!", shouldFinish: false);
+                GenerateAlert.ShowMessage(this, Constants.EnterAllFields, "Alert!", shouldFinish: false);
             }
         }
 

@@ -119,11 +119,11 @@ namespace WelteRel.Activities
                 Title = DataHolder.GetInstance.SelectedRestaurantName;
                 if (_userLatestOrder != null)
                 {
-                    if (_userLatestOrder.Status == "A")
+                    if (_userLatestOrder.Status == Constants.OrderConfirmedStatus)
                     {
                         DataHolder.GetInstance.SetCurrentRunningOrderId(this, _userLatestOrder.Id);
                     }
-                    else if (_userLatestOrder.Status == "C" && DataHolder.GetInstance.GetCurrentRunningOrderId(this) > 0)
+                    else if (_userLatestOrder.Status == Constants.OrderCompletedStatus && DataHolder.GetInstance.GetCurrentRunningOrderId(this) > 0)
                     {
                         _progressBar.Visibility = ViewStates.Gone;
                         _rateViewHolder.StartBillSummaryActivity(DataHolder.GetInstance.GetCurrentRunningOrderId(this));
@@ -477,7 +477,7 @@ namespace WelteRel.Activities
                             _rateViewHolder.ShowRatingOption(latestOrder, null);
                         }
 
-                        if (string.Compare(latestOrder.Status, "C", StringComparison.OrdinalIgnoreCase) == 0)
+                        if (string.Compare(latestOrder.Status, Constants.OrderCompletedStatus, StringComparison.OrdinalIgnoreCase) == 0)
                         {
                             _rateViewHolder.StartBillSummaryActivity(DataHolder.GetInstance
                                 .GetCurrentRunningOrderId(this));

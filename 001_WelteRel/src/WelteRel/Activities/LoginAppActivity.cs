@@ -10,6 +10,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.Preference;
 using IxvoMex.Model;
 using IxvoMex.Service;
+using IxvoMex.Utility;
 using WelteRel.Utility;
 using Google.Android.Material.TextField;
 using AndroidX.AppCompat.Widget;
@@ -229,8 +230,8 @@ namespace WelteRel.Activities
             preferenceEdit.PutBoolean("logged_in", true);
             preferenceEdit.PutString("first_name", user.FName);
             preferenceEdit.PutString("last_name", user.LName);
-            preferenceEdit.PutString("mobile_number", user.MobileNumber);
-            preferenceEdit.PutBoolean("mobileverified_user", user.MobileVerified);
+            preferenceEdit.PutString(Constants.USER_MOBILE_NUMBER_PREF_KEY, user.MobileNumber);
+            preferenceEdit.PutBoolean(Constants.IS_MOBILE_VERIFIED_PREF_KEY, user.MobileVerified);
             preferenceEdit.PutString("email_id", user.EmailId);
             preferenceEdit.PutString("authToken", user.Token);
             preferenceEdit.PutString("profile_pic_path", user.ProfilePicPath);
