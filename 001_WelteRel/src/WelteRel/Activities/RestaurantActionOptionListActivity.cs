@@ -134,9 +134,9 @@ namespace WelteRel.Activities
             {
                 case "RESTAURANT DETAILS":
                     _appAnalytics.TrackClickEvent("RESTAURANT DETAILS", _internalScreenName);
-                    var tableBookingIntent = new Intent(this, typeof(RestaurantDetailsActivity));
-                    tableBookingIntent.AddFlags(ActivityFlags.ClearTop);
-                    StartActivity(tableBookingIntent);
+                    var restaurantDetailsIntent = new Intent(this, typeof(RestaurantDetailsActivity));
+                    restaurantDetailsIntent.AddFlags(ActivityFlags.ClearTop);
+                    StartActivity(restaurantDetailsIntent);
                     break;
 
                 case "BOOK A TABLE":
