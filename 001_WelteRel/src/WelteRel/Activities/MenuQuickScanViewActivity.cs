@@ -216,7 +216,7 @@ namespace WelteRel.Activities
             {
                 MenuService menuService = new MenuService(_httpClient, DataHolder.GetInstance.GetSelectedRestauratId(this), _userId, _appAnalytics);
 
-                var categoryListTask = menuService.GetCategories((int)DataHolder.GetInstance.MenuCategorySortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
+                var categoryListTask = menuService.GetCategories(DataHolder.GetInstance.MenuCategorySortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
                 var itemsListTask = menuService.SearchMenuItems(DataHolder.GetInstance.SearchedMenuItemQuery, DataHolder.GetInstance.SearchedMenuItemId);
                 await Task.WhenAll(categoryListTask, itemsListTask).ConfigureAwait(true);
                 List<MenuItemWithVariant> list = itemsListTask.Result;
@@ -405,7 +405,7 @@ namespace WelteRel.Activities
             try
             {
                 _progressBar.Visibility = ViewStates.Visible;
-                var categoryListTask = menuService.GetCategories((int)DataHolder.GetInstance.MenuCategorySortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
+                var categoryListTask = menuService.GetCategories(DataHolder.GetInstance.MenuCategorySortingOrder, DataHolder.GetInstance.IsOnlyVegFilterEnabled(this));
                 var autoCompleteListTask = menuService.GetMenuAutoComplete(Connectivity.IsConnectedFast(this));
                 var inHouseOrderingSettingsTask = restaurantService.GetInHouseOrderingSetting();
                 await Task.WhenAll(categoryListTask, inHouseOrderingSettingsTask, autoCompleteListTask).ConfigureAwait(true);
@@ -529,7 +529,7 @@ namespace WelteRel.Activities
                 }
 
                 RetainInstance = true;
-                int selectedSortingOption = (int)DataHolder.GetInstance.MenuSortingOrder;
+                int selectedSortingOption = DataHolder.GetInstance.MenuSortingOrder;
                 if (DataHolder.GetInstance.MenuSortingOrder == (int)MenuSortingOption.MenuPlace)
                 {
                     selectedSortingOption = (int)MenuSortingOption.PriceDesc;
