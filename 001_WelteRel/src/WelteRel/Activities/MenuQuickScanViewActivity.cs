@@ -300,8 +300,8 @@ namespace WelteRel.Activities
                 var suggestionViewLayoutNo = _suggestionViewLayout.FindViewById<Button>(Resource.Id.noBtn);
                 var suggestionViewLayoutYes = _suggestionViewLayout.FindViewById<Button>(Resource.Id.yesBtn);
 
-                suggestionViewLayoutNo.Click += async (object sender, EventArgs obj) => { await SuggestionNoClick(sender).ConfigureAwait(false); };
-                suggestionViewLayoutYes.Click += async (object sender, EventArgs obj) => { await SuggestionYesClick(sender).ConfigureAwait(false); };
+                suggestionViewLayoutNo.Click += async (object sender, EventArgs e) => { await SuggestionNoClick(sender).ConfigureAwait(false); };
+                suggestionViewLayoutYes.Click += async (object sender, EventArgs e) => { await SuggestionYesClick(sender).ConfigureAwait(false); };
             }
 
             InvalidateOptionsMenu();
