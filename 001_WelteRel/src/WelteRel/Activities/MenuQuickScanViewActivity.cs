@@ -605,11 +605,9 @@ namespace WelteRel.Activities
                         ft.Remove(prev);
                     }
 
-                    var dialogFragmentMenuFilterCategories = this.CategoryAdapter.Categories;
-                    var isKindOfFood = _isKindOfFood;
                     if (!this.Activity.IsFinishing)
                     {
-                        MenuFilterDialogFragment dialog = new MenuFilterDialogFragment(dialogFragmentMenuFilterCategories, isKindOfFood, (IOnMenuDataChangeListner)this.Activity);
+                        MenuFilterDialogFragment dialog = new MenuFilterDialogFragment(this.CategoryAdapter.Categories, _isKindOfFood, (IOnMenuDataChangeListner)this.Activity);
                         ft.Add(dialog, MENU_FILTER_TAG).CommitAllowingStateLoss();
                     }
                 };
