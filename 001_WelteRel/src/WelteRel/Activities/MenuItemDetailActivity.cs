@@ -253,8 +253,7 @@ namespace WelteRel.Activities
         private void BindRatingUI(List<Rating> ratingList, int ratedByHowMany, int star)
         {
             var votedByPart = ratingList.Where(x => (int)Math.Ceiling(x.Score) == star).Count();
-            var totalPart = ratedByHowMany;
-            var percentageFilledWidth = Convert.ToSingle(votedByPart) / Convert.ToSingle(totalPart);
+            var percentageFilledWidth = Convert.ToSingle(votedByPart) / Convert.ToSingle(ratedByHowMany);
             var percentageEmptyWidth = (1 - percentageFilledWidth);
 
             TextView view1 = null;
