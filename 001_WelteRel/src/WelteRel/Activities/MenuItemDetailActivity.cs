@@ -256,47 +256,47 @@ namespace WelteRel.Activities
             var percentageFilledWidth = Convert.ToSingle(votedByPart) / Convert.ToSingle(ratedByHowMany);
             var percentageEmptyWidth = (1 - percentageFilledWidth);
 
-            TextView view1 = null;
-            TextView view2 = null;
+            TextView filledView = null;
+            TextView emptyView = null;
             if (star == 1)
             {
-                view1 = (TextView)FindViewById(Resource.Id.star1_percent_width);
-                view2 = (TextView)FindViewById(Resource.Id.star1_empty_width);
+                filledView = (TextView)FindViewById(Resource.Id.star1_percent_width);
+                emptyView = (TextView)FindViewById(Resource.Id.star1_empty_width);
             }
             if (star == 2)
             {
-                view1 = (TextView)FindViewById(Resource.Id.star2_percent_width);
-                view2 = (TextView)FindViewById(Resource.Id.star2_empty_width);
+                filledView = (TextView)FindViewById(Resource.Id.star2_percent_width);
+                emptyView = (TextView)FindViewById(Resource.Id.star2_empty_width);
             }
             if (star == 3)
             {
-                view1 = (TextView)FindViewById(Resource.Id.star3_percent_width);
-                view2 = (TextView)FindViewById(Resource.Id.star3_empty_width);
+                filledView = (TextView)FindViewById(Resource.Id.star3_percent_width);
+                emptyView = (TextView)FindViewById(Resource.Id.star3_empty_width);
             }
             if (star == 4)
             {
-                view1 = (TextView)FindViewById(Resource.Id.star4_percent_width);
-                view2 = (TextView)FindViewById(Resource.Id.star4_empty_width);
+                filledView = (TextView)FindViewById(Resource.Id.star4_percent_width);
+                emptyView = (TextView)FindViewById(Resource.Id.star4_empty_width);
             }
             if (star == 5)
             {
-                view1 = (TextView)FindViewById(Resource.Id.star5_percent_width);
-                view2 = (TextView)FindViewById(Resource.Id.star5_empty_width);
+                filledView = (TextView)FindViewById(Resource.Id.star5_percent_width);
+                emptyView = (TextView)FindViewById(Resource.Id.star5_empty_width);
             }
 
-            LinearLayout.LayoutParams param = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent)
+            LinearLayout.LayoutParams filledParams = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent)
             {
                 Weight = percentageFilledWidth * .8f
             };
 
-            var param2 = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent)
+            var emptyParams = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.MatchParent)
             {
                 Weight = percentageEmptyWidth * .8f
             };
 
-            view1.LayoutParameters = param;
-            view2.LayoutParameters = param2;
-            view1.Text = $"{Math.Round((percentageFilledWidth) * 100, 0)}%";
+            filledView.LayoutParameters = filledParams;
+            emptyView.LayoutParameters = emptyParams;
+            filledView.Text = $"{Math.Round((percentageFilledWidth) * 100, 0)}%";
             
         }
         
