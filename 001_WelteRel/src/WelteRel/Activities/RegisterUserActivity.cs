@@ -310,8 +310,7 @@ namespace WelteRel.Activities
                 FName = _firstName.Text.Trim()
             };
 
-            int response = await new UserServices(_httpClient, _appAnalytics).SignUp(userDetails).ConfigureAwait(true);
-            _newUserId = response;
+            _newUserId = await new UserServices(_httpClient, _appAnalytics).SignUp(userDetails).ConfigureAwait(true);
             if (_newUserId > 0)
             {
                 SaveSharedPreferences(userDetails);
