@@ -76,9 +76,9 @@ namespace WelteRel.Activities
 
                     if (!string.IsNullOrEmpty(gotoPage) && String.Compare(gotoPage, "mywallet", StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        var intentx = new Android.Content.Intent(this, typeof(WalletActivity)); 
-                        intentx.PutExtra("frompushnotification", true);
-                        StartActivity(intentx);
+                        var walletIntent = new Android.Content.Intent(this, typeof(WalletActivity)); 
+                        walletIntent.PutExtra("frompushnotification", true);
+                        StartActivity(walletIntent);
                         return;
                     }
 
@@ -88,11 +88,11 @@ namespace WelteRel.Activities
                         var orderDetail = await userServices.GetRunningOrder(userId);
 
                         if (orderDetail != null) {
-                            var activityx = new Android.Content.Intent(this, typeof(InHouseRestaurantHomeActivity));
+                            var runningOrderIntent = new Android.Content.Intent(this, typeof(InHouseRestaurantHomeActivity));
                             DataHolder.GetInstance.SetCurrentRunningOrderId(this, orderDetail.Id);
                             DataHolder.GetInstance.SetSelectedRestauratId(this, orderDetail.RestaurantId);
-                            activityx.AddFlags(ActivityFlags.ClearTop);
-                            StartActivity(activityx);
+                            runningOrderIntent.AddFlags(ActivityFlags.ClearTop);
+                            StartActivity(runningOrderIntent);
                             return;
                         }
                     }
