@@ -364,7 +364,7 @@ namespace WelteRel.Activities
                     }
                     catch (ServerException ex)
                     {
-                        if(ex.ErrorCode == 1)
+                        if(ex.ErrorCode == (int)ErrorCode.DuplicateRequest)
                         {
                             DuplicateRequestErrorMessage(ex);
                         }
@@ -561,7 +561,7 @@ namespace WelteRel.Activities
             _isBooked = true;
             ResetBookingControls();
             Intent intent = null;
-            if (_menuSettings != null && _menuSettings.Status == 1)
+            if (_menuSettings != null && _menuSettings.Status == (int)PartnerSettings.Status.Enable)
             {
                 intent = new Intent(this, typeof(MenuQuickScanViewActivity));
                 intent.PutExtra("selectedRestaurantId", DataHolder.GetInstance.GetSelectedRestauratId(this));
