@@ -581,7 +581,7 @@ namespace WelteRel.Activities
                 if (_restaurantDetail.Deals.Any(x => x.Attribute == 1 || x.Attribute == 3))
                 {
                     showLayout = true;
-                    _deals.TextFormatted = (Java.Lang.ICharSequence)AndroidBasedMethods.FromHtml(string.Join("<br/><br/>", _restaurantDetail.Deals.Where(x => x.Attribute == 1 || x.Attribute == 3).Select(x => x.HtmlFormattedText)));
+                    _deals.TextFormatted = AndroidBasedMethods.FromHtml(string.Join("<br/><br/>", _restaurantDetail.Deals.Where(x => x.Attribute == 1 || x.Attribute == 3).Select(x => x.HtmlFormattedText)));
                 }
             }
             _dealsLayout.Visibility = showLayout ? ViewStates.Visible : ViewStates.Gone;
