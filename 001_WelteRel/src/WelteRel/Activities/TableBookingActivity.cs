@@ -292,9 +292,9 @@ namespace WelteRel.Activities
             _appAnalytics.TrackClickEvent("BookTable", null, null);
             _promoCodeLayout.ErrorEnabled = false;
 
-            var isOptionalValidationResult = ValidateRequiredFields();
+            var valid = ValidateRequiredFields();
 
-            if (!isOptionalValidationResult)
+            if (!valid)
             {
                 return;
             }
