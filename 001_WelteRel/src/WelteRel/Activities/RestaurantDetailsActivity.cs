@@ -141,8 +141,7 @@ namespace WelteRel.Activities
             {
                 _progressBar.Visibility = Android.Views.ViewStates.Visible;
                 _container.Visibility = Android.Views.ViewStates.Gone;
-                Restaurant detail = await new RestaurantService(_httpClient, _appAnalytics, DataHolder.GetInstance.GetSelectedRestauratId(this), _userId).GetDetail(DataHolder.GetInstance.GetSelectedRestauratId(this), _userId, true);
-                _detail = detail;
+                _detail = await new RestaurantService(_httpClient, _appAnalytics, DataHolder.GetInstance.GetSelectedRestauratId(this), _userId).GetDetail(DataHolder.GetInstance.GetSelectedRestauratId(this), _userId, true);
                  
                  Title = _detail.Name+", "+ _detail.Area;
                  BindUI();
@@ -228,8 +227,7 @@ namespace WelteRel.Activities
                 GenericClickableSpan termsConditionSpan = new GenericClickableSpan();
                 termsConditionSpan.Click += (view) =>
                 {
-                    string _url = _detail.WebsiteURL;
-                    OpenURLIntent(_url);
+                    OpenURLIntent(_detail.WebsiteURL);
                 };
 
                 s.SetSpan(termsConditionSpan, 0, (s.Length()), SpanTypes.ExclusiveExclusive);
