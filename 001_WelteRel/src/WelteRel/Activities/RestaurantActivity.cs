@@ -61,8 +61,7 @@ namespace WelteRel.Activities
             {
                 try
                 {
-                    var orderHistory = await userService.GetMyLatestCompletedOrder(this._userId).ConfigureAwait(true);
-                    _userLatestCompletedOrder = orderHistory;
+                    _userLatestCompletedOrder = await userService.GetMyLatestCompletedOrder(this._userId).ConfigureAwait(true);
                 }
                 catch (Exception ex)
                 {
