@@ -73,26 +73,26 @@ namespace WelteRel.DialogFragment
             stringBuilderForItemNotUpdated.Append("Item not updated. Please select the mandatory add on.");
             foreach (var addOn in _addOnList)
             {
-                if (addOn.Type == 0 && ((MenuItemAddOn)addOn).Rule.Min > 0)
+                if (addOn.Type == 0 && addOn.Rule.Min > 0)
                 {
-                    var count = _addOnList.Where(x => x.Type == 1 && ((MenuItemAddOn)x).Selected && ((MenuItemAddOn)x).Rule.Id == ((MenuItemAddOn)addOn).Rule.Id).Count();
-                    if (count < ((MenuItemAddOn)addOn).Rule.Min)
+                    var count = _addOnList.Where(x => x.Type == 1 && x.Selected && x.Rule.Id == addOn.Rule.Id).Count();
+                    if (count < addOn.Rule.Min)
                     {
                         allMandatoryAddOnSelected = false;
                     }
                 }
 
-                if (((MenuItemAddOn)addOn).Selected)
+                if (addOn.Selected)
                 {
-                    newlyAddedPrice += ((MenuItemAddOn)addOn).AddOnItem.Price;
+                    newlyAddedPrice += addOn.AddOnItem.Price;
                 }
 
                 //Must do copy constructor, otherwise it will populate multiple values.
                 list.Add(new MenuItemAddOn
                 {
-                    AddOnItem = ((MenuItemAddOn)addOn).AddOnItem,
-                    Selected = ((MenuItemAddOn)addOn).Selected,
-                    Rule = ((MenuItemAddOn)addOn).Rule
+                    AddOnItem = addOn.AddOnItem,
+                    Selected = addOn.Selected,
+                    Rule = addOn.Rule
                 });
             }
 
