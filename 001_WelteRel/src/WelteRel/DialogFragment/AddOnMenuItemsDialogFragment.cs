@@ -79,9 +79,9 @@ namespace WelteRel.DialogFragment
             messageBuilder.Append("Item not added to cart. Please select the mandatory add on.");
             foreach (var item in _addOnList)
             {
-                if(item.Type == 0 && item.Rule.Min > 0)
+                if(item.Type == AddOnItemAdapterType.GroupTitle && item.Rule.Min > 0)
                 {
-                    if (_addOnList.Where(x => (x.Type == 1) && x.Selected && x.Rule.Id == item.Rule.Id).Count() < item.Rule.Min)
+                    if (_addOnList.Where(x => (x.Type == AddOnItemAdapterType.Item) && x.Selected && x.Rule.Id == item.Rule.Id).Count() < item.Rule.Min)
                     {
                         addToCart = false;
                     }

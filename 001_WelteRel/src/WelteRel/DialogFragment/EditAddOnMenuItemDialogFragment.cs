@@ -73,9 +73,9 @@ namespace WelteRel.DialogFragment
             stringBuilderForItemNotUpdated.Append("Item not updated. Please select the mandatory add on.");
             foreach (var addOn in _addOnList)
             {
-                if (addOn.Type == 0 && addOn.Rule.Min > 0)
+                if (addOn.Type == AddOnItemAdapterType.GroupTitle && addOn.Rule.Min > 0)
                 {
-                    var count = _addOnList.Where(x => x.Type == 1 && x.Selected && x.Rule.Id == addOn.Rule.Id).Count();
+                    var count = _addOnList.Where(x => x.Type == AddOnItemAdapterType.Item && x.Selected && x.Rule.Id == addOn.Rule.Id).Count();
                     if (count < addOn.Rule.Min)
                     {
                         allMandatoryAddOnSelected = false;
