@@ -60,12 +60,12 @@ namespace WelteRel.DialogFragment
         {
             View dialogView = _activity.LayoutInflater.Inflate(Resource.Layout.BillRequestLayout, null);
             TextView title = dialogView.FindViewById<TextView>(Resource.Id.consent_title);
-            RadioButton picCard = dialogView.FindViewById<RadioButton>(Resource.Id.by_card);
+            RadioButton byCard = dialogView.FindViewById<RadioButton>(Resource.Id.by_card);
             RadioButton byCash = dialogView.FindViewById<RadioButton>(Resource.Id.by_cash);
             TextView note = dialogView.FindViewById<TextView>(Resource.Id.note);
             Button bYes = dialogView.FindViewById<Button>(Resource.Id.btnycoYes);
             Button bNo = dialogView.FindViewById<Button>(Resource.Id.btnycoNo);
-            picCard.Text = "By Card";
+            byCard.Text = "By Card";
             byCash.Text = "By Cash";
             title.Text = "Please select the mode of payment for your bill.";
             if (_payOnline)
@@ -94,7 +94,7 @@ namespace WelteRel.DialogFragment
                 {
                     Dismiss();
                     _appAnalytics.TrackClickEvent("Click_BillRequest_Confirmation_Yes", _activity.Title, null);
-                    await BillRequest(_orderId, _finalBillAmount, _hasUserRatedItems && _payOnline, !_hasUserRatedItems, _restaurantDetail, _userFeedbackResponse, _goToInHouseScreen, picCard.Checked).ConfigureAwait(false);
+                    await BillRequest(_orderId, _finalBillAmount, _hasUserRatedItems && _payOnline, !_hasUserRatedItems, _restaurantDetail, _userFeedbackResponse, _goToInHouseScreen, byCard.Checked).ConfigureAwait(false);
                 };
             }
             BottomSheetDialog dialog = new BottomSheetDialog(Activity);
@@ -103,13 +103,13 @@ namespace WelteRel.DialogFragment
             return dialog;
         }
 
-        private async Task BillRequest(int orderId, double amount, bool showRestaurantRatingOption, bool showItemRatingText, Restaurant restaurantDetail, Tuple<RestaurantFeedbackAnswerSheet, List<FeedbackQA>> userFeedbackResponse, bool goToInHouseScreen, bool pieCard)
+        private async Task BillRequest(int orderId, double amount, bool showRestaurantRatingOption, bool showItemRatingText, Restaurant restaurantDetail, Tuple<RestaurantFeedbackAnswerSheet, List<FeedbackQA>> userFeedbackResponse, bool goToInHouseScreen, bool byCard)
         {
             try
             {
                 var userService = new UserServices(_httpClient, _appAnalytics);
                 _appAnalytics.TrackEvent("BillRequest");
-                var isBilled = await userService.BillRequest(orderId, _userId, pieCard).ConfigureAwait(true);
+                var isBilled = await userService.BillRequest(orderId, _userId, byCard).ConfigureAwait(true);
                 if (isBilled)
                 {
                     var editor = PreferenceManager.GetDefaultSharedPreferences(_activity).Edit();
