@@ -44,11 +44,11 @@ namespace WelteRel.DialogFragment
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View rootView = inflater.Inflate(Resource.Layout.AddOnMenuItemSelectionOption, container, false);
-            var lstSdt = rootView.FindViewById<ListView>(Resource.Id.listview);
+            var listView = rootView.FindViewById<ListView>(Resource.Id.listview);
             var dialogTitle = rootView.FindViewById<TextView>(Resource.Id.dialog_title);
             dialogTitle.Text = String.Format("Add Ons");
             var listViewAdapter = new AddOnMenuItemAdapter(_addOnList, _context);
-            lstSdt.Adapter = listViewAdapter;
+            listView.Adapter = listViewAdapter;
 
             return rootView;
         }
