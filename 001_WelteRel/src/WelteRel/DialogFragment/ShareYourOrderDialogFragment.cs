@@ -65,7 +65,7 @@ namespace WelteRel.DialogFragment
                 });
                 builder.SetPositiveButton("GPS Setting", (a, c) =>
                 {
-                    var intent = new Intent("android.settings.LOCATION_SOURCE_SETTINGS");
+                    var intent = new Intent(Android.Provider.Settings.ActionLocationSourceSettings);
                     StartActivity(intent);
                     this.Dismiss();
                 });
