@@ -18,7 +18,7 @@ namespace WelteRel.Fragments
     {
         private const string LIST = "list";
         private const string BALANCE = "BALANCE";
-        private const string SPEQUENOTE = "quadatraNote";
+        private const string QUADATRANOTE = "quadatraNote";
         private const string WALLETINUSENOTE = "walletinUseNote";
         private const string RULES = "rules";
         
@@ -37,7 +37,7 @@ namespace WelteRel.Fragments
             var bundle = new Bundle();
             bundle.PutString(LIST, JsonConvert.SerializeObject(list));
             bundle.PutDouble(BALANCE, totalBalance);
-            bundle.PutString(SPEQUENOTE, note);
+            bundle.PutString(QUADATRANOTE, note);
             bundle.PutString(WALLETINUSENOTE, walletInUseNote);
             bundle.PutString(RULES, JsonConvert.SerializeObject(rules));
             return new BalanceFragment() { Arguments = bundle };
@@ -50,7 +50,7 @@ namespace WelteRel.Fragments
             {
                  _balances = JsonConvert.DeserializeObject<List<Tuple<string, double, bool, bool>>>(Arguments.GetString(LIST));
                 _totalBalance = Arguments.GetDouble(BALANCE);
-                _note = Arguments.GetString(SPEQUENOTE);
+                _note = Arguments.GetString(QUADATRANOTE);
                 _walletInUseNote = Arguments.GetString(WALLETINUSENOTE);
                 _rules = JsonConvert.DeserializeObject<List<string>>(Arguments.GetString(RULES));
             }
