@@ -79,7 +79,7 @@ namespace WelteRel.CommonUIElements
                 _appAnalytics, _httpClient, _userId, dialogTitle, subTitle, message, _activity,
                 userFeedbackResponse.Item1 ?? answerSheet, showRestaurantRatingOption, toastMessage);
 
-            FragmentTransaction transaction = ((FragmentActivity)_activity).SupportFragmentManager.BeginTransaction();
+            FragmentTransaction transaction = _activity.SupportFragmentManager.BeginTransaction();
             if (!_activity.IsFinishing)
             {
                 feedbackQADialogFragment.Show(transaction, "Rate  me....");
