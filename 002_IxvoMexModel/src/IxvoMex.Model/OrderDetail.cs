@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using IxvoMex.Utility;
 
 namespace IxvoMex.Model
 {
@@ -47,7 +48,7 @@ namespace IxvoMex.Model
         {
             get
             {
-                return Status == "C";
+                return Status == Constants.OrderCompletedStatus;
             }
         }
 
@@ -55,7 +56,7 @@ namespace IxvoMex.Model
         {
             get
             {
-                return Status == "PD";
+                return Status == Constants.OrderPaymentDoneStatus;
             }
         }
 
