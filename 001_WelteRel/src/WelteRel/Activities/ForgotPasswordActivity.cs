@@ -84,7 +84,7 @@ namespace WelteRel.Activities
                 }
                 else
                 {
-                    GenerateAlert.ShowMessage(this, "Something went wrong! Please try again.", "Alert!", false);
+                    GenerateAlert.ShowMessage(this, Constants.ExceptionGenericMessage, "Alert!", false);
                 }
             }           
             catch (Exception ex)

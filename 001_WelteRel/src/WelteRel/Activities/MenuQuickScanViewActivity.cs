@@ -31,6 +31,7 @@ using Fragment = AndroidX.Fragment.App.Fragment;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -395,7 +396,7 @@ namespace WelteRel.Activities
                 return;
             }
 
-            GenerateAlert.ShowMessage(this, "Add at least one item to place an order.", "Alert!", false);
+            GenerateAlert.ShowMessage(this, Constants.SelectOneMenuItemMessage, "Alert!", false);
         }
 
         private async Task BindData()

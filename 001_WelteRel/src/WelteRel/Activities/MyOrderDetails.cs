@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using Android.Views;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -26,7 +27,7 @@ namespace WelteRel.Activities
         {
             base.OnCreate(savedInstanceState);
 
-            _statusCategoryKey = Intent.GetStringExtra("order_status_category");
+            _statusCategoryKey = Intent.GetStringExtra(Constants.ORDERSTATUSKEYCATEGORY);
             _source = Intent.GetStringExtra("source");
             await ShowOrderDetails(_statusCategoryKey);
         }
@@ -51,7 +52,7 @@ namespace WelteRel.Activities
         {
             base.OnResume();
 
-            string statusCategoryKey = Intent.GetStringExtra("order_status_category");
+            string statusCategoryKey = Intent.GetStringExtra(Constants.ORDERSTATUSKEYCATEGORY);
 
             if (string.Compare(_statusCategoryKey, statusCategoryKey, StringComparison.OrdinalIgnoreCase) != 0)
             {

@@ -8,6 +8,7 @@ using Android.Widget;
 using WelteRel.Adapters;
 using WelteRel.Utility;
 using IxvoMex.Service;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -22,7 +23,7 @@ namespace WelteRel.Activities
             base.OnCreate(savedInstanceState);
             _appAnalytics.TrackEvent("NotificationScreen");
 
-            var comeFromPush = Intent.GetBooleanExtra("frompushnotification", false);
+            var comeFromPush = Intent.GetBooleanExtra(Constants.FROMPUSHNOTIFICATION, false);
             if (comeFromPush)
             {
                 _appAnalytics.TrackEvent("NotificationScreenFromPush");

@@ -9,6 +9,7 @@ using IxvoMex.Service;
 using System;
 using System.Collections.Generic;
 using Android.Views;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -77,7 +78,7 @@ namespace WelteRel.Activities
         {
             OrderStatuses orderCatgory = _orderStatuses[e.Position];
             var intent = new Intent(this, typeof(MyOrderDetails));
-            intent.PutExtra("order_status_category", orderCatgory.Key);
+            intent.PutExtra(Constants.ORDERSTATUSKEYCATEGORY, orderCatgory.Key);
             intent.AddFlags(ActivityFlags.ClearTop);
             StartActivity(intent);
         }

@@ -181,7 +181,7 @@ namespace WelteRel.Activities
             {
                 if (_password.Text.Trim().Length < 6)
                 {
-                    _passwordLayout.Error = "Password should be at least 6 characters.";
+                    _passwordLayout.Error = Constants.MinLengthPasswordErrorMessage;
                     canContinue = false;
                 }
                 else
@@ -294,7 +294,7 @@ namespace WelteRel.Activities
             editor.PutBoolean("logged_in", true);
             editor.PutString("first_name", user.FName);
             editor.PutString("last_name", user.LName);
-            editor.PutString("mobile_number", user.MobileNumber);
+            editor.PutString(Constants.USER_MOBILE_NUMBER_PREF_KEY, user.MobileNumber);
             editor.PutString("email_id", user.EmailId);
             editor.PutString("authToken", user.Token);
             editor.Apply();

@@ -9,6 +9,7 @@ using Android.Widget;
 using WelteRel.Utility;
 using IxvoMex.Model;
 using IxvoMex.Service;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -57,7 +58,7 @@ namespace WelteRel.Activities
                     // If a user has an order which has a status complete then he can rate that order. 
                     // Otherwise a user cannot rate that order before his order is complete.
                     // Hence: isOrderRunning = false, and allowOrderToRate = true. 
-                    isOrderRunning = string.Compare(myLatestOrderInRestaurant.Status, "C", StringComparison.OrdinalIgnoreCase) != 0;
+                    isOrderRunning = string.Compare(myLatestOrderInRestaurant.Status, Constants.OrderCompletedStatus, StringComparison.OrdinalIgnoreCase) != 0;
                     // if user has placed an order which is not compeleted then,
                     // we need to set that order id to current order. 
                     if (isOrderRunning)
@@ -149,7 +150,7 @@ namespace WelteRel.Activities
                 case "CHECK MENU":
                     _appAnalytics.TrackClickEvent("CHECK MENU", _internalScreenName);
                     var menuIntent = new Intent(this, typeof(MenuQuickScanViewActivity));
-                    menuIntent.PutExtra("selectedRestaurantId", DataHolder.GetInstance.GetSelectedRestauratId(this));
+                    menuIntent.PutExtra(Constants.selectedRestaurantIdIntentKey, DataHolder.GetInstance.GetSelectedRestauratId(this));
                     
                     menuIntent.AddFlags(ActivityFlags.ClearTop);
                     StartActivity(menuIntent);
@@ -160,7 +161,7 @@ namespace WelteRel.Activities
                     _appAnalytics.TrackClickEvent("PLACE AN ORDER", _internalScreenName);
                     DataHolder.GetInstance.SetCurrentRunningOrderId(this, 0);
                     var orderIntent = new Intent(this, typeof(MenuQuickScanViewActivity));
-                    orderIntent.PutExtra("selectedRestaurantId", DataHolder.GetInstance.GetSelectedRestauratId(this));
+                    orderIntent.PutExtra(Constants.selectedRestaurantIdIntentKey, DataHolder.GetInstance.GetSelectedRestauratId(this));
 
                     orderIntent.AddFlags(ActivityFlags.ClearTop);
                     StartActivity(orderIntent);

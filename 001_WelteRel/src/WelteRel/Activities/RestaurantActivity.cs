@@ -442,7 +442,7 @@ namespace WelteRel.Activities
             if (this._userLatestCompletedOrder != null)
             {
                 ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(this);
-                int orderId = prefs.GetInt("rate_order_later_order_id", -1);
+                int orderId = prefs.GetInt(Constants.RATE_ORDER_LATER_ORDER_ID_KEY, -1);
                 if (orderId == -1 || orderId != _userLatestCompletedOrder.Id)
                     _ratingViewHolder.ShowRatingOption(_userLatestCompletedOrder, $"Rate {_userLatestCompletedOrder.RestaurantName}'s food", 20, true, true);
             }

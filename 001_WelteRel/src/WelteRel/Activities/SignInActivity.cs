@@ -216,8 +216,8 @@ namespace WelteRel.Activities
             editor.PutBoolean("logged_in", true);
             editor.PutString("first_name", user.FName);
             editor.PutString("last_name", user.LName);
-            editor.PutString("mobile_number", user.MobileNumber);
-            editor.PutBoolean("mobileverified_user", user.MobileVerified);
+            editor.PutString(Constants.USER_MOBILE_NUMBER_PREF_KEY, user.MobileNumber);
+            editor.PutBoolean(Constants.IS_MOBILE_VERIFIED_PREF_KEY, user.MobileVerified);
             editor.PutString("email_id", user.EmailId);
             editor.PutString("authToken", user.Token);
             editor.PutString("profile_pic_path", user.ProfilePicPath);

@@ -11,6 +11,7 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Distribute;
 using Android.Content.PM;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -44,7 +45,7 @@ namespace WelteRel.Activities
                 Boolean userMobileVerified = DataHolder.GetInstance.IsMobileVerified(this);
                 Boolean userLoggedIn = preferenceManager.GetBoolean("logged_in", false);
                 Boolean userAuthenticated = DataHolder.GetInstance.Auhthenticated(this);
-                string registration_id = preferenceManager.GetString("registration_id", ""); 
+                string registration_id = preferenceManager.GetString(Constants.DeviceGCMRegistrationPrefKey, ""); 
 
                 var systemLevelSettingService = new SystemLevelSettingService(DataHolder.GetInstance.HttpClient(this), DataHolder.GetInstance.AppAnalytics(this));
 
@@ -77,7 +78,7 @@ namespace WelteRel.Activities
                     if (!string.IsNullOrEmpty(gotoPage) && String.Compare(gotoPage, "mywallet", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         var walletIntent = new Android.Content.Intent(this, typeof(WalletActivity)); 
-                        walletIntent.PutExtra("frompushnotification", true);
+                        walletIntent.PutExtra(Constants.FROMPUSHNOTIFICATION, true);
                         StartActivity(walletIntent);
                         return;
                     }

@@ -17,6 +17,7 @@ using IxvoMex.Model;
 using IxvoMex.Model.Exceptions;
 using IxvoMex.Service;
 using AppCompatActivity = AndroidX.AppCompat.App.AppCompatActivity;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -256,13 +257,13 @@ namespace WelteRel.Activities
                     catch (RequestTimeoutException ex)
                     {
                         _appAnalytics.TrackException(ex, _internalScreenName, nameof(_applyPromoCode), null);
-                        ShowSnackbar("Oops! Your request took longer than normal. Please try again.");
+                        ShowSnackbar(Constants.ApiCallTookLongTimeErrorMessage);
                         ButtonResetState(_applyPromoCode);
                     }
                     catch (Exception ex)
                     {
                         _appAnalytics.TrackException(ex, _internalScreenName, nameof(_applyPromoCode), null);
-                        ShowSnackbar("Something went wrong! Please try again.");
+                        ShowSnackbar(Constants.ExceptionGenericMessage);
                         ButtonResetState(_applyPromoCode);
                     }
                 }
@@ -564,7 +565,7 @@ namespace WelteRel.Activities
             if (_menuSettings != null && _menuSettings.Status == (int)PartnerSettings.Status.Enable)
             {
                 intent = new Intent(this, typeof(MenuQuickScanViewActivity));
-                intent.PutExtra("selectedRestaurantId", DataHolder.GetInstance.GetSelectedRestauratId(this));
+                intent.PutExtra(Constants.selectedRestaurantIdIntentKey, DataHolder.GetInstance.GetSelectedRestauratId(this));
             }
 
             var transaction = SupportFragmentManager.BeginTransaction();

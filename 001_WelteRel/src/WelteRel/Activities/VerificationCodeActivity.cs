@@ -10,6 +10,7 @@ using IxvoMex.Model;
 using IxvoMex.Service;
 using System;
 using System.Collections.Generic;
+using IxvoMex.Utility;
 
 namespace WelteRel.Activities
 {
@@ -338,9 +339,9 @@ namespace WelteRel.Activities
         private void SetupPreferenceandStartHomeActivity(bool isAutoApproved = false)
         {
             var editor = _preferenceManager.Edit();
-            editor.PutBoolean("mobileverified_user", true);
-            editor.PutBoolean("mobileautoapproved_user", isAutoApproved);
-            editor.PutString("mobile_number", _mobileNumber);
+            editor.PutBoolean(Constants.IS_MOBILE_VERIFIED_PREF_KEY, true);
+            editor.PutBoolean(Constants.IS_MOBILE_NUMBER_AUTO_APPROVED_PREF_KEY, isAutoApproved);
+            editor.PutString(Constants.USER_MOBILE_NUMBER_PREF_KEY, _mobileNumber);
             editor.Apply();
 
             if (string.IsNullOrEmpty(_fromLogin))

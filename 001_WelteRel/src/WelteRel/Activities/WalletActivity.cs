@@ -28,7 +28,7 @@ namespace WelteRel.Activities
 
             CheckRequiredData(false, false, true);
 
-            var comeFromPush = Intent.GetBooleanExtra("frompushnotification", false);
+            var comeFromPush = Intent.GetBooleanExtra(Constants.FROMPUSHNOTIFICATION, false);
             if (comeFromPush)
             {
                 _appAnalytics.TrackEvent("WalletScreenFromPush");

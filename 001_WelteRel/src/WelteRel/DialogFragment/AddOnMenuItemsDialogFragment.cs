@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using IxvoMex.Utility;
 
 namespace WelteRel.DialogFragment
 {
@@ -97,7 +98,7 @@ namespace WelteRel.DialogFragment
             
             if (addToCart)
             {
-                var toast = Toast.MakeText(_context, "Item added to cart", ToastLength.Short);
+                var toast = Toast.MakeText(_context, Constants.ITEMADDEDTOAST, ToastLength.Short);
                 toast.SetGravity(GravityFlags.Bottom, 0, 250);
                 toast.Show();
                 var itemToAdd = 1;

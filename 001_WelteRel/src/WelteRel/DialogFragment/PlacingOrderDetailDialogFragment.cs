@@ -16,6 +16,7 @@ using IxvoMex.Model.Interfaces;
 using IxvoMex.Service;
 using System;
 using System.Collections.Generic;
+using IxvoMex.Utility;
 
 namespace WelteRel.DialogFragment
 {
@@ -103,7 +104,7 @@ namespace WelteRel.DialogFragment
                         var result = await userService.CheckOrderPromocodeValidity(_userId, DataHolder.GetInstance.GetSelectedRestauratId(_context), _promoCode.Text.Trim()).ConfigureAwait(true);
                         if (result.IsApplied)
                         {
-                            ShowStatusMessage(true, true, DEFAULT_TITLE, result.Message, Color.ParseColor("#3C9910"), false);
+                            ShowStatusMessage(true, true, DEFAULT_TITLE, result.Message, Color.ParseColor(Constants.StandoutTextColor), false);
                             _applyPromoCode.Text = "Applied";
                         }
                         else
@@ -184,7 +185,7 @@ namespace WelteRel.DialogFragment
                                 _appAnalytics.TrackOrder(orderResult.Id, false, _orderDetail.OrderItems.Count, DateTime.Now.Ticks - DataHolder.GetInstance.OrderStartTime);
                                 DataHolder.GetInstance.SetCurrentRunningOrderId(_context, orderResult.Id);
                                 AndroidBasedMethods.DeleteMenuItemsFromFile(_context, DataHolder.GetInstance.GetSelectedRestauratId(_context));
-                                ShowStatusMessage(false, true, orderResult.Message.Title, orderResult.Message.Message, Color.ParseColor("#3C9910"), true, orderResult.Message.AdditionalTitle, orderResult.Message.AdditionalMessage);
+                                ShowStatusMessage(false, true, orderResult.Message.Title, orderResult.Message.Message, Color.ParseColor(Constants.StandoutTextColor), true, orderResult.Message.AdditionalTitle, orderResult.Message.AdditionalMessage);
                                 _btnOk.Visibility = ViewStates.Visible;
                                 _btnSubmit.Visibility = ViewStates.Gone;
                             }
@@ -206,7 +207,7 @@ namespace WelteRel.DialogFragment
                                 {
                                     ["Reason"] = "RunningOrder"
                                 });
-                                ShowStatusMessage(false, true, "Alert!", exc.Message, Color.ParseColor("#3C9910"), true);
+                                ShowStatusMessage(false, true, "Alert!", exc.Message, Color.ParseColor(Constants.StandoutTextColor), true);
                                 AndroidBasedMethods.DeleteMenuItemsFromFile(_context, DataHolder.GetInstance.GetSelectedRestauratId(_context));
                                 _btnOk.Visibility = ViewStates.Visible;
                                 _btnSubmit.Visibility = ViewStates.Gone;
@@ -228,18 +229,18 @@ namespace WelteRel.DialogFragment
                         }
                         catch (RequestTimeoutException exc)
                         {
-                            ShowStatusMessage(true, true, DEFAULT_TITLE, "Oops! Your request took longer than normal. Please try again.", Color.Red, false);
+                            ShowStatusMessage(true, true, DEFAULT_TITLE, Constants.ApiCallTookLongTimeErrorMessage, Color.Red, false);
                             _appAnalytics.TrackException(exc, "PlaceOrderDetailDialog", "Submit");
                         }
                         catch (Exception exc)
                         {
-                            ShowStatusMessage(true, true, DEFAULT_TITLE, "Something went wrong! Please try again.", Color.Red, false);
+                            ShowStatusMessage(true, true, DEFAULT_TITLE, Constants.ExceptionGenericMessage, Color.Red, false);
                             _appAnalytics.TrackException(exc, "PlaceOrderDetailDialog", "Submit");
                         }
                     }
                     catch (Exception exception)
                     {
-                        Toast.MakeText(_context, "Something went wrong! Please try again.", ToastLength.Long).Show();
+                        Toast.MakeText(_context, Constants.ExceptionGenericMessage, ToastLength.Long).Show();
                         Dismiss();
                         _appAnalytics.TrackException(exception, "PlaceOrderDetailDialog", "Submit");
                     }

@@ -6,6 +6,7 @@ using Java.Net;
 using Log = Android.Util.Log;
 using Thread = System.Threading.Thread;
 using ThreadStart = System.Threading.ThreadStart;
+using IxvoMex.Utility;
 
 namespace WelteRel.Utility
 {
@@ -174,12 +175,12 @@ namespace WelteRel.Utility
                 }
                 catch (UnknownHostException unknownHostException)
                 {
-                    Log.Debug("QuadaTra", unknownHostException.Message);
+                    Log.Debug(Constants.LoggingTag, unknownHostException.Message);
                     isReachable = false;
                 }
                 catch (Java.IO.IOException ioException)
                 {
-                    Log.Debug("QuadaTra", ioException.Message);
+                    Log.Debug(Constants.LoggingTag, ioException.Message);
                     isReachable = false;
                 }
             }));

@@ -7,6 +7,7 @@ using IxvoMex.Model.Exceptions;
 using AndroidX.Preference;
 using WelteRel.Services;
 using IxvoMex.Service;
+using IxvoMex.Utility;
 
 namespace WelteRel.Utility
 {
@@ -178,19 +179,19 @@ namespace WelteRel.Utility
         public bool IsMobileVerified(Context context)
         {
             var sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(context);
-            return sharedPreferences.GetBoolean("mobileverified_user", false);
+            return sharedPreferences.GetBoolean(Constants.IS_MOBILE_VERIFIED_PREF_KEY, false);
         }
 
         public bool IsMobileAutoVerified(Context context)
         {
             var sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(context);
-            return sharedPreferences.GetBoolean("mobileautoapproved_user", false);
+            return sharedPreferences.GetBoolean(Constants.IS_MOBILE_NUMBER_AUTO_APPROVED_PREF_KEY, false);
         }
 
         public string GetMobileNumber(Context context)
         {
             var sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(context);
-            return sharedPreferences.GetString("mobile_number", string.Empty);
+            return sharedPreferences.GetString(Constants.USER_MOBILE_NUMBER_PREF_KEY, string.Empty);
         }
 
         public string GetFirstName(Context context)

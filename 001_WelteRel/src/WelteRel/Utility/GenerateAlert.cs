@@ -6,6 +6,7 @@ using IxvoMex.Model.Interfaces;
 using IxvoMex.Model.Exceptions;
 using WelteRel.Activities;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
+using IxvoMex.Utility;
 
 namespace WelteRel.Utility
 {
@@ -35,11 +36,11 @@ namespace WelteRel.Utility
             }
 
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
-            builder.SetTitle("Oops!");
+            builder.SetTitle(Constants.ExceptionGenericTitle);
 
             if (ex is RequestTimeoutException)
             {
-                builder.SetMessage("Oops! Your request took longer than normal. Please try again.");
+                builder.SetMessage(Constants.ApiCallTookLongTimeErrorMessage);
                 retry = true;
             }
             else if (ex is NoActiveInternetException)
@@ -53,7 +54,7 @@ namespace WelteRel.Utility
             }
             else
             {
-                builder.SetMessage("Something went wrong! Please try again.");
+                builder.SetMessage(Constants.ExceptionGenericMessage);
             }
 
             if (retry)

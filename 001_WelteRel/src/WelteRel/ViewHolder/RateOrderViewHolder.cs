@@ -7,6 +7,7 @@ using WelteRel.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IxvoMex.Utility;
 
 namespace WelteRel.ViewHolder
 {
@@ -65,7 +66,7 @@ namespace WelteRel.ViewHolder
                 itemName = orderSummary.OrderItems.First().Name;
             }
 
-            if (string.Compare(orderSummary.Status, "C") == 0)//Order is completed
+            if (string.Compare(orderSummary.Status, Constants.OrderCompletedStatus) == 0)//Order is completed
             {
                 BuildRatingView(show, string.Format("Did you like {0} on your last order ({1})?", itemName, orderSummary.Date.ToString("dd MMM, ddd")), orderSummary.Id, "Completed", orderSummary.RestaurantName, layoutTitle, showAskMeLaterOption, selfHideAfterClick);
             }
@@ -100,7 +101,7 @@ namespace WelteRel.ViewHolder
                     _appAnalytics.TrackClickEvent("AskMeLaterRateOrder", _internalScreenName, customParam);
 
                     var editor = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(_context).Edit();
-                    editor.PutInt("rate_order_later_order_id", orderId);
+                    editor.PutInt(Constants.RATE_ORDER_LATER_ORDER_ID_KEY, orderId);
                     editor.Apply();
                     BuildRatingView(false,null,0,null,null);
                 }; 
