@@ -222,10 +222,10 @@ namespace IxvoMex.Service
         {
             if (!withTodaySpecial && restaurantDetailCache.ContainsKey(restaurantId))
             {
-                Restaurant cacheResu;
-                if (restaurantDetailCache.TryGetValue(restaurantId, out cacheResu))
+                Restaurant cacheResult;
+                if (restaurantDetailCache.TryGetValue(restaurantId, out cacheResult))
                 {
-                    return cacheResu;
+                    return cacheResult;
                 }
             }
 
