@@ -103,7 +103,7 @@ namespace WelteRel.Adapters
                 FeedbackQAMultiChoiceViewHolder holderCasted = holder as FeedbackQAMultiChoiceViewHolder;
                 holderCasted.QA.Text = question;
 
-                string optionsValue = ((Dictionary<string, object>)qaDetail.Meta)[@"choices"] as string;
+                string optionsValue = qaDetail.Meta[@"choices"] as string;
                 string[] options = optionsValue.Split('|');
                 holderCasted.Option1.Visibility = holderCasted.Option2.Visibility = holderCasted.Option3.Visibility = holderCasted.Option4.Visibility = ViewStates.Gone;
                 holderCasted.Option1.Checked = holderCasted.Option2.Checked = holderCasted.Option3.Checked = holderCasted.Option4.Checked = false;
@@ -173,7 +173,7 @@ namespace WelteRel.Adapters
                 FeedbackQASingleChoiceViewHolder holderCasted = holder as FeedbackQASingleChoiceViewHolder;
                 holderCasted.QA.Text = question;
 
-                string optionsValue = ((Dictionary<string, object>)qaDetail.Meta)[@"choices"] as string;
+                string optionsValue = qaDetail.Meta[@"choices"] as string;
                 string[] options = optionsValue.Split('|');
                 holderCasted.Option1.Visibility = holderCasted.Option2.Visibility = holderCasted.Option3.Visibility = holderCasted.Option4.Visibility = holderCasted.Option5.Visibility = ViewStates.Gone;
                 holderCasted.Option1.Checked = holderCasted.Option2.Checked = holderCasted.Option3.Checked = holderCasted.Option4.Checked = holderCasted.Option5.Checked = false;
@@ -407,9 +407,9 @@ namespace WelteRel.Adapters
             view.Text = $"{selectedRating} Star";
             view.SetTextColor(ContextCompat.GetColorStateList(this._context, Resource.Color.quadatra_color));
             
-            if (feedbackQADetail.Meta != null && ((Dictionary<string, object>)feedbackQADetail.Meta).ContainsKey(RATINGTOTEXTMAPPING_KEY))
+            if (feedbackQADetail.Meta != null && feedbackQADetail.Meta.ContainsKey(RATINGTOTEXTMAPPING_KEY))
             {
-                Dictionary<int, KeyValuePair<string, bool>> ratingTextMapping = ((string)((Dictionary<string, object>)feedbackQADetail.Meta)[RATINGTOTEXTMAPPING_KEY]).Split(',').ToDictionary(x => int.Parse(x.Split('|')[0]), x => new KeyValuePair<string, bool>(x.Split('|')[1], bool.Parse(x.Split('|')[2])));
+                Dictionary<int, KeyValuePair<string, bool>> ratingTextMapping = ((string)feedbackQADetail.Meta[RATINGTOTEXTMAPPING_KEY]).Split(',').ToDictionary(x => int.Parse(x.Split('|')[0]), x => new KeyValuePair<string, bool>(x.Split('|')[1], bool.Parse(x.Split('|')[2])));
                 
                 if (!ratingTextMapping.ContainsKey(((int)selectedRating)))
                 {
