@@ -177,7 +177,7 @@ namespace WelteRel.Adapters
                     {
                         viewHolder.OfferPrice.Visibility = ViewStates.Visible;
                         viewHolder.Price.PaintFlags = PaintFlags.StrikeThruText | PaintFlags.AntiAlias;
-                        viewHolder.OfferPrice.Text = string.Format("{0}{1}*", "₹", item.Offer.Price);
+                        viewHolder.OfferPrice.Text = string.Format("{0}{1}*", Constants.RupeeSymbol, item.Offer.Price);
                     }
 
                     viewHolder.OfferDescription.Text = item.Offer.InlineDescription;
@@ -187,7 +187,7 @@ namespace WelteRel.Adapters
             }
             else
             {
-                viewHolder.Price.Text = string.Format("Starts from {0} {1}", "₹", item.Variants.Min(x => x.Price));
+                viewHolder.Price.Text = string.Format("Starts from {0} {1}", Constants.RupeeSymbol, item.Variants.Min(x => x.Price));
                 if (item.Offer != null)
                 {
                     viewHolder.OfferDescription.Text = item.Offer.InlineDescription;

@@ -127,7 +127,7 @@ namespace WelteRel.Adapters
 
             if (item.Variants == null || item.Variants.Count == 0)
             {
-                vh.Price.Text = string.Format("{0}{1}", "₹", item.Price);
+                vh.Price.Text = string.Format("{0}{1}", Constants.RupeeSymbol, item.Price);
                 if (item.Offer != null && item.Offer.Price < item.Price)
                 {
                     vh.OfferPrice.Visibility = ViewStates.Visible;
@@ -137,7 +137,7 @@ namespace WelteRel.Adapters
             }
             else
             {
-                vh.Price.Text = string.Format("{0}{1}", "₹", item.Variants.Min(x => x.Price));
+                vh.Price.Text = string.Format("{0}{1}", Constants.RupeeSymbol, item.Variants.Min(x => x.Price));
             }
 
             Picasso.With(Context).CancelRequest(vh.Pic);

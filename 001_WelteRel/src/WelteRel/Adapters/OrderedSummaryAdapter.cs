@@ -36,8 +36,8 @@ namespace WelteRel.Adapters
 
             orderedItemViewHolder.Name.Text = OrderList[position].Name;
             orderedItemViewHolder.Quantity.Text = "Qty: " + OrderList[position].Quantity.ToString();
-            orderedItemViewHolder.Price.Text = $"{"₹"} {OrderList[position].UnitPrice}";
-            orderedItemViewHolder.Total.Text = $"{"₹"} {OrderList[position].Price}";
+            orderedItemViewHolder.Price.Text = $"{IxvoMex.Utility.Constants.RupeeSymbol} {OrderList[position].UnitPrice}";
+            orderedItemViewHolder.Total.Text = $"{IxvoMex.Utility.Constants.RupeeSymbol} {OrderList[position].Price}";
 
             if (position + 1 == ItemCount)
             {
