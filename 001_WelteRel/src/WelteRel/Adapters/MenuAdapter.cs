@@ -92,7 +92,7 @@ namespace WelteRel.Adapters
 
             viewHolder.PlayStopVideo.Text = string.IsNullOrWhiteSpace(item.PlayVideoText) ? "Play Video" : item.PlayVideoText;
 
-            if (_inHouseOrderingSettings != null && _inHouseOrderingSettings.Status == 1)
+            if (_inHouseOrderingSettings != null && _inHouseOrderingSettings.Status == (int)InHouseOrderingStatus.Active)
             {
                 viewHolder.Increase.Visibility = ViewStates.Visible;
                 viewHolder.Reduce.Visibility = ViewStates.Visible;

@@ -150,9 +150,9 @@ namespace WelteRel.Adapters
                     Utility.DataHolder.GetInstance.SelectedRestaurantPhone = _selectedRestaurantPhone;
                     Utility.DataHolder.GetInstance.SelectedRestaurantTotalTables = restaurant.TotalTables;
                     Utility.DataHolder.GetInstance.SelectedRestaurantTaxNoteText = restaurant.TaxNoteText;
-                    Utility.DataHolder.GetInstance.SelectedRestaurantInHouseOrderingEnable = restaurant.InHouseOrderingSetting != null && restaurant.InHouseOrderingSetting.Status != 0;
-                    Utility.DataHolder.GetInstance.SelectedRestaurantTableBookingEnable = restaurant.TableBookingSetting != null && restaurant.TableBookingSetting.Status == 1;
-                    Utility.DataHolder.GetInstance.SelectedRestaurantMenuEnable = restaurant.MenuSettings != null && restaurant.MenuSettings.Status == 1;
+                    Utility.DataHolder.GetInstance.SelectedRestaurantInHouseOrderingEnable = restaurant.InHouseOrderingSetting != null && restaurant.InHouseOrderingSetting.Status != (int)Utility.RestaurantOrderModeConstant.Disabled;
+                    Utility.DataHolder.GetInstance.SelectedRestaurantTableBookingEnable = restaurant.TableBookingSetting != null && restaurant.TableBookingSetting.Status == (int)Utility.PartnerSettings.Status.Enable;
+                    Utility.DataHolder.GetInstance.SelectedRestaurantMenuEnable = restaurant.MenuSettings != null && restaurant.MenuSettings.Status == (int)Utility.PartnerSettings.Status.Enable;
 
                     _context.StartActivity(typeof(Activities.RestaurantActionOptionListActivity));
                 };
