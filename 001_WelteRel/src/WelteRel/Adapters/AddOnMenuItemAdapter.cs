@@ -61,11 +61,11 @@ namespace WelteRel.Adapters
             int type = GetItemViewType(position);
             if (row == null)//no view to re-use, create new
             {
-                if (type == 0)
+                if (type == AddOnItemAdapterType.GroupTitle)
                     row = _activity.LayoutInflater.Inflate(Resource.Layout.ModifierItem, parent, false);
                 else
                     row = _activity.LayoutInflater.Inflate(Resource.Layout.ModifierHeader, parent, false);
-                if (type == 1)
+                if (type == AddOnItemAdapterType.Item)
                 {
                     TextView name = row.FindViewById<TextView>(Resource.Id.name);
                     TextView price = row.FindViewById<TextView>(Resource.Id.price);
@@ -118,7 +118,7 @@ namespace WelteRel.Adapters
                 viewHolder = (ViewHolderAddOnList)row.Tag;
             }
 
-            if (type == 1)
+            if (type == AddOnItemAdapterType.Item)
             {
 
                 if (viewHolder.Select != null)

@@ -454,10 +454,10 @@ namespace WelteRel.Adapters
 
                 foreach (var group in addOnGroup.OrderBy(x => x.Key.OrderId).ThenBy(x => x.Key.Name))
                 {
-                    viewModal.Add(new AddOnListItemViewModal { AddOnItem = null, Rule = group.Key, Selected = false, Title = group.Key.Name, Type = 0 });
+                    viewModal.Add(new AddOnListItemViewModal { AddOnItem = null, Rule = group.Key, Selected = false, Title = group.Key.Name, Type = AddOnItemAdapterType.GroupTitle });
                     foreach (var addOnItem in item.AddOns.Where(x => x.Rule.Id == group.Key.Id).OrderBy(x => x.AddOnItem.Price).ThenBy(x => x.AddOnItem.Name))
                     {
-                        viewModal.Add(new AddOnListItemViewModal { AddOnItem = addOnItem.AddOnItem, Selected = false, Title = string.Empty, Type = 1, Rule = addOnItem.Rule });
+                        viewModal.Add(new AddOnListItemViewModal { AddOnItem = addOnItem.AddOnItem, Selected = false, Title = string.Empty, Type = AddOnItemAdapterType.Item, Rule = addOnItem.Rule });
                     }
                 }
 
