@@ -70,8 +70,8 @@ namespace WelteRel.Adapters
                     {
                         try
                         {
-                            bool flag = await new UserServices(_httpClient, _appAnalytics).CancelMyTableBooking(_userId, _bookingHistroy[currentposition].Id).ConfigureAwait(true);
-                            if (flag)
+                            bool cancelled = await new UserServices(_httpClient, _appAnalytics).CancelMyTableBooking(_userId, _bookingHistroy[currentposition].Id).ConfigureAwait(true);
+                            if (cancelled)
                             {
                                 GenerateAlert.ShowMessage(_context, "Booking has been cancelled successfully.", "Alert");
                                 _bookingHistroy.RemoveAt(currentposition);
