@@ -10,12 +10,12 @@ namespace WelteRel.Adapters
 {
     public class OrderCategoriesAdapter : BaseAdapter
     {
-        private readonly List<OrderStatuses> _bookingStatuses;
+        private readonly List<OrderStatuses> _orderStatuses;
         private readonly Activity _context;
         public OrderCategoriesAdapter(Activity activity, List<OrderStatuses> statusList)
         {
             _context = activity;
-            _bookingStatuses = statusList;
+            _orderStatuses = statusList;
         }
 
         public override Object GetItem(int position)
@@ -33,20 +33,20 @@ namespace WelteRel.Adapters
             View row = _context.LayoutInflater.Inflate(Resource.Layout.LastHistroyWalletItemRow, parent, false);
             TextView textViewDate = row.FindViewById<TextView>(Resource.Id.date);
             TextView balance = row.FindViewById<TextView>(Resource.Id.balance);
-            if (string.IsNullOrEmpty(_bookingStatuses[position].DisplayText))
+            if (string.IsNullOrEmpty(_orderStatuses[position].DisplayText))
             {
-                textViewDate.Text = _bookingStatuses[position].Key;
+                textViewDate.Text = _orderStatuses[position].Key;
             }
             else
             {
-                textViewDate.Text = _bookingStatuses[position].DisplayText;
+                textViewDate.Text = _orderStatuses[position].DisplayText;
             }
-            balance.Text = _bookingStatuses[position].Value.ToString();
+            balance.Text = _orderStatuses[position].Value.ToString();
             ImageView arrow = row.FindViewById<ImageView>(Resource.Id.arrow);
             arrow.SetImageResource(Resource.Drawable.rightarrow_image);
             return row;
         }
 
-        public override int Count => _bookingStatuses.Count;
+        public override int Count => _orderStatuses.Count;
     }
 }
