@@ -54,32 +54,32 @@ namespace WelteRel.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            MenuItemFilterTagViewHolder nowOrderingItemViewHolder = holder as MenuItemFilterTagViewHolder;
+            MenuItemFilterTagViewHolder filterTagViewHolder = holder as MenuItemFilterTagViewHolder;
             var item = _tagList[position];
             var tag = item.Item1;
             var count = item.Item2;
             var resId = item.Item3;
             var isSelected = item.Item4;
 
-            nowOrderingItemViewHolder.Name.Text = $"{tag} {count}";
+            filterTagViewHolder.Name.Text = $"{tag} {count}";
 
             if (isSelected)
             {
-                nowOrderingItemViewHolder.Name.SetTextColor(AndroidX.Core.Content.ContextCompat.GetColorStateList(_context, Resource.Color.colorAccent));
-                nowOrderingItemViewHolder.Name.SetTypeface(null, Android.Graphics.TypefaceStyle.Bold);
+                filterTagViewHolder.Name.SetTextColor(AndroidX.Core.Content.ContextCompat.GetColorStateList(_context, Resource.Color.colorAccent));
+                filterTagViewHolder.Name.SetTypeface(null, Android.Graphics.TypefaceStyle.Bold);
             }
             else
             {
-                nowOrderingItemViewHolder.Name.SetTextColor(AndroidX.Core.Content.ContextCompat.GetColorStateList(_context, Resource.Color.colorWhite));
-                nowOrderingItemViewHolder.Name.SetTypeface(null, Android.Graphics.TypefaceStyle.Normal);
+                filterTagViewHolder.Name.SetTextColor(AndroidX.Core.Content.ContextCompat.GetColorStateList(_context, Resource.Color.colorWhite));
+                filterTagViewHolder.Name.SetTypeface(null, Android.Graphics.TypefaceStyle.Normal);
             }
 
-            nowOrderingItemViewHolder.Icon.Visibility = ViewStates.Gone;
+            filterTagViewHolder.Icon.Visibility = ViewStates.Gone;
 
             if (resId > 0)
             {
-                nowOrderingItemViewHolder.Icon.Visibility = ViewStates.Visible;
-                nowOrderingItemViewHolder.Icon.SetBackgroundResource(resId);
+                filterTagViewHolder.Icon.Visibility = ViewStates.Visible;
+                filterTagViewHolder.Icon.SetBackgroundResource(resId);
             }
         }
 
