@@ -290,12 +290,12 @@ namespace WelteRel
                 foreach (var word in words)
                 {
                     bool isMactched = false;
-                    foreach (var item1 in SearchQuery.Split())
+                    foreach (var queryWord in SearchQuery.Split())
                     {
-                        if (word.StartsWith(item1, StringComparison.OrdinalIgnoreCase))
+                        if (word.StartsWith(queryWord, StringComparison.OrdinalIgnoreCase))
                         {
                             isMactched = true;
-                            int queryLength = item1.Length;
+                            int queryLength = queryWord.Length;
                             if (word.Length > queryLength)
                             {
                                 sb.Append("<font color=\"#107999\">" + word.Substring(0, queryLength) + "</font>" + word.Substring(queryLength));
