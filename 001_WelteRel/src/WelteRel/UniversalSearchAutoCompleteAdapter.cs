@@ -10,6 +10,7 @@ using IxvoMex.Model.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IxvoMex.Utility;
 
 namespace WelteRel
 {
@@ -148,7 +149,7 @@ namespace WelteRel
                 }
                 catch (Exception exception)
                 {
-                    Log.Error("QuadaTra", exception.Message);
+                    Log.Error(Constants.LoggingTag, exception.Message);
 
                 }
                 return filterResults;

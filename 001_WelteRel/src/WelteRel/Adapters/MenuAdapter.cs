@@ -536,7 +536,7 @@ namespace WelteRel.Adapters
 
             holder.Quantity.Text = Convert.ToString(item.Quantity);
 
-            Toast toast = Toast.MakeText(Context, "Item removed from cart", ToastLength.Short);
+            Toast toast = Toast.MakeText(Context, Constants.ITEMREMOVEDTOAST, ToastLength.Short);
             toast.SetGravity(GravityFlags.Bottom, 0, 30);
             toast.Show();
 
@@ -666,7 +666,7 @@ namespace WelteRel.Adapters
 
                 Context.InvalidateOptionsMenu();
 
-                Toast toast = Toast.MakeText(Context, "Item added to cart", ToastLength.Short);
+                Toast toast = Toast.MakeText(Context, Constants.ITEMADDEDTOAST, ToastLength.Short);
                 toast.SetGravity(GravityFlags.Bottom, 0, 250);
                 toast.Show();
 

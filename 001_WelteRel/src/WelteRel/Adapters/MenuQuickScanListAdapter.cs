@@ -373,7 +373,7 @@ namespace WelteRel.Adapters
             ((MenuQuickScanViewActivity)Context).OnQuantityChange(item.Id, item.Category.Name, item.Category.OrderId, item.Quantity);
             holder.Quantity.Text = Convert.ToString(item.Quantity);
 
-            Toast toast = Toast.MakeText(Context, "Item removed from cart", ToastLength.Short);
+            Toast toast = Toast.MakeText(Context, Constants.ITEMREMOVEDTOAST, ToastLength.Short);
             toast.SetGravity(GravityFlags.Bottom, 0, 30);
             toast.Show();
 
@@ -504,7 +504,7 @@ namespace WelteRel.Adapters
 
                 Context.InvalidateOptionsMenu();
 
-                Toast toast = Toast.MakeText(Context, "Item added to cart", ToastLength.Short);
+                Toast toast = Toast.MakeText(Context, Constants.ITEMADDEDTOAST, ToastLength.Short);
                 toast.SetGravity(GravityFlags.Bottom, 0, 250);
                 toast.Show();
 

@@ -200,7 +200,7 @@ namespace WelteRel.Adapters
                     }
                     catch (Exception ex)
                     {
-                        Log.Debug("QuadaTra", ex.Message);
+                        Log.Debug(Constants.LoggingTag, ex.Message);
                     }
                     finally
                     {
